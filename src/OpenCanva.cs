@@ -80,7 +80,7 @@ public class OpenCanva : MonoBehaviour
         // Cursor lock and GameState follow canvas visibility. The watch is hidden both when
         // opening and when closing.
         Cursor.lockState = canvas.activeSelf ? CursorLockMode.None : CursorLockMode.Locked;
-        GameManager.GameState = canvas.activeSelf ? GameManager.GAME_STATE.PAUSE : GameManager.GAME_STATE.RUNNING;
+        GameManager.GameState = canvas.activeSelf ? GameManager.GAME_STATE.PAUSE : GameManager.GAME_STATE.PLAY;
         PlayerWatch.instance.isActive = false;
         GameManager.instance.CloseInterface();
     }

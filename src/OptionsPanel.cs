@@ -14,9 +14,10 @@ public interface MenuPanel
     /// ResetSettings reads this as 0 audio, 1 controls and 2 font.
     /// </summary>
     int panel {
-        get;
-        set;
+        get => 0;
+        set { }
     }
+    void RefreshTheme();
 }
 
 // MonoBehaviour gerant le menu options

@@ -1,0 +1,4 @@
+/// <summary>
+/// Size of an animal, compared by order (a trap holds its size or smaller).
+/// </summary>
+public enum EntitySize { Small, Medium, Large }

@@ -1,0 +1,40 @@
+/// <summary>
+/// Kind of backpack slot an item goes into (InventaireBag.itemToSlot maps item keys to it).
+/// </summary>
+public enum SlotType
+{
+    ANTENNA,
+    BOTTLE,
+    CAMPFIRE,
+    TIN_CAN,
+    CLOTHE,
+    FIBER,
+    FISH,
+    FISHINGROD,
+    MUSHROOM,
+    FRYINGPAN,
+    MATCHES,
+    RADIO,
+    RECHAUD,
+    ROPE,
+    SLEEPING_BAG,
+    SNOWSHOES,
+    STICK,
+    STONE,
+    TORCH,
+    TRAP,
+    BOW,
+    ARROW,
+    BERRY,
+    CEREALBAR,
+    BAGOFSOUP,
+    MEAT,
+    SUSPICIOUS_STEW,
+    SURVIVAL_STEW,
+    FISH_STEW,
+    MUSHROOM_STEW,
+    BERRY_COMPOTE,
+    MEAT_STEW,
+    NOURISHING_STEW,
+    HERBAL_INFUSION
+}

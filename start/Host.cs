@@ -1,0 +1,159 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Text;
+using TMPro;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.InputSystem;
+using UnityEngine.Rendering;
+using UnityEngine.Rendering.HighDefinition;
+using UnityEngine.UI;
+
+/// <summary>
+/// The player's side of the start: runs frames and turns each typed command into what a player does
+/// (keys, mouse, clicks on UI elements, sliders, dropdowns, waiting), and shows what the screen shows.
+/// </summary>
+public static class Host
+{
+    static GameObject hovered;
+
+    /// <summary>Clears the engine, registers the game's assets and scenes, and loads a scene.</summary>
+    public static void Boot(string scene)
+    {
+        Engine.Reset();
+        Assets.Register();
+        Scenes.Register();
+        Engine.LoadScene(scene);
+    }
+
+    /// <summary>Runs one command line; returns false when the command is unknown or malformed.</summary>
+    public static bool Do(string line)
+    {
+        var w = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
+        if (w.Length == 0 || w[0].StartsWith("#")) return true;
+        try
+        {
+            switch (w[0].ToLowerInvariant())
+            {
+                case "key": return Hold(w[1], w.Length > 2 ? int.Parse(w[2]) : 1);
+                case "mouse": return Hold(w[1] == "left" ? "leftButton" : w[1] == "right" ? "rightButton" : "?", w.Length > 2 ? int.Parse(w[2]) : 1);
+                case "point": InputSystem.MoveMouse(new Vector2(F(w[1]), F(w[2]))); Engine.Step(); return true;
+                case "turn": InputSystem.AddMouseDelta(new Vector2(F(w[1]), F(w[2]))); Engine.Step(); return true;
+                case "click": return Click(w[1]);
+                case "slide": return Slide(w[1], F(w[2]));
+                case "choose": return Choose(w[1], int.Parse(w[2]));
+                case "wait": Engine.Run(F(w[1])); return true;
+                case "screen": Console.Write(Screen()); return true;
+            }
+        }
+        catch (Exception e) when (e is IndexOutOfRangeException || e is FormatException)
+        {
+            Console.WriteLine($"Malformed command: {line.Trim()}");
+            return false;
+        }
+        Console.WriteLine($"Unknown command: {line.Trim()} (key, mouse, point, turn, click, slide, choose, wait, screen)");
+        return false;
+    }
+
+    static float F(string s) => float.Parse(s, CultureInfo.InvariantCulture);
+
+    static bool Hold(string control, int frames)
+    {
+        if (!InputSystem.SetControl(control, true))
+        {
+            Console.WriteLine($"Unknown key: {control}");
+            return false;
+        }
+        for (int i = 0; i < Math.Max(1, frames) && !Engine.QuitRequested; i++) Engine.Step();
+        InputSystem.SetControl(control, false);
+        Engine.Step();
+        return true;
+    }
+
+    static GameObject FindUI(string name) =>
+        Resources.FindObjectsOfTypeAll<GameObject>().FirstOrDefault(g => g.name == name && g.activeInHierarchy);
+
+    static void Send<T>(GameObject go, Action<T> call) where T : class
+    {
+        for (var t = go.transform; t != null; t = t.parent)
+        {
+            var handlers = t.gameObject.GetComponents<T>();
+            if (handlers.Length == 0) continue;
+            foreach (var h in handlers)
+                try { call(h); } catch (Exception e) { Engine.LogException(e); }
+            return;
+        }
+    }
+
+    /// <summary>Moves the pointer over the element, then presses and releases the left button on it.</summary>
+    static bool Click(string name)
+    {
+        var go = FindUI(name);
+        if (go == null) { Console.WriteLine($"Nothing named {name} on screen"); return false; }
+        var e = new PointerEventData(EventSystem.current) { button = PointerEventData.InputButton.Left, pointerEnter = go, pointerPress = go };
+        if (hovered != null && hovered != go) Send<IPointerExitHandler>(hovered, h => h.OnPointerExit(e));
+        hovered = go;
+        Send<IPointerEnterHandler>(go, h => h.OnPointerEnter(e));
+        Send<IPointerDownHandler>(go, h => h.OnPointerDown(e));
+        Engine.Step();
+        Send<IPointerUpHandler>(go, h => h.OnPointerUp(e));
+        Send<IPointerClickHandler>(go, h => h.OnPointerClick(e));
+        Engine.Step();
+        return true;
+    }
+
+    static bool Slide(string name, float value)
+    {
+        var s = FindUI(name)?.GetComponentInChildren<Slider>();
+        if (s == null) { Console.WriteLine($"No slider named {name} on screen"); return false; }
+        if (s.interactable) s.value = value;
+        Engine.Step();
+        return true;
+    }
+
+    static bool Choose(string name, int index)
+    {
+        var d = FindUI(name)?.GetComponentInChildren<TMP_Dropdown>();
+        if (d == null) { Console.WriteLine($"No dropdown named {name} on screen"); return false; }
+        if (d.interactable) d.value = index;
+        Engine.Step();
+        return true;
+    }
+
+    static string Path(Transform t) => t.parent == null ? t.name : Path(t.parent) + "/" + t.name;
+
+    /// <summary>What the screen shows: UI texts, images with their fill, 3D objects in view, and what colours the picture.</summary>
+    public static string Screen()
+    {
+        var sb = new StringBuilder();
+        sb.AppendLine($"== {UnityEngine.SceneManagement.SceneManager.GetActiveScene().name} t={Time.time:0.0}s timeScale={Time.timeScale} cursor={Cursor.lockState} ==");
+        foreach (var t in Engine.AllComponentsOf<TMP_Text>().Where(t => t.isActiveAndEnabled && t.text.Length > 0))
+            sb.AppendLine($"text {t.name}: \"{t.text.Replace("\n", "\\n")}\"" + (t.ShownAlpha < 0.99f ? $" (alpha {t.ShownAlpha:0.00})" : ""));
+        foreach (var i in Engine.AllComponentsOf<Image>().Where(i => i.isActiveAndEnabled && (i.type == Image.Type.Filled || i.fillAmount < 1 || i.sprite != null)))
+            sb.AppendLine($"image {i.name}" + (i.sprite != null ? $" sprite {i.sprite.name}" : "") + $" fill {i.fillAmount:0.00}");
+        var cam = Camera.main;
+        if (cam != null)
+        {
+            var seen = new List<(string, Vector3)>();
+            foreach (var r in Engine.AllComponentsOf<Renderer>().Where(r => r.isVisible))
+            {
+                Vector3 p = cam.WorldToScreenPoint(r.bounds.center);
+                if (p.z > cam.nearClipPlane && p.z < cam.farClipPlane && p.x >= 0 && p.y >= 0 && p.x <= UnityEngine.Screen.width && p.y <= UnityEngine.Screen.height)
+                    seen.Add((r.name, p));
+            }
+            foreach (var (n, p) in seen.OrderBy(s => s.Item2.z).Take(40))
+                sb.AppendLine($"object {n} at {p.x:0} {p.y:0} ({p.z:0.0} m)");
+        }
+        foreach (var l in Engine.AllComponentsOf<Light>().Where(l => l.isActiveAndEnabled))
+            sb.AppendLine($"light {l.name} intensity {l.intensity:0.00} shadows {l.shadows}");
+        foreach (var v in Engine.AllComponentsOf<Volume>().Where(v => v.isActiveAndEnabled && v.sharedProfile != null))
+        {
+            if (v.sharedProfile.TryGet(out Fog fog)) sb.AppendLine($"fog {v.name} meanFreePath {fog.meanFreePath.value:0.0}");
+            sb.AppendLine($"volume {v.name} weight {v.weight:0.00}");
+        }
+        foreach (var (effect, ps) in Volume.Rendered) sb.AppendLine($"post effect {effect}: {ps}");
+        return sb.ToString();
+    }
+}
