@@ -1,11 +1,171 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using FMODUnity;
 using UnityEngine;
+using static Build;
 
 /// <summary>
-/// The game's assets that a Unity project keeps in files: registered in the Resources registry and shared by the scenes.
+/// The game's assets that a Unity project keeps in files: items, the FMOD event list and its lists,
+/// the AudioManager prefab, dialogue lines and emotion effects. Registered in the Resources registry
+/// under the paths the scripts load, and shared by the scenes.
 /// </summary>
 public static class Assets
 {
+    public static ItemDatabase Items;
+    public static ConditionalDialogue Thoughts;
+    public static List<EmotionEffect> Effects;
+    public static StoryJournal StoryJournal;
+
+    /// <summary>(key, display name, type) of every item; the key is the asset name the scripts look up.</summary>
+    public static readonly (string key, string name, ItemType type)[] ItemTable =
+    {
+        ("antenna", "Antenna", ItemType.CRAFT), ("bottle", "Bottle", ItemType.DRINK), ("campfire", "Campfire", ItemType.USE),
+        ("can", "Can", ItemType.FOOD), ("clothe", "Clothe", ItemType.CRAFT), ("fiber", "Fiber", ItemType.CRAFT),
+        ("fish", "Fish", ItemType.FOOD), ("fishingrod", "Fishing rod", ItemType.USE), ("mushroom", "Mushroom", ItemType.FOOD),
+        ("fryingpan", "Frying pan", ItemType.CRAFT), ("matches", "Matches", ItemType.CRAFT), ("radio", "Radio", ItemType.CRAFT),
+        ("camping_stove", "Camping stove", ItemType.CRAFT), ("rope", "Rope", ItemType.CRAFT), ("sleepingbag", "Sleeping bag", ItemType.USE),
+        ("snowshoes", "Snow shoes", ItemType.USE), ("stick", "Stick", ItemType.CRAFT), ("stone", "Stone", ItemType.CRAFT),
+        ("torch", "Torch", ItemType.USE), ("trap", "Trap", ItemType.USE), ("bow", "Bow", ItemType.USE), ("arrow", "Arrow", ItemType.CRAFT),
+        ("berry", "Berry", ItemType.FOOD), ("cerealbar", "Cereal bar", ItemType.FOOD), ("bagofsoup", "Bag of soup", ItemType.FOOD),
+        ("meat", "Meat", ItemType.FOOD), ("suspiciousstew", "Suspicious stew", ItemType.FOOD), ("survivalstew", "Survival stew", ItemType.FOOD),
+        ("fishstew", "Fish stew", ItemType.FOOD), ("mushroomstew", "Mushroom stew", ItemType.FOOD), ("berrycompote", "Berry compote", ItemType.FOOD),
+        ("meatstew", "Meat stew", ItemType.FOOD), ("nourishingstew", "Nourishing stew", ItemType.FOOD), ("herbalinfusion", "Herbal infusion", ItemType.FOOD),
+        ("bagpack", "Backpack", ItemType.USE), ("tent", "Tent", ItemType.USE),
+    };
+
+    /// <summary>The project's FMOD events: list asset name, one-shot or instance, path, length in seconds (0 plays until stopped).</summary>
+    static readonly (string list, bool oneShot, string path, float length)[] EventTable =
+    {
+        ("AmbianceEvents", false, "event:/Ambiance/Wind2D_Ambiance", 0),
+        ("VoicelinesEvents", false, "event:/SFX/Voicelines/@VoicelinesMultEvent", 4),
+        ("InterfaceEvents", true, "event:/Interface/Click_Interface", 0.5f),
+        ("ItemsEvents", false, "event:/SFX/Items/BowDrawn", 0),
+        ("ItemsEvents", true, "event:/SFX/Items/BowRelease", 1),
+        ("ItemsEvents", true, "event:/SFX/Items/ItemDropPH", 1),
+        ("InventoryEvents", true, "event:/SFX/Inventory/InventoryOpen", 1),
+        ("InventoryEvents", true, "event:/SFX/Inventory/InventoryClose", 1),
+        ("InventoryEvents", true, "event:/SFX/Inventory/CraftSuccess", 1),
+        ("InventoryEvents", true, "event:/SFX/Inventory/CraftFailure", 1),
+        ("PlayerEvents", false, "event:/SFX/Player/WalkSnow", 0),
+        ("PlayerEvents", false, "event:/SFX/Player/RunSnow", 0),
+        ("PlayerEvents", false, "event:/SFX/Player/OutOfBreathEvent", 3),
+        ("PlayerEvents", false, "event:/SFX/Player/Hungry", 0),
+        ("PlayerEvents", true, "event:/SFX/Player/EatPlaceholder", 1),
+        ("PlayerEvents", true, "event:/SFX/Player/DrinkPlaceholder", 1),
+        ("MusicEvents", false, "event:/Music/MainMenuTheme", 0),
+        ("FishingEvents", false, "event:/SFX/Fishing/FishingEvent", 0),
+    };
+    public static readonly Dictionary<string, EventReference> Events = new Dictionary<string, EventReference>();
+
     public static void Register()
     {
+        RegisterItems();
+        RegisterAudio();
+        RegisterDialogue();
+    }
+
+    static void RegisterItems()
+    {
+        Items = Asset<ItemDatabase>("ItemDatabase");
+        foreach (var (key, display, type) in ItemTable)
+        {
+            var item = Asset<ItemData>(key);
+            item.nameItem = display;
+            item.type = type;
+            item.meshItem = Cube;
+            item.materialItem = Mat(key);
+            item.outlineMaterial = Mat(key + "_Outline");
+            item.spriteItem = Sprite(key);
+            // Hidden fields that the asset file holds (no code writes them).
+            JsonUtility.FromJsonOverwrite($"{{\"guid\":\"{Guid(key)}\",\"key\":\"{key}\"}}", item);
+            Items.Items.Add(item);
+        }
+        Resources.Register("ItemDatabase", Items);
+    }
+    static string Guid(string key) => new Guid(System.Security.Cryptography.MD5.HashData(System.Text.Encoding.UTF8.GetBytes(key))).ToString("N");
+    public static ItemData Item(string key) => Items.Items.First(i => i.name == key);
+
+    static void RegisterAudio()
+    {
+        Events.Clear();
+        var lists = new Dictionary<string, FmodEventSO>();
+        foreach (var (list, oneShot, path, length) in EventTable)
+        {
+            if (!lists.TryGetValue(list, out var so))
+            {
+                so = Asset<FmodEventSO>(list);
+                so.Set("oneShotEventReferences", new List<EventReference>()).Set("complexEventReferences", new List<EventReference>());
+                lists[list] = so;
+            }
+            var r = RuntimeManager.RegisterEvent(path, length);
+            Events[path] = r;
+            ((List<EventReference>)so.Get(oneShot ? "oneShotEventReferences" : "complexEventReferences")).Add(r);
+        }
+        RuntimeManager.RegisterLabels("VoicelinePara", "None", "VLMeLeg", "VLWhereTeamMates", "VLContactRadioStation", "VLRadioGotDestroyed",
+            "VLFindToolsFixStation", "VLObjectiveList", "VLBloodOf87", "VLIShouldGoThisWay", "VLBewareAnimals", "VLCarefulColdHunger",
+            "VLLodgeDiscovery", "VLBrosDead", "VLLetsSearchSmtUseful", "VLBatteryFound", "VLOnButCantConnect", "VLAntenaOnMap", "VLAntenaOOP",
+            "VLNeedToTurnBackOn", "VLItWorkBackToPlane");
+        var prefab = Engine.Prefab("AudioManager", go =>
+        {
+            go.AddComponent<AudioManager>().Set("listSO", lists.Values.ToList());
+            go.AddComponent<VoicelinesManager>();
+        });
+        Resources.Register("Audio/AudioManager", prefab);
+    }
+
+    static DialogueConditionLine Line(DialogueCondition c, DialogueEmotion e, params string[] text) =>
+        new DialogueConditionLine { condition = c, emotion = e, text = text };
+    static StoryDialogueLine Story(StoryEvent ev, int order, DialogueEmotion e, params string[] text) =>
+        new StoryDialogueLine { storyEvent = ev, storyOrder = order, emotion = e, text = text };
+
+    static void RegisterDialogue()
+    {
+        Effects = new List<EmotionEffect>
+        {
+            Effect(DialogueEmotion.Neutral, 0, 0, 0),
+            Effect(DialogueEmotion.Happy, 4, 6, 0),
+            Effect(DialogueEmotion.Afraid, 0, 0, 1.5f),
+        };
+        StoryJournal = Asset<StoryJournal>("StoryJournal");
+        Thoughts = Asset<ConditionalDialogue>("PlayerThoughts");
+        Thoughts.lines = new[]
+        {
+            Line(DialogueCondition.Thirsty, DialogueEmotion.Afraid, "My throat is so dry...", "I need something to drink."),
+            Line(DialogueCondition.Hungry, DialogueEmotion.Afraid, "My stomach is growling.", "I have to eat something."),
+            Line(DialogueCondition.Cold, DialogueEmotion.Afraid, "I can't feel my fingers...", "I need to get warm, fast."),
+            Line(DialogueCondition.FoundItem, DialogueEmotion.Happy, "This could be useful.", "Into the bag it goes."),
+            Line(DialogueCondition.InventoryFull, DialogueEmotion.Neutral, "I can't carry any more of these."),
+            Line(DialogueCondition.OutOfBreath, DialogueEmotion.Afraid, "I need to catch my breath..."),
+            Line(DialogueCondition.HasSnowshoes, DialogueEmotion.Happy, "Walking on snow is much easier now."),
+            Line(DialogueCondition.Hunter, DialogueEmotion.Neutral, "Got it. That's dinner."),
+            Line(DialogueCondition.NoArrows, DialogueEmotion.Neutral, "I'm out of arrows."),
+            Line(DialogueCondition.FailedCraft, DialogueEmotion.Neutral, "That doesn't make anything."),
+            Line(DialogueCondition.SuccessfulCraft, DialogueEmotion.Happy, "That should do the trick!"),
+            Line(DialogueCondition.Fishing, DialogueEmotion.Happy, "A fish! Finally some luck."),
+            Line(DialogueCondition.FailedFishing, DialogueEmotion.Neutral, "It got away..."),
+            Line(DialogueCondition.ReapairedItem, DialogueEmotion.Neutral, "I'm missing a part to fix this."),
+        };
+        Thoughts.storyLines = new[]
+        {
+            Story(StoryEvent.PlaneCrash, 0, DialogueEmotion.Afraid, "Argh... my leg.", "Where are the others?", "I have to contact the radio station."),
+            Story(StoryEvent.FoundRadio, 1, DialogueEmotion.Afraid, "The radio is destroyed.", "I need tools to fix it."),
+            Story(StoryEvent.Mission, 2, DialogueEmotion.Neutral, "Find parts, stay warm, stay fed."),
+            Story(StoryEvent.BloodOnFloor, 3, DialogueEmotion.Afraid, "Blood on the snow...", "I should go this way."),
+            Story(StoryEvent.Animals, 4, DialogueEmotion.Afraid, "Tracks. Beware of the animals."),
+            Story(StoryEvent.Stats, 5, DialogueEmotion.Neutral, "Careful: the cold and hunger will get me."),
+            Story(StoryEvent.Chalet, 6, DialogueEmotion.Happy, "A lodge! Shelter."),
+            Story(StoryEvent.InChalet, 7, DialogueEmotion.Afraid, "They didn't make it...", "Let's search for something useful."),
+            Story(StoryEvent.PickUpRadio, 8, DialogueEmotion.Happy, "A battery for the radio!"),
+            Story(StoryEvent.ReaparedRadio, 9, DialogueEmotion.Neutral, "It turns on but can't connect.", "The antenna is on the map."),
+            Story(StoryEvent.PickUpAntenna, 10, DialogueEmotion.Happy, "The antenna!"),
+            Story(StoryEvent.RepairedAntenna, 11, DialogueEmotion.Happy, "I need to turn it back on.", "It works. Back to the plane!"),
+        };
+    }
+    static EmotionEffect Effect(DialogueEmotion e, float amplitude, float frequency, float shake)
+    {
+        var fx = Asset<EmotionEffect>("Effect" + e);
+        fx.emotion = e; fx.amplitude = amplitude; fx.frequency = frequency; fx.shakeIntensity = shake;
+        return fx;
     }
 }

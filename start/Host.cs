@@ -130,7 +130,7 @@ public static class Host
         var sb = new StringBuilder();
         sb.AppendLine($"== {UnityEngine.SceneManagement.SceneManager.GetActiveScene().name} t={Time.time:0.0}s timeScale={Time.timeScale} cursor={Cursor.lockState} ==");
         foreach (var t in Engine.AllComponentsOf<TMP_Text>().Where(t => t.isActiveAndEnabled && t.text.Length > 0))
-            sb.AppendLine($"text {t.name}: \"{t.text.Replace("\n", "\\n")}\"" + (t.ShownAlpha < 0.99f ? $" (alpha {t.ShownAlpha:0.00})" : ""));
+            sb.AppendLine($"text {(t.transform.parent != null ? t.transform.parent.name + "/" : "")}{t.name}: \"{t.text.Replace("\n", "\\n")}\"" + (t.ShownAlpha < 0.99f ? $" (alpha {t.ShownAlpha:0.00})" : ""));
         foreach (var i in Engine.AllComponentsOf<Image>().Where(i => i.isActiveAndEnabled && (i.type == Image.Type.Filled || i.fillAmount < 1 || i.sprite != null)))
             sb.AppendLine($"image {i.name}" + (i.sprite != null ? $" sprite {i.sprite.name}" : "") + $" fill {i.fillAmount:0.00}");
         var cam = Camera.main;

@@ -1,0 +1,41 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+
+/// <summary>
+/// Loads a scene of the start in a fresh temporary save folder, collects the log, and plays the start's commands.
+/// </summary>
+public class Play : IDisposable
+{
+    public readonly List<string> Log = new List<string>();
+    public readonly string Folder = Path.Combine(Path.GetTempPath(), "snow-tests-" + Guid.NewGuid().ToString("N"));
+
+    public Play(string scene = "MapGame", Action before = null)
+    {
+        Directory.CreateDirectory(Folder);
+        Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", Folder);
+        Engine.LogSink = (level, text) => Log.Add($"{level}: {text}");
+        GameManager.GameState = GameManager.GAME_STATE.PLAY;
+        Engine.Reset();
+        before?.Invoke();
+        Host.Boot(scene);
+        Engine.Step();
+    }
+
+    public Play Do(params string[] commands)
+    {
+        foreach (var c in commands) if (!Host.Do(c)) throw new ArgumentException("command refused: " + c);
+        return this;
+    }
+
+    public IEnumerable<string> Errors => Log.Where(l => l.StartsWith("Error") || l.StartsWith("Exception"));
+    public string Screen => Host.Screen();
+    public T Find<T>() where T : UnityEngine.Object => UnityEngine.Object.FindFirstObjectByType<T>();
+
+    public void Dispose()
+    {
+        try { Directory.Delete(Folder, true); } catch (IOException) { }
+    }
+}
