@@ -53,11 +53,11 @@ public class Cinematique : MonoBehaviour
     {
         switch (GameManager.GameState)
         {
-            case GameManager.GAME_STATE.PLAY:
+            case GameManager.GAME_STATE.CINEMATIC:
             ManageInput();
             ManageMove();
             break;
-            // Any state other than PLAY restores the camera and turns this object off.
+            // Any state other than CINEMATIC restores the camera and turns this object off.
             default:
             ResetAll();
             gameObject.SetActive(false);

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using FMODUnity;
+using TMPro;
 using UnityEngine;
 using static Build;
 
@@ -16,6 +17,7 @@ public static class Assets
     public static ConditionalDialogue Thoughts;
     public static List<EmotionEffect> Effects;
     public static StoryJournal StoryJournal;
+    public static GameObject TentPrefab;
 
     /// <summary>(key, display name, type) of every item; the key is the asset name the scripts look up.</summary>
     public static readonly (string key, string name, ItemType type)[] ItemTable =
@@ -63,6 +65,71 @@ public static class Assets
         RegisterItems();
         RegisterAudio();
         RegisterDialogue();
+        RegisterPrefabs();
+    }
+
+    /// <summary>The look-and-press prompt under an interactable object: a TextLookAt with its 3D text.</summary>
+    public static GameObject Prompt(Transform parent, string name, float height)
+    {
+        var prompt = Go(name, parent, new Vector3(0, height, 0));
+        prompt.AddComponent<TextMeshPro>();
+        prompt.AddComponent<TextLookAt>();
+        return prompt;
+    }
+    /// <summary>G_Interract with its four actions as a scene holds them; E1 and E2 get their text and persistent listener.</summary>
+    public static G_Interract Interactable(GameObject go, string e1Text, UnityEngine.Object e1Target, string e1Method,
+        string e2Text = null, UnityEngine.Object e2Target = null, string e2Method = null)
+    {
+        InteractionData Data(string text, UnityEngine.Object target, string method)
+        {
+            var d = new InteractionData { text = text, onInteract = new UnityEngine.Events.UnityEvent() };
+            if (target != null) d.onInteract.AddPersistentListener(target, method);
+            return d;
+        }
+        var g = go.AddComponent<G_Interract>();
+        g.Set("LogoTextActionE1", Data(e1Text, e1Target, e1Method)).Set("LogoTextActionE2", Data(e2Text, e2Target, e2Method))
+         .Set("LogoTextActionA1", Data(null, null, null)).Set("LogoTextActionA2", Data(null, null, null));
+        return g;
+    }
+
+    /// <summary>An item lying in the world: its mesh, a solid collider, ItemInWorld and a pick-up prompt (E).</summary>
+    static GameObject WorldItem(ItemData item)
+    {
+        return Engine.Prefab(item.name, go =>
+        {
+            go.AddComponent<MeshFilter>().sharedMesh = Cube;
+            go.AddComponent<MeshRenderer>().sharedMaterial = item.materialItem;
+            go.AddComponent<BoxCollider>();
+            go.transform.localScale = Vector3.one * 0.4f;
+            go.AddComponent<ItemInWorld>().Set("itemData", item);
+            var pick = go.AddComponent<ItemPickUp>();
+            pick.thoughtsDialogue = Thoughts;
+            Prompt(go.transform, "Prompt", 1.5f);
+            Interactable(go, "[E] Pick up " + item.nameItem, pick, nameof(ItemPickUp.PickUp));
+            if (item.name == "bow") go.AddComponent<Bow>().thoughtsDialogue = Thoughts;
+            if (item.name == "arrow")
+            {
+                go.AddComponent<Rigidbody>();
+                go.AddComponent<Arrow>().thoughtsDialogue = Thoughts;
+            }
+        });
+    }
+
+    static void RegisterPrefabs()
+    {
+        Resources.Register("M_Inline", Mat("M_Inline"));
+        Resources.Register("NoneSprite", Sprite("NoneSprite"));
+        foreach (var item in Items.Items)
+            JsonUtility.FromJsonOverwrite($"{{\"worldPrefab\":{{\"instanceID\":{WorldItem(item).GetInstanceID()}}}}}", item);
+
+        TentPrefab = Engine.Prefab("Tent", go =>
+        {
+            go.AddComponent<MeshFilter>().sharedMesh = Cube;
+            go.AddComponent<MeshRenderer>().sharedMaterial = Mat("Tent");
+            go.AddComponent<BoxCollider>().size = new Vector3(2, 1, 2);
+            go.AddComponent<Tent>();
+            Scenes.SleepPlace(go, new Vector3(4, 3, 4));
+        });
     }
 
     static void RegisterItems()

@@ -20,9 +20,9 @@ public static class Host
     static GameObject hovered;
 
     /// <summary>Clears the engine, registers the game's assets and scenes, and loads a scene.</summary>
-    public static void Boot(string scene)
+    public static void Boot(string scene, bool reset = true)
     {
-        Engine.Reset();
+        if (reset) Engine.Reset();
         Assets.Register();
         Scenes.Register();
         Engine.LoadScene(scene);
@@ -146,6 +146,8 @@ public static class Host
             foreach (var (n, p) in seen.OrderBy(s => s.Item2.z).Take(40))
                 sb.AppendLine($"object {n} at {p.x:0} {p.y:0} ({p.z:0.0} m)");
         }
+        foreach (var g in Engine.AllComponentsOf<CanvasGroup>().Where(g => g.gameObject.activeInHierarchy && g.alpha > 0))
+            sb.AppendLine($"canvas group {g.name} alpha {g.alpha:0.00}");
         foreach (var l in Engine.AllComponentsOf<Light>().Where(l => l.isActiveAndEnabled))
             sb.AppendLine($"light {l.name} intensity {l.intensity:0.00} shadows {l.shadows}");
         foreach (var v in Engine.AllComponentsOf<Volume>().Where(v => v.isActiveAndEnabled && v.sharedProfile != null))

@@ -70,6 +70,9 @@ public static class Scenes
         public GameObject player, camera, gameManager, canvas, hud, inventory;
         public PlayerController controller;
         public DialogueQueue dialogueQueue;
+        public GameObject pause;
+        public OpenCanva openCanva;
+        public Chalet chalet;
     }
 
     static void MapGame()
@@ -83,6 +86,10 @@ public static class Scenes
         Player(m);
         MainCamera(m);
         Inventory(m);
+        PauseCanvas(m);
+        SaveAndSleep(m);
+        Shelters(m);
+        Cinematic(m);
     }
 
     static void Ground()
@@ -167,6 +174,83 @@ public static class Scenes
         m.camera.AddComponent<HDAdditionalCameraData>();
         m.camera.AddComponent<CameraControllerPlayer>().player = m.player;
         m.camera.transform.position = m.player.transform.position + new Vector3(0, 0.85f, 0.2f);
+    }
+
+    static void PauseCanvas(Map m)
+    {
+        m.pause = UI("PauseMenu", m.canvas.transform, active: false);
+        m.openCanva = m.player.AddComponent<OpenCanva>();
+        m.openCanva.Set("canvas", m.pause);
+    }
+
+    /// <summary>A sleep place: its trigger, the spot the player wakes at and the prompt shown in the trigger.</summary>
+    public static void SleepPlace(GameObject root, Vector3 size)
+    {
+        var zone = Go("SleepZone", root.transform);
+        var box = zone.AddComponent<BoxCollider>();
+        box.isTrigger = true; box.size = size;
+        var detection = zone.AddComponent<InterractableDetection>();
+        var spawn = Go("SpawnPoint", root.transform, new Vector3(0, 1.05f, -size.z / 2 - 1));
+        var prompt = Go("SleepPrompt", root.transform, new Vector3(0, 2, 0));
+        prompt.AddComponent<TextMeshPro>().text = "[Q] Sleep";
+        prompt.SetActive(false);
+        root.GetComponent<SaveObject>().Set("playerSpawnPos", spawn.transform).Set("triggerBox", detection).Set("inputText", prompt);
+    }
+
+    static void SaveAndSleep(Map m)
+    {
+        var fade = UI("Fade", m.canvas.transform);
+        fade.AddComponent<CanvasGroup>().alpha = 0;
+        Image("Black", fade.transform);
+
+        var save = Go("SaveManager").AddComponent<SaveManager>();
+        save.Set("itemsContainer", Go("Items").transform).Set("tentsContainer", Go("Tents").transform).Set("tentPrefab", Assets.TentPrefab);
+
+        var bed = Go("SleepPoint", null, new Vector3(6, 101, 6));
+        Box("Bed", bed.transform, new Vector3(0, 0.25f, 0), new Vector3(2, 0.5f, 1));
+        bed.AddComponent<SaveObject>();
+        SleepPlace(bed, new Vector3(4, 4, 4));
+    }
+
+    static void Shelters(Map m)
+    {
+        var chaletGo = Box("Chalet", null, new Vector3(0, 101, 40), new Vector3(1, 1, 1), collider: false);
+        var chalet = chaletGo.AddComponent<Chalet>();
+        var inside = Go("Inside", chaletGo.transform, new Vector3(0, 2, 0));
+        var trigger = inside.AddComponent<BoxCollider>();
+        trigger.isTrigger = true; trigger.size = new Vector3(10, 5, 10);
+        var detection = inside.AddComponent<InTriggerDetection>();
+        var roof1 = Go("RoofLeft", chaletGo.transform, new Vector3(-2.5f, 6, 0)).AddComponent<BoxCollider>();
+        roof1.size = new Vector3(5, 0.3f, 11);
+        roof1.transform.rotation = Quaternion.Euler(0, 0, 30);
+        var roof2 = Go("RoofRight", chaletGo.transform, new Vector3(2.5f, 6, 0)).AddComponent<BoxCollider>();
+        roof2.size = new Vector3(5, 0.3f, 11);
+        roof2.transform.rotation = Quaternion.Euler(0, 0, -30);
+        chalet.snowColliders = new List<BoxCollider> { roof1, roof2 };
+        chalet.Set("center", Go("Center", chaletGo.transform, new Vector3(0, 1, 0)).transform).Set("detection", detection);
+        m.chalet = chalet;
+
+        var plane = Box("PlaneWreck", null, new Vector3(-30, 102, 0), new Vector3(4, 2, 12));
+        var planeZone = Go("PlaneZone", null, new Vector3(-30, 103, 0));
+        var pz = planeZone.AddComponent<BoxCollider>();
+        pz.isTrigger = true; pz.size = new Vector3(16, 6, 20);
+        planeZone.AddComponent<DetectionPlane>();
+    }
+
+    static void Cinematic(Map m)
+    {
+        Go("AmbianceManager").AddComponent<AmbianceManager>();
+        var skybox = Go("Skybox");
+        var points = Go("TravelPoints");
+        var views = new[] { new Vector3(0, 160, -60), new Vector3(-30, 130, -20), new Vector3(0, 115, 20), new Vector3(0, 104, -4) };
+        for (int i = 0; i < views.Length; i++)
+        {
+            var p = Go("Point" + i, points.transform, views[i]);
+            p.transform.rotation = Quaternion.LookRotation(new Vector3(0, 101, 10) - views[i]);
+        }
+        var cinematic = Go("Cinematique");
+        cinematic.AddComponent<Cinematique>().Set("TravelPointsList", points.transform).Set("skybox", skybox);
+        cinematic.AddComponent<CinematiqueTestStart>();
     }
 
     static void Inventory(Map m)

@@ -218,6 +218,7 @@ namespace UnityEngine
         {
             var so = (ScriptableObject)Activator.CreateInstance(t);
             so.name = "";
+            Engine.RegisterObject(so);
             Engine.Message(so, "Awake");
             Engine.Message(so, "OnEnable");
             return so;

@@ -507,6 +507,7 @@ namespace UnityEngine
         public static void Reset()
         {
             foreach (var g in objects.ToList()) if (!g.destroyed && g.transform.parent == null) DestroyNow(g);
+            foreach (var o in byId.Values) o.destroyed = true;
             objects.Clear(); comps.Clear(); byId.Clear(); destroyQueue.Clear(); coroutines.Clear();
             sceneBuilders.Clear(); pendingScene = null; pendingAsync = null; building = 0; buildingPrefab = false;
             QuitRequested = false; ActiveScene = "";

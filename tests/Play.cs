@@ -10,18 +10,27 @@ using UnityEngine;
 public class Play : IDisposable
 {
     public readonly List<string> Log = new List<string>();
-    public readonly string Folder = Path.Combine(Path.GetTempPath(), "snow-tests-" + Guid.NewGuid().ToString("N"));
+    public readonly string Folder;
 
-    public Play(string scene = "MapGame", Action before = null)
+    /// <summary>Boots the scene; a given folder is reused (a restart of the game on the same machine).</summary>
+    public Play(string scene = "MapGame", Action before = null, string folder = null)
     {
+        Folder = folder ?? Path.Combine(Path.GetTempPath(), "snow-tests-" + Guid.NewGuid().ToString("N"));
         Directory.CreateDirectory(Folder);
         Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", Folder);
         Engine.LogSink = (level, text) => Log.Add($"{level}: {text}");
         GameManager.GameState = GameManager.GAME_STATE.PLAY;
         Engine.Reset();
         before?.Invoke();
-        Host.Boot(scene);
+        Host.Boot(scene, reset: false);
         Engine.Step();
+    }
+
+    /// <summary>Skips the opening cinematic point by point with the Watch key.</summary>
+    public Play SkipCinematic()
+    {
+        for (int i = 0; i < 20 && GameManager.GameState == GameManager.GAME_STATE.CINEMATIC; i++) Do("key t");
+        return this;
     }
 
     public Play Do(params string[] commands)
@@ -32,6 +41,10 @@ public class Play : IDisposable
 
     public IEnumerable<string> Errors => Log.Where(l => l.StartsWith("Error") || l.StartsWith("Exception"));
     public string Screen => Host.Screen();
+    public string Slot(int n) => Path.Combine(Folder, "Saves", "Slot" + n);
+    public GameManager Game => GameManager.instance;
+    public Transform Player => GameObject.FindWithTag("Player").transform;
+    public string Said => DynamicDialogueManager.Instance.dialogueText.text;
     public T Find<T>() where T : UnityEngine.Object => UnityEngine.Object.FindFirstObjectByType<T>();
 
     public void Dispose()

@@ -18,6 +18,7 @@ public class StartTests
     public void WalkingMovesThePlayerAndTheHudClockRuns()
     {
         using var play = new Play("MapGame");
+        play.SkipCinematic();
         var player = GameObject.FindWithTag("Player").transform;
         Vector3 start = player.position;
         play.Do("key w 60", "turn 200 0", "wait 5");
