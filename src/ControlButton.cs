@@ -130,14 +130,15 @@ public class ControlButton : MonoBehaviour
     public void Rebind()
     {
         input.action.Disable(); // Disable l'inputAction pour que l'ancien input ne fasse plus rien pendant le rebind
-        // Only the pause action gets the match filter, and this branch returns before the Enable
-        // below.
+        // Only the pause action gets the match filter. This branch returns before the Enable
+        // below, so the pause action is enabled again when its rebind completes or is cancelled.
         if (isEscape)
         {
             input.action.PerformInteractiveRebinding()
                 .WithTargetBinding(vec2Index)
                 .OnPotentialMatch(operation => CheckLMB(operation))
-                .OnComplete(operation => EndRebind())
+                .OnComplete(operation => { input.action.Enable(); EndRebind(); })
+                .OnCancel(operation => input.action.Enable())
                 .Start();
             return;
         }

@@ -132,7 +132,13 @@ public static class Host
         foreach (var t in Engine.AllComponentsOf<TMP_Text>().Where(t => t.isActiveAndEnabled && t.text.Length > 0))
             sb.AppendLine($"text {(t.transform.parent != null ? t.transform.parent.name + "/" : "")}{t.name}: \"{t.text.Replace("\n", "\\n")}\"" + (t.ShownAlpha < 0.99f ? $" (alpha {t.ShownAlpha:0.00})" : ""));
         foreach (var i in Engine.AllComponentsOf<Image>().Where(i => i.isActiveAndEnabled && (i.type == Image.Type.Filled || i.fillAmount < 1 || i.sprite != null)))
-            sb.AppendLine($"image {i.name}" + (i.sprite != null ? $" sprite {i.sprite.name}" : "") + $" fill {i.fillAmount:0.00}");
+            sb.AppendLine($"image {i.name}" + (i.sprite == null ? "" : i.sprite.name != "" ? $" sprite {i.sprite.name}" : $" picture {i.sprite.texture.width}x{i.sprite.texture.height}") + $" fill {i.fillAmount:0.00}");
+        foreach (var sl in Engine.AllComponentsOf<Slider>().Where(x => x.isActiveAndEnabled))
+            sb.AppendLine($"slider {(sl.transform.parent != null ? sl.transform.parent.name + "/" : "")}{sl.name} value {sl.value:0.00}");
+        foreach (var d in Engine.AllComponentsOf<TMP_Dropdown>().Where(x => x.isActiveAndEnabled))
+            sb.AppendLine($"dropdown {d.name} " + (d.value >= 0 && d.value < d.options.Count ? $"\"{d.options[d.value].text}\"" : "(none)") + $" of {string.Join(", ", d.options.Select(o => o.text))}");
+        foreach (var b in Engine.AllComponentsOf<Button>().Where(x => x.isActiveAndEnabled && !x.interactable))
+            sb.AppendLine($"button {b.name} (disabled)");
         var cam = Camera.main;
         if (cam != null)
         {

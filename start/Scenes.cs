@@ -25,35 +25,177 @@ public static class Scenes
     {
         Go("EventSystem").AddComponent<EventSystem>();
         Go("Main Camera", tag: "MainCamera").AddComponent<Camera>();
+        Go("MusicStarter").AddComponent<MainMenuMusicStarter>();
 
         var canvas = UI("Canvas", null);
         canvas.AddComponent<Canvas>();
         var menuGo = UI("MainMenu", canvas.transform);
-        var background = UI("Background", menuGo.transform);
-        var bgImage = Image("Image", background.transform);
-        bgImage.gameObject.AddComponent<Animator>();
-        Image("Mask", background.transform);
-        var back = Button("Back", menuGo.transform, "Back");
-
-        var main = UI("MainPanel", menuGo.transform);
-        Image("Title", main.transform);
-        var play = Button("Play", main.transform, "Play");
-        var options = Button("Options", main.transform, "Options");
-        var credits = Button("Credits", main.transform, "Credits");
-        var quit = Button("Quit", main.transform, "Quit");
-        var mainPanel = main.AddComponent<MainPanel>();
-        quit.onClick.AddPersistentListener(mainPanel, nameof(MainPanel.QuitGame));
-
-        var themes = new[] { "Blizzard", "Dawn", "Night" };
         var menu = menuGo.AddComponent<MainMenu>();
+        MenuFrame(menu, new[] { "Blizzard", "Dawn", "Night" });
+
+        var main = UI("MainPanel", null);
+        var play = PlayPanelUI(menuGo.transform, main.transform);
+        var options = OptionsPanelUI(menuGo.transform, main.transform);
+        var credits = UI("CreditsPanel", menuGo.transform);
+        credits.AddComponent<CreditsPanel>().Set("mainMenu", main.transform);
+        Text("CreditsText", credits.transform, "A game made by students. Thanks for playing!").gameObject.AddComponent<SetTextSettings>();
+        Button("CreditsOk", credits.transform, "Ok");
+
+        main.transform.SetParent(menuGo.transform, false);
+        Image("Title", main.transform);
+        var mainPanel = main.AddComponent<MainPanel>();
+        var panels = new[] { play, options, credits };
+        foreach (var (name, panel) in new[] { ("Play", play), ("Options", options), ("Credits", credits) })
+        {
+            var b = Button(name, main.transform, name);
+            b.GetComponentInChildren<TMP_Text>().gameObject.AddComponent<SetTextSettings>();
+            b.onClick.AddPersistentListener(main, nameof(GameObject.SetActive), false);
+            b.onClick.AddPersistentListener(panel, nameof(GameObject.SetActive), true);
+        }
+        var quit = Button("Quit", main.transform, "Quit");
+        quit.GetComponentInChildren<TMP_Text>().gameObject.AddComponent<SetTextSettings>();
+        quit.onClick.AddPersistentListener(mainPanel, nameof(MainPanel.QuitGame));
+        var back = menuGo.transform.Find("Back").GetComponent<Button>();
+        back.onClick.AddPersistentListener(main, nameof(GameObject.SetActive), true);
+        foreach (var p in panels) back.onClick.AddPersistentListener(p, nameof(GameObject.SetActive), false);
+
+        menu.Set("panelList", new List<GameObject> { play, options, credits, main });
+        // The panels wait hidden under the main panel; their Start runs when first shown.
+        menuGo.AddComponent<DisableObjectOnStart>().Set("objectsToInactiveOnStart", panels.ToList())
+            .Set("objectsToActiveOnStart", new List<GameObject>()).Set("objectsToInactiveOnEnd", new List<GameObject>())
+            .Set("objectsToActiveOnEnd", new List<GameObject>());
+    }
+
+    /// <summary>MainMenu's background, mask and back button, and its theme lists.</summary>
+    static void MenuFrame(MainMenu menu, string[] themes)
+    {
+        var background = UI("Background", menu.transform);
+        Image("Image", background.transform).gameObject.AddComponent<Animator>();
+        Image("Mask", background.transform);
+        Button("Back", menu.transform, "Back");
+        var tints = new[] { new Color(0.8f, 0.9f, 1f), new Color(1f, 0.8f, 0.6f), new Color(0.5f, 0.6f, 0.9f) };
         menu.Set("backgrounds", themes.Select(t => Sprite("Background" + t)).ToList())
             .Set("masks", themes.Select(t => Sprite("Mask" + t)).ToList())
             .Set("logos", themes.Select(t => Sprite("Logo" + t)).ToList())
-            .Set("colors", new List<ColorBlock>
-            {
-                Colors(new Color(0.8f, 0.9f, 1f)), Colors(new Color(1f, 0.8f, 0.6f)), Colors(new Color(0.5f, 0.6f, 0.9f)),
-            })
-            .Set("panelList", new List<GameObject> { main });
+            .Set("colors", themes.Select((t, i) => Colors(tints[i])).ToList())
+            .Set("panelList", new List<GameObject>());
+    }
+
+    static GameObject PlayPanelUI(Transform menu, Transform main)
+    {
+        var go = UI("PlayPanel", menu);
+        var panel = go.AddComponent<PlayPanel>();
+        var interaction = UI("SaveInteraction", go.transform);
+        Text("SlotText", interaction.transform, "Error");
+        Button("PlaySave", interaction.transform, "Play");
+        var emptySave = Sprite("EmptySave");
+        for (int n = 1; n <= 4; n++)
+        {
+            var slot = Button("Slot" + n, go.transform);
+            slot.GetComponent<Image>().sprite = emptySave;
+            Text("Text", slot.transform, "Slot " + n);
+            var place = slot.gameObject.AddComponent<SaveEmplacementMenu>();
+            slot.onClick.AddPersistentListener(place, nameof(SaveEmplacementMenu.SetSaveNumber), n);
+            slot.onClick.AddPersistentListener(panel, nameof(PlayPanel.SetPlayFunction));
+        }
+        var modes = UI("ModeChoosePanel", go.transform);
+        var anySlot = go.GetComponentInChildren<SaveEmplacementMenu>();
+        foreach (var (name, difficulty) in new[] { ("Easy", 1), ("Normal", 2), ("Hard", 3) })
+        {
+            var b = Button(name, modes.transform, name);
+            b.onClick.AddPersistentListener(anySlot, nameof(SaveEmplacementMenu.SetDifficulty), difficulty);
+            b.onClick.AddPersistentListener(panel, nameof(PlayPanel.StartGame));
+        }
+        modes.SetActive(false);
+        var confirm = UI("RaycastStopDeletion", go.transform);
+        var confirmText = Text("DeleteText", confirm.transform, "Error");
+        var yes = Button("ConfirmDelete", confirm.transform, "Delete");
+        yes.onClick.AddPersistentListener(panel, nameof(PlayPanel.DeleteSave));
+        yes.onClick.AddPersistentListener(panel, nameof(PlayPanel.SetPlayFunction));
+        yes.onClick.AddPersistentListener(confirm, nameof(GameObject.SetActive), false);
+        Button("CancelDelete", confirm.transform, "Cancel").onClick.AddPersistentListener(confirm, nameof(GameObject.SetActive), false);
+        confirm.SetActive(false);
+        var loading = UI("LoadingScreen", go.transform);
+        Text("LoadingText", loading.transform, "Loading...");
+        var screen = loading.AddComponent<LoadingScreen>();
+        loading.SetActive(false);
+        panel.Set("textSlotDeleteConfirm", confirmText).Set("mainMenu", main).Set("saveInterractionPanel", interaction.transform)
+            .Set("loadingScreen", screen).Set("emptyScreenSprite", emptySave.texture);
+        return go;
+    }
+
+    static readonly (string parent, string action)[] Rebindable =
+    {
+        ("Forward", "Move"), ("Backward", "Move"), ("Left", "Move"), ("Right", "Move"), ("Jump", "Jump"), ("Inventory", "Inventory"),
+        ("Interact", "Interact"), ("Sleep", "Sleep"), ("Watch", "Watch"), ("Pause", "Escape"),
+    };
+    /// <summary>One ControlButton per rebindable binding, under a parent named after it, with its warning icon.</summary>
+    static void ControlButtons(Transform panel)
+    {
+        foreach (var (parent, action) in Rebindable)
+        {
+            var holder = UI(parent, panel);
+            holder.AddComponent<Image>().color = new Color(1, 1, 1, 0);
+            Text("Label", holder.transform, parent);
+            var b = Button(parent + "Key", holder.transform);
+            var warn = Image("Warn", holder.transform, Sprite("Warning"));
+            var cb = b.gameObject.AddComponent<ControlButton>();
+            cb.text = Text("Key", b.transform);
+            cb.Set("input", InputActionReference.Create(InputSystem.actions.FindAction(action))).Set("warnSprite", warn);
+            b.onClick.AddPersistentListener(cb, nameof(ControlButton.Rebind));
+        }
+    }
+    static void VolumeSliders(Transform panel)
+    {
+        foreach (var name in new[] { "MasterVolume", "AmbientVolume", "InterfaceVolume", "MusicVolume", "SFXVolume" })
+        {
+            var holder = UI(name, panel);
+            Text("Label", holder.transform, name);
+            Slider("Slider", holder.transform);
+        }
+    }
+
+    static GameObject OptionsPanelUI(Transform menu, Transform main)
+    {
+        var go = UI("OptionsPanel", menu);
+        var options = go.AddComponent<OptionsPanel>();
+        options.Set("mainMenu", main);
+        var nav = UI("NavigationPanel", go.transform);
+        var audio = UI("AudioPanel", go.transform);
+        VolumeSliders(audio.transform);
+        var controls = UI("ControlsPanel", go.transform);
+        ControlButtons(controls.transform);
+        var mouse = Slider("MouseSensitivity", controls.transform, 0.17f);
+        mouse.minValue = 0.01f;
+        Text("Indicator", mouse.transform);
+        var font = UI("FontPanel", go.transform);
+        Slider("SizeSlider", font.transform, 0);
+        foreach (var (name, color) in new[] { ("WhiteButton", 0), ("BlueButton", 1), ("OrangeButton", 2) })
+        {
+            var b = Button(name, font.transform, name.Replace("Button", ""));
+            var style = b.GetComponentInChildren<TMP_Text>().gameObject.AddComponent<SetTextSettings>();
+            b.onClick.AddPersistentListener(style, nameof(SetTextSettings.SetGlobalTextColor), color);
+        }
+        var sample = UI("DropdownSample", font.transform);
+        var dd1 = UI("Dropdown", sample.transform).AddComponent<TMP_Dropdown>();
+        var dd2 = UI("DropdownPlaceholder", sample.transform).AddComponent<TMP_Dropdown>();
+        foreach (var dd in new[] { dd1, dd2 }) dd.options.AddRange(new[] { "Option A", "Option B", "Option C" }.Select(t => new TMP_Dropdown.OptionData(t)));
+        dd2.Set("m_Value", -1);
+        var result = Text("SampleResult", sample.transform);
+        var ds = sample.AddComponent<DropdownSample>();
+        ds.Set("text", result).Set("dropdownWithoutPlaceholder", dd1).Set("dropdownWithPlaceholder", dd2);
+        Button("SampleSubmit", sample.transform, "Submit").onClick.AddPersistentListener(ds, nameof(DropdownSample.OnButtonClick));
+
+        var tabs = new[] { ("AudioTab", audio, 0), ("ControlsTab", controls, 1), ("FontTab", font, 2) };
+        foreach (var (name, tab, index) in tabs)
+        {
+            var b = Button(name, nav.transform, name.Replace("Tab", ""));
+            b.onClick.AddPersistentListener(options, "set_panel", index);
+            foreach (var (_, other, _) in tabs) b.onClick.AddPersistentListener(other, nameof(GameObject.SetActive), other == tab);
+        }
+        Button("ResetSettings", nav.transform, "Reset").onClick.AddPersistentListener(options, nameof(OptionsPanel.ResetSettings));
+        Button("SaveSettings", nav.transform, "Save").onClick.AddPersistentListener(options, nameof(OptionsPanel.SaveSettings));
+        return go;
     }
 
     static ColorBlock Colors(Color highlight)
@@ -73,6 +215,8 @@ public static class Scenes
         public GameObject pause;
         public OpenCanva openCanva;
         public Chalet chalet;
+        public Button loadButton;
+        public GameObject journal;
     }
 
     static void MapGame()
@@ -87,6 +231,7 @@ public static class Scenes
         MainCamera(m);
         Inventory(m);
         PauseCanvas(m);
+        Journal(m);
         SaveAndSleep(m);
         Shelters(m);
         Cinematic(m);
@@ -130,6 +275,8 @@ public static class Scenes
         var timer = clock.AddComponent<Timer>();
         timer.timeTextHour = Text("Hours", clock.transform);
         timer.timeTextMinute = Text("Minutes", clock.transform);
+        timer.timeTextHour.gameObject.AddComponent<SetTextSettings>();
+        timer.timeTextMinute.gameObject.AddComponent<SetTextSettings>();
         timer.sun = Image("Sun", clock.transform, Sprite("Sun"));
         timer.moon = Image("Moon", clock.transform, Sprite("Moon"));
 
@@ -178,9 +325,56 @@ public static class Scenes
 
     static void PauseCanvas(Map m)
     {
-        m.pause = UI("PauseMenu", m.canvas.transform, active: false);
+        m.pause = UI("PauseMenu", m.canvas.transform);
+        var menu = m.pause.AddComponent<MainMenu>();
+        MenuFrame(menu, new[] { "Pause" });
+        var buttons = UI("PauseButtons", m.pause.transform);
+        var resume = Button("Resume", buttons.transform, "Resume");
+        resume.onClick.AddPersistentListener(menu, nameof(MainMenu.Resume));
+        resume.onClick.AddPersistentListener(resume.gameObject.AddComponent<ResumeAllPausedSoundUIButton>(), nameof(ResumeAllPausedSoundUIButton.ResumeButtonMethod));
+        var load = Button("LoadSave", buttons.transform, "Load");
+        Button("ToMenu", buttons.transform, "Main menu").onClick.AddPersistentListener(menu, nameof(MainMenu.LoadMenu));
+        var quit = Button("QuitGame", buttons.transform, "Quit");
+
+        var settings = UI("SettingsPanel", m.pause.transform);
+        var ingame = settings.AddComponent<InGameSettings>();
+        var audio = UI("AudioPanel", settings.transform);
+        VolumeSliders(audio.transform);
+        var controls = UI("ControlPanel", settings.transform);
+        ControlButtons(controls.transform);
+        ingame.Set("audioPanel", audio.transform).Set("controlPanel", controls.transform);
+        foreach (var (name, tab, other) in new[] { ("AudioTab", audio, controls), ("ControlsTab", controls, audio) })
+        {
+            var b = Button(name, settings.transform, name.Replace("Tab", ""));
+            b.onClick.AddPersistentListener(tab, nameof(GameObject.SetActive), true);
+            b.onClick.AddPersistentListener(other, nameof(GameObject.SetActive), false);
+        }
+        Button("ResetSettings", settings.transform, "Reset").onClick.AddPersistentListener(ingame, nameof(InGameSettings.ResetSettings));
+        Button("SaveSettings", settings.transform, "Save").onClick.AddPersistentListener(ingame, nameof(InGameSettings.SaveSettings));
+        m.pause.SetActive(false);
+
         m.openCanva = m.player.AddComponent<OpenCanva>();
-        m.openCanva.Set("canvas", m.pause);
+        m.openCanva.Set("canvas", m.pause).Set("loadButton", load);
+        quit.onClick.AddPersistentListener(m.openCanva, nameof(OpenCanva.QuitGame));
+        m.loadButton = load;
+    }
+
+    static void Journal(Map m)
+    {
+        var toggle = Go("JournalToggle").AddComponent<JournalToggleUI>();
+        m.journal = UI("Journal", m.canvas.transform);
+        var tabs = m.journal.AddComponent<JournalTabsUI>();
+        var tabBar = UI("Tabs", m.journal.transform);
+        foreach (var name in new[] { "Craft", "Tuto", "Story", "Recipe" })
+        {
+            var panel = UI(name + "Panel", m.journal.transform);
+            var b = Button(name + "Tab", tabBar.transform, name);
+            var tab = b.gameObject.AddComponent<JournalTabButtonUI>();
+            b.onClick.AddPersistentListener(tabs, "Open" + name + "Tab");
+            tabs.Set(name.ToLower() + "Panel", panel).Set(name.ToLower() + "Button", tab);
+        }
+        Text("TutoText", m.journal.transform.Find("TutoPanel"), "WASD to walk, Shift to run, Space to jump, E to interact, Q to sleep, Tab for the backpack, J for the journal, T for the watch.");
+        toggle.Set("journalRoot", m.journal).Set("toggleAction", InputActionReference.Create(InputSystem.actions.FindAction("Journal")));
     }
 
     /// <summary>A sleep place: its trigger, the spot the player wakes at and the prompt shown in the trigger.</summary>
@@ -204,6 +398,7 @@ public static class Scenes
         Image("Black", fade.transform);
 
         var save = Go("SaveManager").AddComponent<SaveManager>();
+        m.loadButton.onClick.AddPersistentListener(save, nameof(SaveManager.Load));
         save.Set("itemsContainer", Go("Items").transform).Set("tentsContainer", Go("Tents").transform).Set("tentPrefab", Assets.TentPrefab);
 
         var bed = Go("SleepPoint", null, new Vector3(6, 101, 6));

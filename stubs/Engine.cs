@@ -26,6 +26,9 @@ namespace UnityEngine
         static int order;
         static string pendingScene;
         static AsyncOperation pendingAsync;
+        static int pendingFrames;
+        /// <summary>Frames a background (async) scene load takes.</summary>
+        public const int AsyncLoadFrames = 5;
 
         /// <summary>Where Debug.Log and the FMOD stand-in write: (level, text).</summary>
         public static Action<LogType, string> LogSink = (l, m) => Console.WriteLine(l == LogType.Log ? m : $"[{l}] {m}");
@@ -435,7 +438,7 @@ namespace UnityEngine
         internal static void RequestScene(string name, AsyncOperation op)
         {
             if (!sceneBuilders.ContainsKey(name)) { LogSink(LogType.Error, $"Scene '{name}' couldn't be loaded because it has not been added to the build settings"); return; }
-            pendingScene = name; pendingAsync = op;
+            pendingScene = name; pendingAsync = op; pendingFrames = op != null ? AsyncLoadFrames : 0;
         }
         /// <summary>Loads a scene now: destroys what is not DontDestroyOnLoad, runs its builder, wakes the new objects.</summary>
         public static void LoadScene(string name)
@@ -482,7 +485,7 @@ namespace UnityEngine
             StepCoroutines(true);
             foreach (var (o, t) in destroyQueue.ToList())
                 if (Time.time >= t) { destroyQueue.Remove((o, t)); DestroyNow(o); }
-            if (pendingScene != null)
+            if (pendingScene != null && pendingFrames-- <= 0)
             {
                 string s = pendingScene; var op = pendingAsync; pendingScene = null; pendingAsync = null;
                 LoadScene(s);

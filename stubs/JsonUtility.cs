@@ -18,7 +18,7 @@ namespace UnityEngine
         {
             if (obj == null) return "";
             var node = Write(obj, obj.GetType(), true);
-            return node.ToJsonString(new JsonSerializerOptions { WriteIndented = prettyPrint });
+            return node.ToJsonString(new JsonSerializerOptions { WriteIndented = prettyPrint, Encoder = System.Text.Encodings.Web.JavaScriptEncoder.UnsafeRelaxedJsonEscaping });
         }
         public static T FromJson<T>(string json) => (T)FromJson(json, typeof(T));
         public static object FromJson(string json, Type type)

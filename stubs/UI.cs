@@ -43,11 +43,11 @@ namespace UnityEngine.Events
             {
                 if (!Object.Alive(p.target)) continue;
                 object[] args = p.dynamic ? eventArgs : p.argument != null ? new[] { p.argument } : new object[0];
-                var m = p.target.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public)
+                var m = p.target.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public)
                     .FirstOrDefault(x => x.Name == p.method && x.GetParameters().Length == args.Length
                         && x.GetParameters().Select((pp, i) => args[i] == null || pp.ParameterType.IsInstanceOfType(args[i])).All(b => b));
                 if (m == null) { Debug.LogError($"Persistent listener {p.target.GetType().Name}.{p.method} not found"); continue; }
-                try { m.Invoke(p.target, args); }
+                try { m.Invoke(m.IsStatic ? null : p.target, args); }
                 catch (TargetInvocationException ex) { Engine.LogException(ex.InnerException ?? ex); }
             }
         }

@@ -11,15 +11,22 @@ public class Play : IDisposable
 {
     public readonly List<string> Log = new List<string>();
     public readonly string Folder;
+    readonly bool owned;
 
     /// <summary>Boots the scene; a given folder is reused (a restart of the game on the same machine).</summary>
     public Play(string scene = "MapGame", Action before = null, string folder = null)
     {
+        owned = folder == null;
         Folder = folder ?? Path.Combine(Path.GetTempPath(), "snow-tests-" + Guid.NewGuid().ToString("N"));
         Directory.CreateDirectory(Folder);
         Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", Folder);
         Engine.LogSink = (level, text) => Log.Add($"{level}: {text}");
+        // A new process of the game: its static settings start from their defaults.
         GameManager.GameState = GameManager.GAME_STATE.PLAY;
+        GameManager.MouseSensitivity = 0.17f; GameManager.TextColor = Color.white; GameManager.TextSize = 25;
+        AudioManager.MasterVolume = AudioManager.AmbianceVolume = AudioManager.InterfaceVolume = AudioManager.MusicVolume = AudioManager.PrimarySFX = 1;
+        JournalToggleUI.IsJournalOpen = false;
+        ControlButton.optionPanel = null; ControlButton.inGameOptionPanel = null;
         Engine.Reset();
         before?.Invoke();
         Host.Boot(scene, reset: false);
@@ -45,10 +52,13 @@ public class Play : IDisposable
     public GameManager Game => GameManager.instance;
     public Transform Player => GameObject.FindWithTag("Player").transform;
     public string Said => DynamicDialogueManager.Instance.dialogueText.text;
+    public static GameObject Named(string name) => Resources.FindObjectsOfTypeAll<GameObject>().FirstOrDefault(g => g.name == name && !g.GetComponentInParent<Transform>().root.gameObject.Equals(null));
+    public static bool Shown(string name) => Resources.FindObjectsOfTypeAll<GameObject>().Any(g => g.name == name && g.activeInHierarchy);
+    public static float Volume(string fragment) => FMODUnity.RuntimeManager.Instances.First(i => i.path.Contains(fragment)).volume;
     public T Find<T>() where T : UnityEngine.Object => UnityEngine.Object.FindFirstObjectByType<T>();
 
     public void Dispose()
     {
-        try { Directory.Delete(Folder, true); } catch (IOException) { }
+        if (owned) try { Directory.Delete(Folder, true); } catch (IOException) { }
     }
 }
