@@ -77,6 +77,10 @@ public class Campfire : MonoBehaviour
 
     private void Update()
     {
+        // The cooking zone closes its menu itself on Escape; the campfire closes with it, so the
+        // next press opens the menu again.
+        if (isInterfaceOpen && isInterfaceOpenFlip && cookingZone != null && !cookingZone.isActive)
+            CloseCampfireInterface();
         // The flip is handled before input, so a press opens the menu on the following frame.
         CatchStatesFlip();
         HandleInteractionInput();

@@ -191,6 +191,8 @@ public class EntityInWorld : MonoBehaviour, ISerializable
 
         // --- Throttling thinkTimer ---
         thinkTimer -= Time.deltaTime;
+        // The action timer counts every frame's time, so waits and actions last their seconds.
+        timerAction -= Time.deltaTime;
         // Decisions below run every 0.1–0.25 s. Rotation and the animator above run every frame.
         if (thinkTimer > 0f) return;
         thinkTimer = Random.Range(0.1f, 0.25f);
@@ -228,8 +230,6 @@ public class EntityInWorld : MonoBehaviour, ISerializable
             // NbOfActionWithNone is treated like Idle. Arriving also drops back to Idle.
             SetAction(EntityAction.Idle);
         }
-
-        timerAction -= Time.deltaTime;
 
         if (timerAction <= 0)
         {
@@ -410,8 +410,8 @@ public class EntityInWorld : MonoBehaviour, ISerializable
         for (int i = 0; i < nb; i++)
         {
             Trap trap = foundCollider[i].GetComponent<Trap>();
-            // Compares by enum order: the trap must accept this size or smaller.
-            if (trap != null && trap.acceptableSize <= entityData.size)
+            // Compares by enum order as Trap does: this size must be the trap's size or smaller.
+            if (trap != null && entityData.size <= trap.acceptableSize)
             {
                 Vector3 dir = trap.transform.position - transform.position;
                 if (dir.sqrMagnitude > entityData.wanderRadius * entityData.wanderRadius) continue;

@@ -76,12 +76,12 @@ public class FoodZone : MonoBehaviour
         {
             time += Time.deltaTime;
             offsetY = amplitude * Mathf.Exp(-damping * time) * Mathf.Cos(frequency * time);
-            // Y is set in world space, not relative to startPos, so the surface is world y = 0.
-            food.transform.position = new Vector3(startPos.x, offsetY, startPos.z);
+            // Y is measured from the start position's height, so the surface is the pot's height.
+            food.transform.position = new Vector3(startPos.x, startPos.y + offsetY, startPos.z);
             yield return null;
         }
 
-        food.transform.position = new Vector3(startPos.x, 0f, startPos.z);
+        food.transform.position = new Vector3(startPos.x, startPos.y, startPos.z);
 
         floatingCoroutine = StartCoroutine(SlightFloatOnSurface());
     }

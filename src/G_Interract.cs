@@ -229,17 +229,18 @@ public class G_Interract : MonoBehaviour
             // Check if all interract zones are valid for the player
             if (interractZone.All(zone => zone.IsAgentIn(playerLook.transform.position)))
             {
-                // Invoke the appropriate action based on the current activation state
-                if (!interractActivated_E && LogoTextActionE1.onInteract != null)
+                // Invoke the appropriate action based on the activation state at the press
+                bool activatedAtPress = interractActivated_E;
+                if (!activatedAtPress && LogoTextActionE1.onInteract != null)
                 {
                     // Reached only when every InterractZone under the object contains the looker's
                     // position. With no zones, All is true.
                     LogoTextActionE1.onInteract.Invoke();
                 }
 
-                // The flag is read again here, so an E1 listener that calls
-                // ChangeActivationTo_E(true) also runs E2 in the same press.
-                if (interractActivated_E && LogoTextActionE2.onInteract != null)
+                // The flag as it was at the press decides, so an E1 listener that calls
+                // ChangeActivationTo_E(true) does not also run E2 in the same press.
+                else if (activatedAtPress && LogoTextActionE2.onInteract != null)
                 {
                     LogoTextActionE2.onInteract.Invoke();
                 }
@@ -256,15 +257,16 @@ public class G_Interract : MonoBehaviour
             // Check if all interract zones are valid for the player
             if (interractZone.All(zone => zone.IsAgentIn(playerLook.transform.position)))
             {
-                // Invoke the appropriate action based on the current activation state
-                if (!interractActivated_A && LogoTextActionA1.onInteract != null)
+                // Invoke the appropriate action based on the activation state at the press
+                bool activatedAtPress = interractActivated_A;
+                if (!activatedAtPress && LogoTextActionA1.onInteract != null)
                 {
                     LogoTextActionA1.onInteract.Invoke();
                 }
 
-                // The same re-read applies here: an A1 listener that sets the A flag also triggers
-                // A2 in the same press.
-                if (interractActivated_A && LogoTextActionA2.onInteract != null)
+                // The same rule applies here: an A1 listener that sets the A flag does not also
+                // trigger A2 in the same press.
+                else if (activatedAtPress && LogoTextActionA2.onInteract != null)
                 {
                     LogoTextActionA2.onInteract.Invoke();
                 }

@@ -69,12 +69,18 @@ public class HoverOutline3D : MonoBehaviour
             if(currentHover != null && !currentHover.isInCraft)
             {
                 InventoryUI.instance.Show(currentHover, new Vector3(mouse.x, mouse.y, 0));
-                currentHover.rend.material = currentHover.outlineMat;
             }
             else
             {
                 InventoryUI.instance.Hide();
             }
+        }
+
+        // Every outline was reset above, so the hovered item gets its outline back each frame it
+        // stays hovered.
+        if(currentHover != null && !currentHover.isInCraft)
+        {
+            currentHover.rend.material = currentHover.outlineMat;
         }
 
         // With nothing hovered, the panel is hidden every frame.

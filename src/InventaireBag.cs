@@ -405,6 +405,7 @@ public class InventaireBag : MonoBehaviour, ISerializable
             || slotSelected.slotType == SlotType.CEREALBAR
             || slotSelected.slotType == SlotType.MEAT
             || slotSelected.slotType == SlotType.SUSPICIOUS_STEW
+            || slotSelected.slotType == SlotType.SURVIVAL_STEW
             || slotSelected.slotType == SlotType.FISH_STEW
             || slotSelected.slotType == SlotType.MUSHROOM_STEW
             || slotSelected.slotType == SlotType.BERRY_COMPOTE

@@ -87,7 +87,7 @@ public class RepairableItem : MonoBehaviour, ISerializable
                 }
 
                 // Supprimez l'item de l'inventaire
-                InventaireBag.instance.itemsInInventory.RemoveAt(i);
+                InventaireBag.instance.RemoveItemFromInventory(InventaireBag.instance.itemsInInventory[i]);
                 // Returning right after RemoveAt means the shifted indices are never iterated.
                 return;
             }

@@ -17,7 +17,14 @@ public static class Assets
     public static ConditionalDialogue Thoughts;
     public static List<EmotionEffect> Effects;
     public static StoryJournal StoryJournal;
-    public static GameObject TentPrefab;
+    public static GameObject TentPrefab, CraftItemPrefab, JournalPagePrefab, CookingPagePrefab;
+    public static GameObject TorchPrefab, TorchLightPrefab, BowPrefab, CampfirePrefab, FirePrefab, FishingRodPrefab, TrapPrefab, SnowshoePrefab, FoodZonePrefab;
+    public static GameObject RabbitPrefab, WolfPrefab;
+    public static EntityData Rabbit, Wolf;
+    public static CookingDatabaseSO Cooking;
+    public static CookingJournal CookingJournal;
+    public static List<CraftRecipe> Recipes;
+    public static Craft_Journal CraftJournal;
 
     /// <summary>(key, display name, type) of every item; the key is the asset name the scripts look up.</summary>
     public static readonly (string key, string name, ItemType type)[] ItemTable =
@@ -62,10 +69,189 @@ public static class Assets
 
     public static void Register()
     {
+        // Layer collision matrix: the cooking tray and what it shows touch nothing.
+        for (int l = 0; l < 32; l++) Physics.IgnoreLayerCollision(LayerMask.NameToLayer("Cooking"), l);
         RegisterItems();
         RegisterAudio();
         RegisterDialogue();
         RegisterPrefabs();
+        RegisterRecipes();
+        RegisterHandsAndPlacedThings();
+        RegisterCooking();
+        RegisterAnimals();
+    }
+
+    static GameObject Shape(string name, Vector3 size, Action<GameObject> more = null) => Engine.Prefab(name, go =>
+    {
+        go.AddComponent<MeshFilter>().sharedMesh = Cube;
+        go.AddComponent<MeshRenderer>().sharedMaterial = Mat(name);
+        go.AddComponent<BoxCollider>().size = size;
+        go.transform.localScale = Vector3.one;
+        more?.Invoke(go);
+    });
+    /// <summary>A placed thing the player takes back into the backpack with the key of its G_Interract action.</summary>
+    static void Placed(GameObject go, string key, bool onA)
+    {
+        var placed = go.AddComponent<PlacedItems>();
+        placed.itemData = placed.returnItemData = Item(key);
+        Prompt(go.transform, "Prompt", 1.5f);
+        if (onA)
+        {
+            var g = Interactable(go, null, null, null);
+            var a1 = new InteractionData { text = "[Q] Pick up " + Item(key).nameItem, onInteract = new UnityEngine.Events.UnityEvent() };
+            a1.onInteract.AddPersistentListener(placed, nameof(PlacedItems.Pickup));
+            g.Set("LogoTextActionA1", a1);
+        }
+        else Interactable(go, "[E] Pick up " + Item(key).nameItem, placed, nameof(PlacedItems.Pickup));
+    }
+
+    static void RegisterHandsAndPlacedThings()
+    {
+        Placed(TentPrefab, "sleepingbag", false);
+        TorchLightPrefab = Engine.Prefab("TorchLight", go => { var l = go.AddComponent<Light>(); l.intensity = 2; l.color = new Color(1, 0.6f, 0.2f); });
+        TorchPrefab = Shape("Torch", Vector3.one * 0.1f, go => go.AddComponent<Torch>());
+        BowPrefab = Shape("BowInHand", Vector3.one * 0.1f, go => go.AddComponent<Bow>().thoughtsDialogue = Thoughts);
+        FishingRodPrefab = Shape("FishingRod", Vector3.one * 0.1f);
+        SnowshoePrefab = Shape("Snowshoe", Vector3.one * 0.1f);
+        FirePrefab = Engine.Prefab("Fire", go => go.AddComponent<ParticleSystem>());
+        FoodZonePrefab = Engine.Prefab("FoodZone", go => go.AddComponent<FoodZone>());
+        TrapPrefab = Shape("TrapPlaced", new Vector3(1, 0.3f, 1), go =>
+        {
+            var jaws = Go("Jaws", go.transform);
+            var t = jaws.AddComponent<BoxCollider>();
+            t.isTrigger = true; t.size = new Vector3(1.5f, 2, 1.5f);
+            var trap = jaws.AddComponent<Trap>();
+            trap.acceptableSize = EntitySize.Medium;
+            trap.trapDelay = 2;
+            Placed(go, "trap", false);
+        });
+        CampfirePrefab = Shape("CampfirePlaced", new Vector3(1, 0.4f, 1), go =>
+        {
+            var pot = Go("Pot", go.transform, new Vector3(0, 0.5f, 0));
+            var zone = pot.AddComponent<CookingZone>();
+            zone.Set("zonePrefab", FoodZonePrefab);
+            go.AddComponent<Campfire>().Set("cookingZone", zone);
+            Placed(go, "campfire", true);
+        });
+    }
+
+    /// <summary>(name, result, ingredients) of the cooking recipes, in the order the pot tries them.</summary>
+    static readonly (string name, string result, string[] ingredients)[] CookingTable =
+    {
+        ("Fish stew", "fishstew", new[] { "fish", "mushroom" }),
+        ("Mushroom stew", "mushroomstew", new[] { "mushroom", "mushroom" }),
+        ("Berry compote", "berrycompote", new[] { "berry", "berry" }),
+        ("Meat stew", "meatstew", new[] { "meat", "mushroom" }),
+        ("Nourishing stew", "nourishingstew", new[] { "meat", "fish", "mushroom" }),
+        ("Survival stew", "survivalstew", new[] { "can", "bagofsoup" }),
+        ("Herbal infusion", "herbalinfusion", new[] { "berry", "mushroom" }),
+    };
+
+    static void RegisterCooking()
+    {
+        for (int n = 0; n <= 8; n++) Resources.Register("Numbers/" + n, Sprite("Number" + n));
+        CookingJournal = Asset<CookingJournal>("CookingJournal");
+        Cooking = Asset<CookingDatabaseSO>("CookingDatabase");
+        foreach (var (name, result, ingredients) in CookingTable)
+        {
+            var r = Asset<RecipeSO>(name);
+            r.recipeName = name;
+            r.description = "Cook " + string.Join(" and ", ingredients) + " over a fire.";
+            r.illustration = Sprite(name);
+            r.result = Item(result);
+            r.ingredients = ingredients.Select(k => new CraftIngredient { item = Item(k), quantity = 1, icon = Item(k).spriteItem }).ToList();
+            JsonUtility.FromJsonOverwrite($"{{\"recipeID\":\"{Guid("cooking:" + name)}\"}}", r);
+            Cooking.recipes.Add(r);
+        }
+        var slotPrefab = ((JournalPageUI)JournalPagePrefab.GetComponent<JournalPageUI>()).ingredientSlotPrefab;
+        CookingPagePrefab = Engine.Prefab("CookingPage", go =>
+        {
+            go.AddComponent<RectTransform>();
+            var page = go.AddComponent<CookingPageUI>();
+            page.Set("titleText", Text("Title", go.transform)).Set("descriptionText", Text("Description", go.transform))
+                .Set("illustrationImage", Image("Illustration", go.transform)).Set("ingredientContainer", UI("Ingredients", go.transform).transform)
+                .Set("ingredientSlotPrefab", slotPrefab);
+        });
+    }
+
+    static EntityData Animal(string name, bool passive, bool afraid, EntitySize size, float speed, float dist, int loot)
+    {
+        var d = Asset<EntityData>(name);
+        d.nameEntity = name; d.isPassive = passive; d.isAfraidPlayer = afraid; d.size = size; d.speed = speed; d.distFromPlayer = dist;
+        d.wanderRadius = 8; d.minActionTime = 2; d.maxActionTime = 4; d.timeIdle = 1;
+        d.loot = new List<EntityData.LootEntry> { new EntityData.LootEntry { nbOfItem = loot, percent = 100, prefab = Item("meat").WorldPrefab } };
+        d.nbOfLootPerKill = 1;
+        return d;
+    }
+    static GameObject AnimalPrefab(EntityData data, float size) => Engine.Prefab(data.name, go =>
+    {
+        go.AddComponent<MeshFilter>().sharedMesh = Cube;
+        go.AddComponent<MeshRenderer>().sharedMaterial = Mat(data.name);
+        go.transform.localScale = Vector3.one * size;
+        var box = go.AddComponent<BoxCollider>();
+        box.isTrigger = true;
+        var rb = go.AddComponent<Rigidbody>();
+        rb.isKinematic = true; rb.useGravity = false;
+        go.AddComponent<UnityEngine.AI.NavMeshAgent>().baseOffset = size / 2;
+        go.AddComponent<Animator>();
+        go.AddComponent<EntityInWorld>().Set("entityData", data);
+        JsonUtility.FromJsonOverwrite($"{{\"worldPrefab\":{{\"instanceID\":{go.GetInstanceID()}}}}}", data);
+    });
+
+    static void RegisterAnimals()
+    {
+        Rabbit = Animal("Rabbit", true, true, EntitySize.Small, 3, 6, 1);
+        Wolf = Animal("Wolf", false, false, EntitySize.Large, 4, 15, 2);
+        RabbitPrefab = AnimalPrefab(Rabbit, 0.4f);
+        WolfPrefab = AnimalPrefab(Wolf, 0.9f);
+    }
+
+    /// <summary>(name, result, ingredients) of the craft recipes; Arrow and Bow have the same ingredient counts.</summary>
+    static readonly (string name, string result, (string item, int qty)[] ingredients)[] RecipeTable =
+    {
+        ("Torch", "torch", new[] { ("stick", 1), ("clothe", 1) }),
+        ("Rope", "rope", new[] { ("fiber", 3) }),
+        ("Arrow", "arrow", new[] { ("stick", 1), ("stone", 1) }),
+        ("Bow", "bow", new[] { ("stick", 1), ("rope", 1) }),
+        ("Trap", "trap", new[] { ("stick", 2), ("rope", 1) }),
+        ("Campfire", "campfire", new[] { ("stick", 2), ("stone", 2) }),
+        ("Fishing rod", "fishingrod", new[] { ("stick", 1), ("rope", 1), ("fiber", 1) }),
+        ("Snow shoes", "snowshoes", new[] { ("stick", 2), ("rope", 2) }),
+    };
+
+    static void RegisterRecipes()
+    {
+        CraftJournal = Asset<Craft_Journal>("CraftJournal");
+        Recipes = new List<CraftRecipe>();
+        foreach (var (name, result, ingredients) in RecipeTable)
+        {
+            var r = Asset<CraftRecipe>(name);
+            r.displayName = name;
+            r.description = "Craft a " + name.ToLower() + ".";
+            r.illustration = Sprite(name);
+            r.result = Item(result);
+            r.ingredients = ingredients.Select(i => new CraftIngredient { item = Item(i.item), quantity = i.qty, icon = Item(i.item).spriteItem }).ToList();
+            JsonUtility.FromJsonOverwrite($"{{\"recipeID\":\"{Guid("recipe:" + name)}\"}}", r);
+            Recipes.Add(r);
+        }
+        CraftItemPrefab = Engine.Prefab("CraftItem", go => { go.AddComponent<MeshFilter>(); go.AddComponent<MeshRenderer>(); });
+        var slotPrefab = Engine.Prefab("IngredientSlot", go =>
+        {
+            go.AddComponent<RectTransform>();
+            var slot = go.AddComponent<IngredientSlotUI>();
+            slot.icon = Image("Icon", go.transform);
+            slot.quantityText = Text("Quantity", go.transform);
+        });
+        JournalPagePrefab = Engine.Prefab("JournalPage", go =>
+        {
+            go.AddComponent<RectTransform>();
+            var page = go.AddComponent<JournalPageUI>();
+            page.titleText = Text("Title", go.transform);
+            page.descriptionText = Text("Description", go.transform);
+            page.illustrationImage = Image("Illustration", go.transform);
+            page.ingredientContainer = UI("Ingredients", go.transform).transform;
+            page.ingredientSlotPrefab = slotPrefab;
+        });
     }
 
     /// <summary>The look-and-press prompt under an interactable object: a TextLookAt with its 3D text.</summary>
@@ -100,12 +286,15 @@ public static class Assets
             go.AddComponent<MeshFilter>().sharedMesh = Cube;
             go.AddComponent<MeshRenderer>().sharedMaterial = item.materialItem;
             go.AddComponent<BoxCollider>();
-            go.transform.localScale = Vector3.one * 0.4f;
+            go.transform.localScale = Vector3.one * 0.25f;
             go.AddComponent<ItemInWorld>().Set("itemData", item);
+            if (item.name == "fryingpan") { Interactable(go, null, null, null); return; }
             var pick = go.AddComponent<ItemPickUp>();
             pick.thoughtsDialogue = Thoughts;
-            Prompt(go.transform, "Prompt", 1.5f);
-            Interactable(go, "[E] Pick up " + item.nameItem, pick, nameof(ItemPickUp.PickUp));
+            Prompt(go.transform, "Prompt", 2.5f);
+            var interact = Interactable(go, "[E] Pick up " + item.nameItem, pick, nameof(ItemPickUp.PickUp));
+            if (item.name == "bagpack")
+                ((InteractionData)interact.Get("LogoTextActionE1")).onInteract.AddPersistentListener(go.AddComponent<BackpackPickUp>(), nameof(BackpackPickUp.PickUp));
             if (item.name == "bow") go.AddComponent<Bow>().thoughtsDialogue = Thoughts;
             if (item.name == "arrow")
             {
@@ -140,7 +329,7 @@ public static class Assets
             var item = Asset<ItemData>(key);
             item.nameItem = display;
             item.type = type;
-            item.meshItem = Cube;
+            item.meshItem = SmallCube;
             item.materialItem = Mat(key);
             item.outlineMaterial = Mat(key + "_Outline");
             item.spriteItem = Sprite(key);
@@ -152,6 +341,22 @@ public static class Assets
     }
     static string Guid(string key) => new Guid(System.Security.Cryptography.MD5.HashData(System.Text.Encoding.UTF8.GetBytes(key))).ToString("N");
     public static ItemData Item(string key) => Items.Items.First(i => i.name == key);
+
+    /// <summary>An item lying in the world that the player picks up with E (a scene copy of the item's world prefab).</summary>
+    public static GameObject Loose(string key, Vector3 position, Transform parent)
+    {
+        var go = UnityEngine.Object.Instantiate(Item(key).WorldPrefab, position, Quaternion.identity, parent);
+        go.name = key;
+        if (go.GetComponent<ItemPickUp>() == null)
+        {
+            var pick = go.AddComponent<ItemPickUp>();
+            pick.thoughtsDialogue = Thoughts;
+            Prompt(go.transform, "Prompt", 2.5f);
+            UnityEngine.Object.DestroyImmediate(go.GetComponent<G_Interract>());
+            Interactable(go, "[E] Pick up " + Item(key).nameItem, pick, nameof(ItemPickUp.PickUp));
+        }
+        return go;
+    }
 
     static void RegisterAudio()
     {

@@ -20,9 +20,33 @@ public static class Host
     static GameObject hovered;
 
     /// <summary>Clears the engine, registers the game's assets and scenes, and loads a scene.</summary>
+    /// <summary>Animation clips that end after a parameter is set: (parameter, value, seconds, event sent to the animator's object).</summary>
+    static readonly (string parameter, object value, float length, string animationEvent)[] ClipEvents = { ("Bow", false, 0.5f, "BowRemove") };
+    static readonly List<(Animator animator, float at, string message)> pendingEvents = new List<(Animator, float, string)>();
+
+    /// <summary>Delivers the animation events of the clips that end, as the engine's animation does.</summary>
+    static void AnimationEvents(Animator a, string parameter, object value)
+    {
+        foreach (var c in ClipEvents)
+            if (c.parameter == parameter && Equals(c.value, value)) pendingEvents.Add((a, Time.time + c.length, c.animationEvent));
+    }
+    static void DeliverAnimationEvents()
+    {
+        foreach (var e in pendingEvents.Where(e => Time.time >= e.at).ToList())
+        {
+            pendingEvents.Remove(e);
+            if (e.animator != null) e.animator.gameObject.SendMessage(e.message);
+        }
+    }
+
     public static void Boot(string scene, bool reset = true)
     {
         if (reset) Engine.Reset();
+        pendingEvents.Clear();
+        Animator.ParameterSet -= AnimationEvents;
+        Animator.ParameterSet += AnimationEvents;
+        Engine.EndOfFrame -= DeliverAnimationEvents;
+        Engine.EndOfFrame += DeliverAnimationEvents;
         Assets.Register();
         Scenes.Register();
         Engine.LoadScene(scene);
@@ -38,7 +62,15 @@ public static class Host
             switch (w[0].ToLowerInvariant())
             {
                 case "key": return Hold(w[1], w.Length > 2 ? int.Parse(w[2]) : 1);
-                case "mouse": return Hold(w[1] == "left" ? "leftButton" : w[1] == "right" ? "rightButton" : "?", w.Length > 2 ? int.Parse(w[2]) : 1);
+                case "mouse":
+                    string button = w[1] == "left" ? "leftButton" : w[1] == "right" ? "rightButton" : "?";
+                    if (w.Length > 2 && (w[2] == "down" || w[2] == "up"))
+                    {
+                        if (!InputSystem.SetControl(button, w[2] == "down")) { Console.WriteLine($"Unknown mouse button: {w[1]}"); return false; }
+                        Engine.Step();
+                        return true;
+                    }
+                    return Hold(button, w.Length > 2 ? int.Parse(w[2]) : 1);
                 case "point": InputSystem.MoveMouse(new Vector2(F(w[1]), F(w[2]))); Engine.Step(); return true;
                 case "turn": InputSystem.AddMouseDelta(new Vector2(F(w[1]), F(w[2]))); Engine.Step(); return true;
                 case "click": return Click(w[1]);
@@ -139,7 +171,7 @@ public static class Host
             sb.AppendLine($"dropdown {d.name} " + (d.value >= 0 && d.value < d.options.Count ? $"\"{d.options[d.value].text}\"" : "(none)") + $" of {string.Join(", ", d.options.Select(o => o.text))}");
         foreach (var b in Engine.AllComponentsOf<Button>().Where(x => x.isActiveAndEnabled && !x.interactable))
             sb.AppendLine($"button {b.name} (disabled)");
-        var cam = Camera.main;
+        var cam = Camera.main ?? Engine.AllComponentsOf<Camera>().FirstOrDefault(c => c.isActiveAndEnabled);
         if (cam != null)
         {
             var seen = new List<(string, Vector3)>();
@@ -147,7 +179,7 @@ public static class Host
             {
                 Vector3 p = cam.WorldToScreenPoint(r.bounds.center);
                 if (p.z > cam.nearClipPlane && p.z < cam.farClipPlane && p.x >= 0 && p.y >= 0 && p.x <= UnityEngine.Screen.width && p.y <= UnityEngine.Screen.height)
-                    seen.Add((r.name, p));
+                    seen.Add((r.name + (r.sharedMaterial != null && r.sharedMaterial.name.Contains("Outline") ? " (outlined)" : ""), p));
             }
             foreach (var (n, p) in seen.OrderBy(s => s.Item2.z).Take(40))
                 sb.AppendLine($"object {n} at {p.x:0} {p.y:0} ({p.z:0.0} m)");

@@ -217,6 +217,8 @@ public static class Scenes
         public Chalet chalet;
         public Button loadButton;
         public GameObject journal;
+        public CraftZoneCrafter crafter;
+        public Transform items;
     }
 
     static void MapGame()
@@ -232,7 +234,12 @@ public static class Scenes
         Inventory(m);
         PauseCanvas(m);
         Journal(m);
+        CraftBook(m);
         SaveAndSleep(m);
+        ItemsAround(m);
+        HandsAndCooking(m);
+        StandPondAndRepairs(m);
+        Animals(m);
         Shelters(m);
         Cinematic(m);
     }
@@ -399,7 +406,8 @@ public static class Scenes
 
         var save = Go("SaveManager").AddComponent<SaveManager>();
         m.loadButton.onClick.AddPersistentListener(save, nameof(SaveManager.Load));
-        save.Set("itemsContainer", Go("Items").transform).Set("tentsContainer", Go("Tents").transform).Set("tentPrefab", Assets.TentPrefab);
+        m.items = Go("Items").transform;
+        save.Set("itemsContainer", m.items).Set("tentsContainer", Go("Tents").transform).Set("tentPrefab", Assets.TentPrefab);
 
         var bed = Go("SleepPoint", null, new Vector3(6, 101, 6));
         Box("Bed", bed.transform, new Vector3(0, 0.25f, 0), new Vector3(2, 0.5f, 1));
@@ -451,9 +459,10 @@ public static class Scenes
     static void Inventory(Map m)
     {
         var root3D = Go("Inventory3D", null, new Vector3(0, -50, 0));
-        var camGo = Go("InventoryCamera", root3D.transform, new Vector3(0, 1.5f, -3));
+        var camGo = Go("InventoryCamera", root3D.transform, new Vector3(0, 3.5f, -2.5f));
         var invCam = camGo.AddComponent<Camera>();
-        camGo.transform.rotation = Quaternion.Euler(20, 0, 0);
+        invCam.enabled = false;
+        camGo.transform.rotation = Quaternion.LookRotation(new Vector3(0, -3.5f, 4.1f));
 
         m.inventory = Go("InventaireBag");
         var bag = m.inventory.AddComponent<InventaireBag>();
@@ -461,18 +470,209 @@ public static class Scenes
         bag.inventoryCamera = invCam;
         bag.playerCamera = m.camera.transform;
         bag.cameraController = m.camera.GetComponent<CameraControllerPlayer>();
-        bag.buttonCraft = Button("CraftButton", m.canvas.transform, "Craft").gameObject;
-        bag.buttonEndCraft = Button("EndCraftButton", m.canvas.transform, "Cancel").gameObject;
+        var craftButton = Button("CraftButton", m.canvas.transform, "Craft");
+        var endCraftButton = Button("EndCraftButton", m.canvas.transform, "Cancel");
+        bag.buttonCraft = craftButton.gameObject;
+        bag.buttonEndCraft = endCraftButton.gameObject;
 
         var types = System.Enum.GetValues(typeof(SlotType)).Cast<SlotType>().ToList();
         for (int i = 0; i < types.Count; i++)
         {
-            var slotGo = Go("Slot_" + types[i], root3D.transform, new Vector3((i % 7) * 0.6f - 1.8f, 0, (i / 7) * 0.6f));
+            var slotGo = Go("Slot_" + types[i], root3D.transform, new Vector3((i % 6) * 0.7f - 1.75f, 0, (i / 6) * 0.7f));
             var slot = slotGo.AddComponent<Slot>();
             slot.slotType = types[i];
             slot.maxItem = types[i] == SlotType.ARROW ? 20 : 10;
             slot.visualRoot = Go("Visuals", slotGo.transform).transform;
             bag.slots.Add(slot);
         }
+
+        var outside = Box("Outside", root3D.transform, new Vector3(3.6f, 0.5f, 2), new Vector3(2, 3, 6));
+        outside.GetComponent<BoxCollider>().isTrigger = true;
+        outside.AddComponent<DropZone>().zoneType = DropZoneType.Outside;
+
+        var tooltip = UI("Tooltip", m.canvas.transform);
+        var ui = Go("InventoryUI").AddComponent<InventoryUI>();
+        ui.panel = tooltip;
+        ui.nameItem = Text("ItemName", tooltip.transform);
+        ui.count = Text("ItemCount", tooltip.transform);
+        ui.pressEat = Text("PressEat", tooltip.transform);
+        ui.pressDrink = Text("PressDrink", tooltip.transform);
+        ui.pressCraft = Text("PressCraft", tooltip.transform);
+        ui.pressUse = Text("PressUse", tooltip.transform);
+
+        var craftZone = Go("CraftZone").AddComponent<CraftZone>();
+        craftZone.Set("craftParent", Go("CraftArea", root3D.transform, new Vector3(-1.75f, 0.5f, -0.8f)).transform).Set("craftItemPrefab", Assets.CraftItemPrefab);
+        var system = Go("CraftSysteme").AddComponent<CraftSysteme>();
+        system.allRecipes = Assets.Recipes.ToList();
+        system.journal = Assets.CraftJournal;
+        var possible = UI("PossibleCrafts", m.canvas.transform);
+        possible.AddComponent<PossibleCraftsUI>().Set("craftSystem", system).Set("possibleCraftsText", Text("PossibleCraftsText", possible.transform)).Set("panel", possible);
+        m.crafter = Go("CraftZoneCrafter").AddComponent<CraftZoneCrafter>();
+        m.crafter.craftSystem = system;
+        m.crafter.dialogueQueue = m.dialogueQueue;
+        m.crafter.thoughtsDialogue = Assets.Thoughts;
+        craftButton.onClick.AddPersistentListener(m.crafter, nameof(CraftZoneCrafter.TryCraft));
+        endCraftButton.onClick.AddPersistentListener(craftZone, nameof(CraftZone.ResetCraft));
+    }
+
+    /// <summary>The craft book, the first-recipe page and the recipe marked discovered, under the journal's craft tab.</summary>
+    static void CraftBook(Map m)
+    {
+        var panel = m.journal.transform.Find("CraftPanel");
+        var content = UI("Pages", panel);
+        var book = panel.gameObject.AddComponent<RecipeCraftBook>();
+        book.Set("craftJournal", Assets.CraftJournal).Set("contentParent", content.transform).Set("journalPagePrefab", Assets.JournalPagePrefab)
+            .Set("allRecipes", Assets.Recipes.ToList());
+        Button("CraftNext", panel, ">").onClick.AddPersistentListener(book, nameof(RecipeCraftBook.NextPage));
+        Button("CraftPrevious", panel, "<").onClick.AddPersistentListener(book, nameof(RecipeCraftBook.PreviousPage));
+        m.crafter.recipeCraftBook = book;
+
+        var debug = Go("DebugDiscoverRecipe").AddComponent<DebugDiscoverRecipe>();
+        debug.journal = Assets.CraftJournal;
+        debug.recipe = Assets.Recipes.First(r => r.displayName == "Torch");
+        var first = Object.Instantiate(Assets.JournalPagePrefab, m.journal.transform.Find("TutoPanel"));
+        first.name = "FirstRecipe";
+        var manager = Go("CraftJournalUIManager").AddComponent<CraftJournalUIManager>();
+        manager.journal = Assets.CraftJournal;
+        manager.allRecipes = Assets.Recipes.ToList();
+        manager.pageUI = first.GetComponent<JournalPageUI>();
+    }
+
+    /// <summary>Things lying in reach of the player's start, on crates behind them.</summary>
+    static void ItemsAround(Map m)
+    {
+        var crates = Go("Crates");
+        var keys = new[] { "stick", "stone", "fiber", "fiber", "clothe", "bagpack", "fiber", "bottle", "can", "berry", "rope" };
+        for (int i = 0; i < keys.Length; i++)
+        {
+            float x = (i - (keys.Length - 1) / 2f) * 0.55f;
+            Box("Crate" + i, crates.transform, new Vector3(x, 101.5f, -2), new Vector3(0.5f, 1, 0.5f));
+            Object.Instantiate(Assets.Item(keys[i]).WorldPrefab, new Vector3(x, 102.2f, -2), Quaternion.identity, m.items).name = keys[i];
+        }
+    }
+
+    /// <summary>What UseItems places and equips, the bow's crosshair and props, and the cooking at a campfire.</summary>
+    static void HandsAndCooking(Map m)
+    {
+        var use = m.gameManager.GetComponent<UseItems>();
+        use.tentObject = Assets.TentPrefab;
+        use.torchObject = Assets.TorchPrefab;
+        use.lightTorch = Assets.TorchLightPrefab;
+        use.bowObject = Assets.BowPrefab;
+        use.campfirebject = Assets.CampfirePrefab;
+        use.fireVFXPrefab = Assets.FirePrefab;
+        use.fishingrodeObject = Assets.FishingRodPrefab;
+        use.trapObject = Assets.TrapPrefab;
+        use.snowshoesObject = Assets.SnowshoePrefab;
+
+        var cursor = UI("BowCursor", m.canvas.transform);
+        UI("Left", cursor.transform);
+        UI("Right", cursor.transform);
+        cursor.SetActive(false);
+        m.gameManager.GetComponent<GameManager>().cursorBow = cursor;
+        var hand = use.handPlayer;
+        var bowProp = Box("BowProp", hand, Vector3.zero, Vector3.one * 0.1f, collider: false);
+        var stringProp = Box("BowStringProp", hand, Vector3.zero, Vector3.one * 0.05f, collider: false);
+        m.controller.Set("bowForAnim", bowProp).Set("bowStringForAnim", stringProp);
+
+        UI("CookingPanel", m.canvas.transform, active: false);
+        var recipes = Go("RecepieScript").AddComponent<RecepieScript>();
+        recipes.database = Assets.Cooking;
+        recipes.Set("cookingJournal", Assets.CookingJournal);
+
+        // The food tray rides under the player's view; it slides out of view while closed.
+        var tray = Go("InvFood", m.camera.transform, new Vector3(0, -0.45f, 1.1f));
+        var invFood = tray.AddComponent<InvFood>();
+        var zones = Go("PlacementZones", tray.transform);
+        int kinds = Assets.ItemTable.Count(i => i.type == ItemType.FOOD && i.key != "bagpack");
+        for (int i = 0; i < kinds; i++)
+        {
+            var zone = Go(i.ToString(), zones.transform, new Vector3((i % 5) * 0.32f - 0.64f, 0, (i / 5) * 0.32f), layer: "Cooking");
+            var zoneBox = zone.AddComponent<BoxCollider>();
+            zoneBox.size = new Vector3(0.3f, 0.05f, 0.3f);
+            zoneBox.isTrigger = true;
+            var number = Box("Count", zone.transform, new Vector3(0.12f, 0.05f, 0.12f), Vector3.one * 0.05f, collider: false);
+            zone.AddComponent<InvFoodZone>().Set("numberDisplayZone", number);
+        }
+        var cook = Box("CookButton", tray.transform, new Vector3(1.0f, 0, 0.16f), new Vector3(0.25f, 0.05f, 0.15f), layer: "Cooking");
+        var reset = Box("ResetButton", tray.transform, new Vector3(1.0f, 0, 0.4f), new Vector3(0.25f, 0.05f, 0.15f), layer: "Cooking");
+        cook.GetComponent<BoxCollider>().isTrigger = reset.GetComponent<BoxCollider>().isTrigger = true;
+        invFood.Set("cookButton", cook).Set("resetButton", reset);
+
+        var recipePanel = m.journal.transform.Find("RecipePanel");
+        var content = UI("Pages", recipePanel);
+        var book = recipePanel.gameObject.AddComponent<CookingRecipeBook>();
+        book.Set("cookingJournal", Assets.CookingJournal).Set("database", Assets.Cooking).Set("contentParent", content.transform).Set("pagePrefab", Assets.CookingPagePrefab);
+        Button("RecipeNext", recipePanel, ">").onClick.AddPersistentListener(book, nameof(CookingRecipeBook.NextPage));
+        Button("RecipePrevious", recipePanel, "<").onClick.AddPersistentListener(book, nameof(CookingRecipeBook.PreviousPage));
+        m.journal.transform.Find("Tabs/RecipeTab").GetComponent<Button>().onClick.AddPersistentListener(book, nameof(CookingRecipeBook.RefreshBook));
+    }
+
+    static void StandPondAndRepairs(Map m)
+    {
+        var stand = Box("PanStand", null, new Vector3(-4, 101.5f, 6), new Vector3(0.6f, 1, 0.6f));
+        Assets.Prompt(stand.transform, "Prompt", 1.2f);
+        var addon = stand.AddComponent<Cook_Addon>();
+        Assets.Interactable(stand, "[E] Put the frying pan", addon, nameof(Cook_Addon.CanPlayerPlacePot), "[E] Take the frying pan", addon, nameof(Cook_Addon.CanPlayerPickupPot));
+        Assets.Loose("fryingpan", new Vector3(-2.5f, 101.2f, 5), m.items);
+
+        var pond = Box("Pond", null, new Vector3(15, 100.95f, 15), new Vector3(6, 0.2f, 6));
+        var edge = Go("PondEdge", pond.transform);
+        edge.transform.SetParent(null);
+        edge.transform.position = new Vector3(15, 102, 15);
+        var edgeBox = edge.AddComponent<BoxCollider>();
+        edgeBox.isTrigger = true; edgeBox.size = new Vector3(9, 3, 9);
+        var detection = edge.AddComponent<InterractableDetection>();
+        var prompt = Go("FishPrompt", edge.transform, new Vector3(0, 1.5f, 0));
+        prompt.AddComponent<TextMeshPro>().text = "[E] Fish";
+        var fishingUI = UI("FishingUI", m.canvas.transform);
+        Image("tensionMeter", fishingUI.transform, Sprite("TensionMeter"), filled: true);
+        Image("fish", fishingUI.transform, Sprite("Fish"));
+        var game = edge.AddComponent<FishMiniGame>();
+        game.thoughtsDialogue = Assets.Thoughts;
+        game.Set("waterParticle", Go("Splash", edge.transform).AddComponent<ParticleSystem>());
+        game.enabled = false;
+        var fishingPond = edge.AddComponent<FishingPond>();
+        fishingPond.game = game;
+        fishingPond.Set("inputText", prompt).Set("triggerBox", detection);
+        game.Set("fishingPond", fishingPond);
+
+        Repairable("RadioStation", new Vector3(-10, 101, 10), new[] { "radio", "rope" }, m);
+        Repairable("AntennaMast", new Vector3(-14, 101, 14), new[] { "antenna" }, m);
+        Assets.Loose("radio", new Vector3(-24, 101.2f, 8), m.items);
+        Assets.Loose("antenna", new Vector3(-6, 101.2f, 30), m.items);
+    }
+
+    static void Repairable(string name, Vector3 at, string[] parts, Map m)
+    {
+        var root = Box(name, null, at + new Vector3(0, 0.5f, 0), new Vector3(1, 1, 1));
+        var repair = root.AddComponent<RepairableItem>();
+        var zone = Go("RepairZone", root.transform);
+        var box = zone.AddComponent<BoxCollider>();
+        box.isTrigger = true; box.size = new Vector3(4, 3, 4);
+        var detection = zone.AddComponent<InterractableDetection>();
+        var prompt = Go("RepairPrompt", root.transform, new Vector3(0, 1.5f, 0));
+        prompt.AddComponent<TextMeshPro>().text = "[E] Repair";
+        var spawnable = new List<Transform>();
+        var needs = new List<PartRequirement>();
+        for (int i = 0; i < parts.Length; i++)
+        {
+            var part = Go("Part_" + parts[i], root.transform, new Vector3(0, 0.6f + i * 0.2f, 0));
+            part.SetActive(false);
+            spawnable.Add(part.transform);
+            needs.Add(new PartRequirement { requiredItem = Assets.Item(parts[i]) });
+        }
+        repair.thoughtsDialogue = Assets.Thoughts;
+        repair.dialogueQueue = m.dialogueQueue;
+        repair.Set("spawnableParts", spawnable).Set("partsRequirements", needs).Set("triggerBox", detection).Set("inputText", prompt);
+    }
+
+    static void Animals(Map m)
+    {
+        Object.Instantiate(Assets.RabbitPrefab, new Vector3(20, 101.2f, -20), Quaternion.identity).name = "Rabbit";
+        Object.Instantiate(Assets.WolfPrefab, new Vector3(-20, 101.45f, -25), Quaternion.identity).name = "Wolf";
+        var spawner = Go("RabbitSpawner", null, new Vector3(30, 101, -30)).AddComponent<Spawner>();
+        spawner.Set("spawnables", new List<Spawner.SpawnEntry> { new Spawner.SpawnEntry { prefab = Assets.RabbitPrefab, weight = 1 } })
+            .Set("numberConcurrentEntities", 3).Set("areaRadius", 8f).Set("timeInBetween", 3f).Set("groundLayer", (LayerMask)LayerMask.GetMask("Walkable"));
     }
 }

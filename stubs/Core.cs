@@ -50,7 +50,9 @@ namespace UnityEngine
         public static void DontDestroyOnLoad(Object o)
         {
             GameObject go = o as GameObject ?? (o as Component)?.gameObject;
-            if (go != null) go.transform.root.gameObject.dontDestroy = true;
+            if (go == null) return;
+            if (go.transform.parent != null) { Debug.LogWarning("DontDestroyOnLoad only works for root GameObjects or components on root GameObjects."); return; }
+            go.dontDestroy = true;
         }
 
         public static T[] FindObjectsByType<T>(FindObjectsSortMode mode) where T : Object => Engine.FindAll<T>(false).ToArray();

@@ -73,7 +73,7 @@ namespace UnityEngine
             if (typeof(T) == typeof(GameObject) || typeof(T) == typeof(Object))
                 foreach (var g in SceneObjects()) if (includeInactive || g.activeInHierarchy) r.Add((T)(object)g);
             foreach (var c in comps)
-                if (c is T t && !c.destroyed && !c.go.isPrefab && (includeInactive || (c.go.activeInHierarchy && (!(c is Behaviour b) || b.enabledFlag))))
+                if (c is T t && !c.destroyed && !c.go.isPrefab && (includeInactive || c.go.activeInHierarchy))
                     r.Add(t);
             return r;
         }
@@ -270,6 +270,7 @@ namespace UnityEngine
                 if (rot != null) root.transform.rotation = rot.Value;
             }
             finally { building--; buildingPrefab = wasPrefab; }
+            if (building > 0) return original is GameObject ? root : map[original]; // a scene being built wakes everything at its end
             foreach (var t in root.transform.SelfAndDescendants(true))
                 foreach (var c in t.gameObject.components.ToList())
                     if (t.gameObject.activeInHierarchy) Awaken(c);

@@ -183,6 +183,14 @@ namespace UnityEngine
         public const int AllLayers = ~0;
         public static bool queriesHitTriggers = true;
         const float ContactMargin = 0.02f;
+        static readonly HashSet<(int, int)> ignoredLayers = new HashSet<(int, int)>();
+        /// <summary>The layer collision matrix (a project setting): colliders of the two layers neither push nor touch each other.</summary>
+        public static void IgnoreLayerCollision(int a, int b, bool ignore = true)
+        {
+            if (ignore) { ignoredLayers.Add((a, b)); ignoredLayers.Add((b, a)); }
+            else { ignoredLayers.Remove((a, b)); ignoredLayers.Remove((b, a)); }
+        }
+        static bool Ignored(Collider a, Collider b) => ignoredLayers.Contains((a.gameObject.layer, b.gameObject.layer));
 
         static IEnumerable<Collider> Colliders(int mask) =>
             Engine.AllComponents().OfType<Collider>().Where(c => c.Live && (mask & (1 << c.gameObject.layer)) != 0);
@@ -339,7 +347,7 @@ namespace UnityEngine
         // ---------- simulation ----------
         static HashSet<(Collider, Collider)> triggerPairs = new HashSet<(Collider, Collider)>();
         static HashSet<(Collider, Collider)> collisionPairs = new HashSet<(Collider, Collider)>();
-        internal static void Reset() { triggerPairs.Clear(); collisionPairs.Clear(); }
+        internal static void Reset() { triggerPairs.Clear(); collisionPairs.Clear(); ignoredLayers.Clear(); }
 
         internal static void Simulate(float dt)
         {
@@ -359,7 +367,7 @@ namespace UnityEngine
                     foreach (var c in own)
                         foreach (var o in all)
                         {
-                            if (o.isTrigger || o.attachedRigidbody == rb || (o.attachedRigidbody != null && !o.attachedRigidbody.detectCollisions)) continue;
+                            if (o.isTrigger || o.attachedRigidbody == rb || (o.attachedRigidbody != null && !o.attachedRigidbody.detectCollisions) || Ignored(c, o)) continue;
                             Shape sa = c.WorldShape(), sb = o.WorldShape();
                             if (!Grow(sa.Aabb()).Intersects(sb.Aabb())) continue;
                             float depth = Depth(sa, sb, out Vector3 n);
@@ -388,7 +396,7 @@ namespace UnityEngine
             foreach (var a in withBody)
                 foreach (var b in all)
                 {
-                    if (a == b || a.attachedRigidbody == b.attachedRigidbody) continue;
+                    if (a == b || a.attachedRigidbody == b.attachedRigidbody || Ignored(a, b)) continue;
                     var key = a.id < b.id ? (a, b) : (b, a);
                     if (nowTrig.Contains(key) || nowCol.Contains(key)) continue;
                     Shape sa = a.WorldShape(), sb = b.WorldShape();

@@ -33,11 +33,35 @@ public class Play : IDisposable
         Engine.Step();
     }
 
+    /// <summary>Turns the view toward a world point with mouse moves, as a player aims.</summary>
+    public Play LookAt(Vector3 target)
+    {
+        for (int pass = 0; pass < 2; pass++)
+        {
+            var cam = Camera.main.transform;
+            Vector3 d = target - cam.position;
+            float yaw = Mathf.Atan2(d.x, d.z) * Mathf.Rad2Deg, pitch = -Mathf.Atan2(d.y, new Vector2(d.x, d.z).magnitude) * Mathf.Rad2Deg;
+            float sens = GameManager.MouseSensitivity;
+            float dyaw = Mathf.DeltaAngle(Player.eulerAngles.y, yaw), dpitch = pitch - Find<PlayerController>().rotationY;
+            Do(FormattableString.Invariant($"turn {dyaw / sens} {-dpitch / sens}"), "wait 0.1");
+        }
+        return this;
+    }
+    /// <summary>Looks at the named object and presses Interact.</summary>
+    public Play Interact(string name) => LookAt(GameObject.Find(name).transform.position).Do("key e");
+    /// <summary>Where the active camera shows a world point, as "X Y" for point.</summary>
+    public static string PointOf(Vector3 world)
+    {
+        var cam = Camera.main ?? UnityEngine.Object.FindObjectsByType<Camera>(FindObjectsSortMode.None).First(c => c.isActiveAndEnabled);
+        Vector3 p = cam.WorldToScreenPoint(world);
+        return FormattableString.Invariant($"{p.x:0} {p.y:0}");
+    }
+
     /// <summary>Skips the opening cinematic point by point with the Watch key.</summary>
     public Play SkipCinematic()
     {
         for (int i = 0; i < 20 && GameManager.GameState == GameManager.GAME_STATE.CINEMATIC; i++) Do("key t");
-        return this;
+        return Do("wait 0.1");
     }
 
     public Play Do(params string[] commands)
@@ -52,8 +76,10 @@ public class Play : IDisposable
     public GameManager Game => GameManager.instance;
     public Transform Player => GameObject.FindWithTag("Player").transform;
     public string Said => DynamicDialogueManager.Instance.dialogueText.text;
-    public static GameObject Named(string name) => Resources.FindObjectsOfTypeAll<GameObject>().FirstOrDefault(g => g.name == name && !g.GetComponentInParent<Transform>().root.gameObject.Equals(null));
-    public static bool Shown(string name) => Resources.FindObjectsOfTypeAll<GameObject>().Any(g => g.name == name && g.activeInHierarchy);
+    /// <summary>The scene object with that name, shown or hidden.</summary>
+    public static GameObject Named(string name) =>
+        UnityEngine.Object.FindObjectsByType<GameObject>(FindObjectsInactive.Include, FindObjectsSortMode.None).FirstOrDefault(g => g.name == name);
+    public static bool Shown(string name) => Named(name) is GameObject g && g.activeInHierarchy;
     public static float Volume(string fragment) => FMODUnity.RuntimeManager.Instances.First(i => i.path.Contains(fragment)).volume;
     public T Find<T>() where T : UnityEngine.Object => UnityEngine.Object.FindFirstObjectByType<T>();
 
