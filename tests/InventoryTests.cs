@@ -69,8 +69,8 @@ public class InventoryTests
         Assert.Equal(10, Count("stone"));
         Assert.NotNull(GameObject.Find("stone"));
 
-        Object.Instantiate(Assets.Item("radio").WorldPrefab, new Vector3(0, 102.2f, 1.5f), Quaternion.identity).name = "radio";
-        play.Do("wait 5").Interact("radio");
+        Object.Instantiate(Assets.Item("radio").WorldPrefab, new Vector3(0, 102.2f, 1.5f), Quaternion.identity).name = "radioHere";
+        play.Do("wait 5").Interact("radioHere");
         Assert.Equal(1, Count("radio"));
         Assert.Contains("Log: ShowStoryDialogue called with event: PickUpRadio", play.Log);
     }
