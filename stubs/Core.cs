@@ -280,26 +280,36 @@ namespace UnityEngine
         public Vector3 localScale { get => localScl; set => localScl = value; }
         public Vector3 localEulerAngles { get => localRot.eulerAngles; set => localRot = Quaternion.Euler(value); }
 
+        /// <summary>World position, rotation and scale in one pass up the hierarchy.</summary>
+        internal void World(out Vector3 p, out Quaternion r, out Vector3 s)
+        {
+            if (parentT == null) { p = localPos; r = localRot; s = localScl; return; }
+            parentT.World(out var pp, out var pr, out var ps);
+            p = pp + pr * Vector3.Scale(ps, localPos);
+            r = pr * localRot;
+            s = Vector3.Scale(ps, localScl);
+        }
         public Vector3 position
         {
-            get => parentT == null ? localPos : parentT.TransformPoint(localPos);
+            get { World(out var p, out _, out _); return p; }
             set => localPos = parentT == null ? value : parentT.InverseTransformPoint(value);
         }
         public Quaternion rotation
         {
-            get => parentT == null ? localRot : parentT.rotation * localRot;
+            get { World(out _, out var r, out _); return r; }
             set => localRot = parentT == null ? value.normalized : (Quaternion.Inverse(parentT.rotation) * value).normalized;
         }
         public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
-        public Vector3 lossyScale => parentT == null ? localScl : Vector3.Scale(parentT.lossyScale, localScl);
+        public Vector3 lossyScale { get { World(out _, out _, out var sc); return sc; } }
         public Vector3 forward { get => rotation * Vector3.forward; set => rotation = Quaternion.LookRotation(value); }
         public Vector3 up { get => rotation * Vector3.up; set => rotation = Quaternion.FromToRotation(Vector3.up, value); }
         public Vector3 right { get => rotation * Vector3.right; set => rotation = Quaternion.FromToRotation(Vector3.right, value); }
 
-        public Vector3 TransformPoint(Vector3 p) => position + rotation * Vector3.Scale(lossyScale, p);
+        public Vector3 TransformPoint(Vector3 p) { World(out var wp, out var wr, out var ws); return wp + wr * Vector3.Scale(ws, p); }
         public Vector3 InverseTransformPoint(Vector3 p)
         {
-            Vector3 l = Quaternion.Inverse(rotation) * (p - position), s = lossyScale;
+            World(out var wp, out var wr, out var s);
+            Vector3 l = Quaternion.Inverse(wr) * (p - wp);
             return new Vector3(Div(l.x, s.x), Div(l.y, s.y), Div(l.z, s.z));
         }
         public Vector3 TransformDirection(Vector3 d) => rotation * d;

@@ -18,6 +18,14 @@ namespace UnityEngine
 
         static readonly List<GameObject> objects = new List<GameObject>();
         static readonly List<Component> comps = new List<Component>();
+        /// <summary>Live colliders and rigidbodies, kept apart for the physics queries run many times a frame.</summary>
+        internal static readonly List<Collider> colliders = new List<Collider>();
+        internal static readonly List<Rigidbody> bodies = new List<Rigidbody>();
+        static void Track(Component c)
+        {
+            if (c is Collider col) colliders.Add(col);
+            else if (c is Rigidbody rb) bodies.Add(rb);
+        }
         static readonly Dictionary<int, Object> byId = new Dictionary<int, Object>();
         static readonly List<(Object obj, float time)> destroyQueue = new List<(Object, float)>();
         static readonly List<Coroutine> coroutines = new List<Coroutine>();
@@ -137,6 +145,7 @@ namespace UnityEngine
         internal static void ComponentAdded(Component c)
         {
             comps.Add(c);
+            Track(c);
             byId[c.id] = c;
             if (building == 0 && !c.go.isPrefab && c.go.activeInHierarchy) Awaken(c);
         }
@@ -235,6 +244,8 @@ namespace UnityEngine
             else c.EngineDestroyed();
             c.destroyed = true;
             comps.Remove(c);
+            if (c is Collider col) colliders.Remove(col);
+            else if (c is Rigidbody rb) bodies.Remove(rb);
             byId.Remove(c.id);
         }
 
@@ -289,7 +300,7 @@ namespace UnityEngine
             {
                 if (c.destroyed) continue;
                 var nc = (Component)Activator.CreateInstance(c.GetType());
-                nc.go = go; go.components.Add(nc); nc.OnAdded(); comps.Add(nc); byId[nc.id] = nc;
+                nc.go = go; go.components.Add(nc); nc.OnAdded(); comps.Add(nc); Track(nc); byId[nc.id] = nc;
                 if (c is Behaviour b) ((Behaviour)nc).enabledFlag = b.enabledFlag;
                 map[c] = nc;
             }
@@ -512,7 +523,7 @@ namespace UnityEngine
         {
             foreach (var g in objects.ToList()) if (!g.destroyed && g.transform.parent == null) DestroyNow(g);
             foreach (var o in byId.Values) o.destroyed = true;
-            objects.Clear(); comps.Clear(); byId.Clear(); destroyQueue.Clear(); coroutines.Clear();
+            objects.Clear(); comps.Clear(); colliders.Clear(); bodies.Clear(); byId.Clear(); destroyQueue.Clear(); coroutines.Clear();
             sceneBuilders.Clear(); pendingScene = null; pendingAsync = null; building = 0; buildingPrefab = false;
             QuitRequested = false; ActiveScene = "";
             Time.ResetClock(); Resources.Clear(); PlayerPrefs.DeleteAll(); Physics.Reset();

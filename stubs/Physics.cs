@@ -24,8 +24,10 @@ namespace UnityEngine
     internal struct Shape
     {
         public int kind; // 0 box, 1 sphere, 2 terrain
-        public Vector3 center, half; public Quaternion rot; public float radius; public Terrain terrain;
-        public Vector3 Axis(int i) => rot * (i == 0 ? Vector3.right : i == 1 ? Vector3.up : Vector3.forward);
+        public Vector3 center, half; public float radius; public Terrain terrain;
+        Quaternion r; Vector3 ax, ay, az;
+        public Quaternion rot { get => r; set { r = value; ax = r * Vector3.right; ay = r * Vector3.up; az = r * Vector3.forward; } }
+        public Vector3 Axis(int i) => i == 0 ? ax : i == 1 ? ay : az;
         public Bounds Aabb()
         {
             if (kind == 1) return new Bounds(center, Vector3.one * radius * 2);
@@ -193,7 +195,7 @@ namespace UnityEngine
         static bool Ignored(Collider a, Collider b) => ignoredLayers.Contains((a.gameObject.layer, b.gameObject.layer));
 
         static IEnumerable<Collider> Colliders(int mask) =>
-            Engine.AllComponents().OfType<Collider>().Where(c => c.Live && (mask & (1 << c.gameObject.layer)) != 0);
+            Engine.colliders.Where(c => c.Live && !c.go.isPrefab && (mask & (1 << c.gameObject.layer)) != 0);
         static bool HitsTrigger(QueryTriggerInteraction q) => q == QueryTriggerInteraction.Collide || (q == QueryTriggerInteraction.UseGlobal && queriesHitTriggers);
 
         // ---------- raycasts ----------
@@ -330,12 +332,14 @@ namespace UnityEngine
                 return depth;
             }
             // box-box, separating axes
-            var axes = new List<Vector3>();
-            for (int i = 0; i < 3; i++) { axes.Add(a.Axis(i)); axes.Add(b.Axis(i)); }
-            for (int i = 0; i < 3; i++) for (int j = 0; j < 3; j++) { var c = Vector3.Cross(a.Axis(i), b.Axis(j)); if (c.sqrMagnitude > 1e-6f) axes.Add(c.normalized); }
+            Span<Vector3> axes = stackalloc Vector3[15];
+            int count = 0;
+            for (int i = 0; i < 3; i++) { axes[count++] = a.Axis(i); axes[count++] = b.Axis(i); }
+            for (int i = 0; i < 3; i++) for (int j = 0; j < 3; j++) { var c = Vector3.Cross(a.Axis(i), b.Axis(j)); if (c.sqrMagnitude > 1e-6f) axes[count++] = c.normalized; }
             Vector3 dc = a.center - b.center; float min = float.MaxValue;
-            foreach (var ax in axes)
+            for (int k = 0; k < count; k++)
             {
+                Vector3 ax = axes[k];
                 float ra = 0, rb = 0;
                 for (int i = 0; i < 3; i++) { ra += a.half[i] * Math.Abs(Vector3.Dot(a.Axis(i), ax)); rb += b.half[i] * Math.Abs(Vector3.Dot(b.Axis(i), ax)); }
                 float dist = Vector3.Dot(dc, ax), overlap = ra + rb - Math.Abs(dist);
@@ -351,8 +355,10 @@ namespace UnityEngine
 
         internal static void Simulate(float dt)
         {
-            var all = Engine.AllComponents().OfType<Collider>().Where(c => c.Live).ToList();
-            var bodies = Engine.AllComponents().OfType<Rigidbody>().Where(r => r.gameObject.activeInHierarchy).ToList();
+            var all = Engine.colliders.Where(c => c.Live && !c.go.isPrefab).ToList();
+            var bodyOf = all.ToDictionary(c => c, c => c.attachedRigidbody);
+            var bodies = Engine.bodies.Where(r => !r.destroyed && !r.go.isPrefab && r.gameObject.activeInHierarchy).ToList();
+            var shapes = all.ToDictionary(c => c, c => c.WorldShape());
             foreach (var rb in bodies)
             {
                 if (rb.isKinematic) continue;
@@ -362,13 +368,14 @@ namespace UnityEngine
                 rb.linearVelocity = v;
                 rb.transform.position += v * dt;
                 if (!rb.detectCollisions) continue;
-                var own = all.Where(c => !c.isTrigger && c.attachedRigidbody == rb).ToList();
+                var own = all.Where(c => !c.isTrigger && bodyOf[c] == rb).ToList();
+                var others = all.Where(o => !o.isTrigger && bodyOf[o] != rb && (bodyOf[o] == null || bodyOf[o].detectCollisions)).ToList();
                 for (int iter = 0; iter < 2; iter++)
                     foreach (var c in own)
-                        foreach (var o in all)
+                        foreach (var o in others)
                         {
-                            if (o.isTrigger || o.attachedRigidbody == rb || (o.attachedRigidbody != null && !o.attachedRigidbody.detectCollisions) || Ignored(c, o)) continue;
-                            Shape sa = c.WorldShape(), sb = o.WorldShape();
+                            if (Ignored(c, o)) continue;
+                            Shape sa = c.WorldShape(), sb = shapes[o];
                             if (!Grow(sa.Aabb()).Intersects(sb.Aabb())) continue;
                             float depth = Depth(sa, sb, out Vector3 n);
                             if (depth <= 0) continue;
@@ -383,29 +390,33 @@ namespace UnityEngine
                                 rb.linearVelocity = vel;
                             }
                         }
+                foreach (var c in own) shapes[c] = c.WorldShape();
             }
-            ContactEvents(all);
+            foreach (var c in all) if (bodyOf[c] != null) shapes[c] = c.WorldShape();
+            ContactEvents(all, bodyOf, shapes);
         }
         static Bounds Grow(Bounds b) => new Bounds(b.center, b.size + Vector3.one * ContactMargin * 2);
 
-        static void ContactEvents(List<Collider> all)
+        static void ContactEvents(List<Collider> all, Dictionary<Collider, Rigidbody> bodyOf, Dictionary<Collider, Shape> shapes)
         {
-            var withBody = all.Where(c => c.attachedRigidbody != null).ToList();
+            var boxes = all.ToDictionary(c => c, c => shapes[c].Aabb());
             var nowTrig = new HashSet<(Collider, Collider)>(); var nowCol = new HashSet<(Collider, Collider)>();
             var contacts = new Dictionary<(Collider, Collider), (Vector3 p, Vector3 n)>();
-            foreach (var a in withBody)
+            foreach (var a in all)
+            {
+                if (bodyOf[a] == null) continue;
+                var grown = Grow(boxes[a]);
                 foreach (var b in all)
                 {
-                    if (a == b || a.attachedRigidbody == b.attachedRigidbody || Ignored(a, b)) continue;
+                    if (a == b || bodyOf[a] == bodyOf[b] || !grown.Intersects(boxes[b]) || Ignored(a, b)) continue;
                     var key = a.id < b.id ? (a, b) : (b, a);
                     if (nowTrig.Contains(key) || nowCol.Contains(key)) continue;
-                    Shape sa = a.WorldShape(), sb = b.WorldShape();
-                    if (!Grow(sa.Aabb()).Intersects(sb.Aabb())) continue;
+                    Shape sa = shapes[a], sb = shapes[b];
                     float d = Depth(sa, sb, out Vector3 n);
                     if (a.isTrigger || b.isTrigger) { if (d > 0) nowTrig.Add(key); }
                     else if (d > -ContactMargin)
                     {
-                        var ra = a.attachedRigidbody; var rb = b.attachedRigidbody;
+                        var ra = bodyOf[a]; var rb = bodyOf[b];
                         if ((ra != null && !ra.isKinematic && ra.detectCollisions) || (rb != null && !rb.isKinematic && rb.detectCollisions))
                         {
                             nowCol.Add(key);
@@ -413,6 +424,7 @@ namespace UnityEngine
                         }
                     }
                 }
+            }
             foreach (var k in nowTrig) Send(k, triggerPairs.Contains(k) ? "OnTriggerStay" : "OnTriggerEnter", null);
             foreach (var k in triggerPairs.Where(k => !nowTrig.Contains(k)).ToList()) if (k.Item1.Live && k.Item2.Live) Send(k, "OnTriggerExit", null);
             foreach (var k in nowCol) Send(k, collisionPairs.Contains(k) ? "OnCollisionStay" : "OnCollisionEnter", contacts[k]);
