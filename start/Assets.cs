@@ -122,7 +122,7 @@ public static class Assets
             t.isTrigger = true; t.size = new Vector3(1.5f, 2, 1.5f);
             var trap = jaws.AddComponent<Trap>();
             trap.acceptableSize = EntitySize.Medium;
-            trap.trapDelay = 2;
+            trap.trapDelay = 1;
             Placed(go, "trap", false);
         });
         CampfirePrefab = Shape("CampfirePlaced", new Vector3(1, 0.4f, 1), go =>

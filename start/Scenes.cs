@@ -610,11 +610,11 @@ public static class Scenes
 
     static void StandPondAndRepairs(Map m)
     {
-        var stand = Box("PanStand", null, new Vector3(-4, 101.5f, 6), new Vector3(0.6f, 1, 0.6f));
+        var stand = Box("PanStand", null, new Vector3(-1.8f, 101.5f, 2.5f), new Vector3(0.6f, 1, 0.6f));
         Assets.Prompt(stand.transform, "Prompt", 1.2f);
         var addon = stand.AddComponent<Cook_Addon>();
         Assets.Interactable(stand, "[E] Put the frying pan", addon, nameof(Cook_Addon.CanPlayerPlacePot), "[E] Take the frying pan", addon, nameof(Cook_Addon.CanPlayerPickupPot));
-        Assets.Loose("fryingpan", new Vector3(-2.5f, 101.2f, 5), m.items);
+        Assets.Loose("fryingpan", new Vector3(-2.6f, 101.2f, 1), m.items);
 
         var pond = Box("Pond", null, new Vector3(15, 100.95f, 15), new Vector3(6, 0.2f, 6));
         var edge = Go("PondEdge", pond.transform);

@@ -1,0 +1,299 @@
+using System.Linq;
+using FMODUnity;
+using UnityEngine;
+using Xunit;
+
+/// <summary>Items in hand, placed things, cooking, the pan stand, the bow, animals, traps, fishing and repairs.</summary>
+public class HandsTests
+{
+    static InventaireBag Bag => InventaireBag.instance;
+    static int Count(string key) => Bag.GetItemCount(Assets.Item(key));
+
+    static Play Ready(params string[] keys)
+    {
+        var play = new Play();
+        play.SkipCinematic();
+        Bag.haveBagPack = true;
+        foreach (var k in keys) Bag.AddItemToInventory(Assets.Item(k));
+        return play;
+    }
+    /// <summary>Opens the backpack, hovers the item and presses InventoryUse, as a player uses it.</summary>
+    static void Use(Play play, string key)
+    {
+        if (!Bag.isInventoryOpen) play.Do("key tab");
+        var visual = Bag.GetSlot(Bag.itemToSlot[key]).visualItems.Last();
+        play.Do("point " + Play.PointOf(visual.transform.position), "wait 0.1", "key r");
+    }
+
+    [Fact]
+    public void PlacedThingsLieInFrontAndComeBackAndHeldThingsGoBackWithARightClick()
+    {
+        using var play = Ready("sleepingbag", "trap", "torch", "bow", "fishingrod");
+        Use(play, "sleepingbag");
+        var bag = Object.FindFirstObjectByType<Tent>();
+        Assert.True(Vector3.Distance(bag.transform.position, play.Player.position + play.Player.forward * 2) < 1.5f);
+        Assert.Equal(0, Count("sleepingbag"));
+        Assert.False(Bag.isInventoryOpen);
+        play.Interact(bag.name);
+        Assert.Equal(1, Count("sleepingbag"));
+        Assert.Null(Object.FindFirstObjectByType<Tent>());
+
+        play.Do("turn 500 0");
+        Use(play, "trap");
+        var trap = Object.FindFirstObjectByType<Trap>();
+        Assert.NotNull(trap);
+        play.Interact(trap.transform.parent.name);
+        Assert.Equal(1, Count("trap"));
+
+        foreach (var (key, component) in new[] { ("torch", typeof(Torch)), ("bow", typeof(Bow)), ("fishingrod", typeof(MeshRenderer)) })
+        {
+            Use(play, key);
+            Assert.NotNull(UseItems.instance.currentItemInHand.GetComponent(component));
+            Assert.Equal(UseItems.instance.handPlayer, UseItems.instance.currentItemInHand.transform.parent);
+            Assert.Equal(0, Count(key));
+            Assert.Equal(key == "fishingrod", play.Game.canFishing);
+            play.Do("mouse right");
+            Assert.Null(UseItems.instance.currentItemInHand);
+            Assert.Equal(1, Count(key));
+            Assert.False(play.Game.canFishing);
+        }
+    }
+
+    [Fact]
+    public void ALitTorchWarmsUntilItBurnsOutAndKeepsItsLifeForNextTime()
+    {
+        using var play = Ready("torch");
+        play.Game.Cold(-50);
+        Use(play, "torch");
+        var torch = UseItems.instance.currentItemInHand.GetComponent<Torch>();
+        Assert.InRange(torch.timeLife, 99.9f, 100);
+        Assert.NotNull(torch.GetComponentInChildren<Light>());
+        play.Do("wait 3");
+        Assert.True(play.Game.ColdPoints >= 52);
+        play.Do("mouse right");
+        Use(play, "torch");
+        torch = UseItems.instance.currentItemInHand.GetComponent<Torch>();
+        Assert.InRange(torch.timeLife, 95, 97.5f);
+        torch.timeLife = 1;
+        play.Do("wait 1.5");
+        Assert.False(UseItems.instance.hotTorch);
+        float cold = play.Game.ColdPoints;
+        play.Do("wait 3");
+        Assert.Equal(cold, play.Game.ColdPoints);
+    }
+
+    [Fact]
+    public void TwoSnowshoesAreWornAndTheWalkIsHalfAgainAsFast()
+    {
+        using var play = Ready("snowshoes");
+        Use(play, "snowshoes");
+        Assert.Equal(1, Count("snowshoes"));
+        Bag.AddItemToInventory(Assets.Item("snowshoes"));
+        Use(play, "snowshoes");
+        Assert.Equal(0, Count("snowshoes"));
+        Assert.Equal(2, Object.FindObjectsByType<MeshRenderer>(FindObjectsSortMode.None).Count(r => r.name.StartsWith("Snowshoe")));
+        play.Do("wait 0.1");
+        Assert.Equal(1.5f, play.Find<PlayerController>().speedMultiplier);
+        float z = play.Player.position.z;
+        play.Do("key w 50");
+        Assert.InRange(play.Player.position.z - z, 4.2f, 4.8f);
+    }
+
+    [Fact]
+    public void ACampfireCooksRecipesInOrderOrSuspiciousStewAndItsMenuOpensAgain()
+    {
+        using var play = Ready("campfire", "fish", "mushroom", "mushroom", "meat", "can");
+        play.Do("turn 530 0");
+        Use(play, "campfire");
+        var fire = Object.FindFirstObjectByType<Campfire>();
+        Assert.NotNull(fire.GetComponentInChildren<ParticleSystem>());
+        play.Do("key e", "wait 0.1");
+        Assert.True(Play.Shown("CookingPanel"));
+        Assert.Equal(CursorLockMode.None, Cursor.lockState);
+        var zones = Object.FindFirstObjectByType<InvFood>().GetComponentsInChildren<InvFoodZone>();
+        var fishZone = zones.First(z => z.objectToDisplay == Assets.Item("fish"));
+        Assert.Equal(2, zones.First(z => z.objectToDisplay == Assets.Item("mushroom")).numberOfFoodOwned);
+
+        play.Do("point " + Play.PointOf(fishZone.transform.position), "mouse left");
+        Assert.Equal(0, Count("fish"));
+        var mushroomZone = zones.First(z => z.objectToDisplay == Assets.Item("mushroom"));
+        play.Do("point " + Play.PointOf(mushroomZone.transform.position), "mouse left", "wait 2");
+        var pot = fire.GetComponentInChildren<CookingZone>().transform;
+        foreach (var food in pot.GetComponentsInChildren<FoodZone>())
+            Assert.InRange(food.transform.GetChild(0).position.y, pot.position.y - 0.3f, pot.position.y + 0.3f);
+        play.Do("point " + Play.PointOf(GameObject.Find("CookButton").transform.position), "mouse left");
+        Assert.Equal(1, Count("fishstew"));
+        Assert.True(Assets.CookingJournal.IsDiscovered(Assets.Cooking.recipes[0]));
+
+        play.Do("point " + Play.PointOf(mushroomZone.transform.position), "mouse left");
+        play.Do("point " + Play.PointOf(GameObject.Find("ResetButton").transform.position), "mouse left");
+        Assert.Equal(1, Count("mushroom"));
+        Assert.Empty(pot.GetComponentsInChildren<FoodZone>());
+
+        play.Do("point " + Play.PointOf(zones.First(z => z.objectToDisplay == Assets.Item("can")).transform.position), "mouse left");
+        play.Do("point " + Play.PointOf(zones.First(z => z.objectToDisplay == Assets.Item("meat")).transform.position), "mouse left");
+        play.Do("point " + Play.PointOf(GameObject.Find("CookButton").transform.position), "mouse left");
+        Assert.Equal(1, Count("suspiciousstew"));
+
+        play.Do("key escape", "wait 0.1");
+        Assert.False(Play.Shown("CookingPanel"));
+        play.Do("key escape", "key e", "wait 0.1");
+        Assert.True(Play.Shown("CookingPanel"));
+
+        play.Do("key escape", "key escape", "key j", "click RecipeTab");
+        Assert.Contains("text CookingPage(Clone)/Title: \"Fish stew\"", play.Screen);
+    }
+
+    [Fact]
+    public void ThePanGoesOnTheStandAndComesBackWithTheNextPress()
+    {
+        using var play = Ready();
+        play.Interact("fryingpan");
+        Assert.Equal(1, Count("fryingpan"));
+        play.Interact("PanStand");
+        Assert.Equal(0, Count("fryingpan"));
+        var stand = GameObject.Find("PanStand").transform;
+        Assert.NotNull(stand.GetComponentsInChildren<ItemInWorld>().FirstOrDefault());
+        Assert.Contains("text Prompt: \"[E] Take the frying pan\"", play.Screen.Replace("PanStand/", ""));
+        play.Do("key e");
+        Assert.Equal(1, Count("fryingpan"));
+        Assert.Empty(stand.GetComponentsInChildren<ItemInWorld>());
+        Assert.Contains("\"[E] Put the frying pan\"", play.Screen);
+    }
+
+    [Fact]
+    public void TheBowDrawsShootsAnArrowThatKillsAnAnimalAndShowsAgain()
+    {
+        using var play = Ready("bow", "arrow");
+        Use(play, "bow");
+        var bow = UseItems.instance.currentItemInHand;
+        var wolf = GameObject.Find("Wolf");
+        wolf.transform.position = play.Player.position + new Vector3(0, -0.55f, 8);
+        play.LookAt(wolf.transform.position);
+        float fov = Camera.main.fieldOfView;
+        play.Do("mouse left down", "wait 0.5");
+        Assert.True(Camera.main.fieldOfView < fov);
+        Assert.True(GameObject.Find("BowCursor").transform.GetChild(1).GetComponent<RectTransform>().anchoredPosition.x < 4000);
+        Assert.Contains(RuntimeManager.Instances, i => i.path.EndsWith("BowDrawn") && i.state == FMOD.Studio.PLAYBACK_STATE.PLAYING);
+        Assert.False(bow.GetComponent<MeshRenderer>().enabled);
+        play.Do("mouse left up", "wait 1");
+        Assert.Equal(0, Count("arrow"));
+        Assert.True(wolf == null);
+        Assert.Equal(2, Object.FindObjectsByType<ItemInWorld>(FindObjectsSortMode.None).Count(i => i.getData().name == "meat"));
+        Assert.True(bow.GetComponent<MeshRenderer>().enabled);
+        play.Do("wait 3");
+        Assert.Contains(play.Said, Assets.Thoughts.lines.First(l => l.condition == DialogueCondition.Hunter).text);
+
+        play.Do("mouse left", "wait 5");
+        Assert.Contains(play.Said, Assets.Thoughts.lines.First(l => l.condition == DialogueCondition.NoArrows).text);
+    }
+
+    [Fact]
+    public void AnArrowSticksInWhatItHits()
+    {
+        using var play = Ready("bow", "arrow");
+        Use(play, "bow");
+        play.LookAt(GameObject.Find("Chalet").transform.position + new Vector3(0, 1, -5));
+        play.Do("mouse left 25", "wait 2");
+        var arrow = Object.FindFirstObjectByType<Arrow>();
+        Assert.True(arrow.GetComponent<Rigidbody>().isKinematic);
+        Assert.NotNull(arrow.transform.parent);
+    }
+
+    [Fact]
+    public void AnimalsFleeOrChaseByTheirDataAndTheSpawnerFillsItsArea()
+    {
+        using var play = Ready();
+        var rabbit = GameObject.Find("Rabbit").transform;
+        var wolf = GameObject.Find("Wolf").transform;
+        rabbit.position = play.Player.position + new Vector3(3, -0.8f, 0);
+        wolf.position = play.Player.position + new Vector3(0, -0.55f, -10);
+        wolf.rotation = Quaternion.identity;
+        play.Do("wait 4");
+        Assert.True(Vector3.Distance(rabbit.position, play.Player.position) > 6);
+        Assert.True(Vector3.Distance(wolf.position, play.Player.position) < 8);
+        play.Do("wait 10");
+        Assert.Equal(3, GameObject.Find("RabbitSpawner").transform.childCount);
+    }
+
+    [Fact]
+    public void ATrapHoldsAndKillsAnimalsOfItsSizeOrSmallerAndIsGone()
+    {
+        using var play = Ready("trap");
+        Use(play, "trap");
+        var trap = Object.FindFirstObjectByType<Trap>();
+        var wolf = GameObject.Find("Wolf");
+        wolf.transform.position = trap.transform.position;
+        play.Do("wait 3");
+        Assert.True(wolf != null);
+        var rabbit = GameObject.Find("Rabbit");
+        play.Player.position += new Vector3(30, 0, 0);
+        rabbit.transform.position = trap.transform.position + new Vector3(0, 0, 0.2f);
+        play.Do("wait 0.1");
+        Assert.True(Vector3.Distance(rabbit.transform.position, trap.transform.position) < 0.1f);
+        play.Do("wait 1.5");
+        Assert.True(rabbit == null);
+        Assert.True(trap == null);
+        Assert.Contains(Object.FindObjectsByType<ItemInWorld>(FindObjectsSortMode.None), i => i.getData().name == "meat");
+    }
+
+    static void Fish(Play play)
+    {
+        play.Player.position = new Vector3(15, 102.05f, 10);
+        play.Do("wait 0.2", "key e");
+    }
+
+    [Fact]
+    public void FishingWinsByReelingAndLosesWhenTheLineIsTooLooseOrTooTight()
+    {
+        using var play = Ready("fishingrod");
+        Fish(play);
+        Assert.False(Play.Shown("FishingUI"));
+        Use(play, "fishingrod");
+        Fish(play);
+        Assert.True(Play.Shown("FishingUI"));
+        play.Do("mouse left 520", "wait 0.1");
+        Assert.Equal(1, Count("fish"));
+        Assert.False(Play.Shown("FishingUI"));
+        play.Do("wait 5");
+        Assert.Contains(play.Said, Assets.Thoughts.lines.First(l => l.condition == DialogueCondition.Fishing).text);
+
+        Fish(play);
+        play.Do("wait 200");
+        Assert.False(Play.Shown("FishingUI"));
+        Assert.Equal(1, Count("fish"));
+        Assert.Contains(play.Said, Assets.Thoughts.lines.First(l => l.condition == DialogueCondition.FailedFishing).text);
+
+        Object.FindObjectsByType<FishMiniGame>(FindObjectsInactive.Include, FindObjectsSortMode.None)[0].Set("fishStrenght", 60f).Set("fishPullingChance", 1f);
+        Fish(play);
+        play.Do("mouse left 300");
+        Assert.False(Play.Shown("FishingUI"));
+        Assert.Equal(1, Count("fish"));
+    }
+
+    [Fact]
+    public void RepairsTakeTheNextPartFromTheBackpackAndTheirProgressIsSaved()
+    {
+        using var play = Ready();
+        play.Player.position = new Vector3(-10, 102.05f, 8);
+        play.Do("wait 0.2");
+        Assert.Contains("text RadioStation/RepairPrompt: \"[E] Repair\"", play.Screen);
+        play.Do("key e", "wait 0.1");
+        Assert.Contains(play.Said, Assets.Thoughts.lines.First(l => l.condition == DialogueCondition.ReapairedItem).text);
+        Assert.False(Play.Shown("Part_radio"));
+
+        Bag.AddItemToInventory(Assets.Item("radio"));
+        play.Do("wait 5", "key e", "wait 0.1");
+        Assert.True(Play.Shown("Part_radio"));
+        Assert.Equal(0, Count("radio"));
+        Assert.DoesNotContain(Bag.itemsInInventory, i => i.name == "radio");
+        Assert.Contains("Log: ShowStoryDialogue called with event: ReaparedRadio", play.Log);
+
+        Object.FindAnyObjectByType<SaveManager>().Save();
+        Assert.DoesNotContain("\"Item1\": \"radio\"", System.IO.File.ReadAllText(System.IO.Path.Combine(play.Slot(5), "saveData.json")));
+        using var again = new Play(folder: play.Folder);
+        again.SkipCinematic();
+        Assert.True(Play.Shown("Part_radio"));
+        Assert.False(Play.Shown("Part_rope"));
+    }
+}
