@@ -111,7 +111,9 @@ public class AudioManager : MonoBehaviour
         }
         else
         {
+            // The kept manager keeps its own VoicelinesManager; this duplicate goes away.
             Destroy(this.gameObject);
+            return;
         }
 
         Instance.voicelinesManager = GetComponent<VoicelinesManager>();

@@ -21,8 +21,10 @@ public class AudioTriggerZone : MonoBehaviour
             // Zones sharing an event share one instance, because tracking is by path.
             case AudioData.Type.EVENT_INSTANCE:
                 AudioManager.Instance.CreateEventInstance(AudioManager.Instance.GetSoundReference(
-                    audioData.fmodEventSO,audioData.type,audioData.reference.ToString()));
+                    audioData.fmodEventSO,audioData.type,audioData.referenceName));
                 AudioManager.Instance.SetPause(audioData.reference,true);
+                // Started while paused, so entering the zone only has to unpause it.
+                AudioManager.Instance.PlayInstance(audioData.referenceName, 0);
                 break;
         }
     }
@@ -36,7 +38,7 @@ public class AudioTriggerZone : MonoBehaviour
             switch (audioData.type)
             {
                 case AudioData.Type.ONESHOT:
-                    AudioManager.Instance.PlayOneShot(AudioManager.Instance.GetSoundReference(audioData.fmodEventSO,audioData.type,audioData.reference.ToString()), VolumeSetOneShot());
+                    AudioManager.Instance.PlayOneShot(AudioManager.Instance.GetSoundReference(audioData.fmodEventSO,audioData.type,audioData.referenceName), VolumeSetOneShot());
                     break;
                 case AudioData.Type.EVENT_INSTANCE:
                 {
@@ -124,6 +126,7 @@ public class AudioTriggerZone : MonoBehaviour
 /// <summary>
 /// Says which event a zone plays and whether it is a one-shot or a tracked instance.
 /// </summary>
+[System.Serializable]
 public class AudioData
 {
     public enum Type{ONESHOT,EVENT_INSTANCE}

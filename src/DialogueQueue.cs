@@ -63,6 +63,11 @@ public class DialogueQueue : MonoBehaviour
 
             dialogueList.RemoveAt(0);
 
+            // ShowDialogue drops a line while another (a story line) plays, so the queue waits first.
+            while (DynamicDialogueManager.Instance.IsDialoguePlaying())
+            {
+                yield return null;
+            }
             DynamicDialogueManager.Instance.ShowDialogue(current.dialogue, current.condition);
             // Waits until the manager reports the line finished before taking the next entry.
             while (DynamicDialogueManager.Instance.IsDialoguePlaying())

@@ -17,7 +17,8 @@ public static class Assets
     public static ConditionalDialogue Thoughts;
     public static List<EmotionEffect> Effects;
     public static StoryJournal StoryJournal;
-    public static GameObject TentPrefab, CraftItemPrefab, JournalPagePrefab, CookingPagePrefab;
+    public static GameObject TentPrefab, CraftItemPrefab, JournalPagePrefab, CookingPagePrefab, StoryPagePrefab;
+    public static readonly Dictionary<string, FmodEventSO> EventLists = new Dictionary<string, FmodEventSO>();
     public static GameObject TorchPrefab, TorchLightPrefab, BowPrefab, CampfirePrefab, FirePrefab, FishingRodPrefab, TrapPrefab, SnowshoePrefab, FoodZonePrefab;
     public static GameObject RabbitPrefab, WolfPrefab;
     public static EntityData Rabbit, Wolf;
@@ -64,6 +65,8 @@ public static class Assets
         ("PlayerEvents", true, "event:/SFX/Player/DrinkPlaceholder", 1),
         ("MusicEvents", false, "event:/Music/MainMenuTheme", 0),
         ("FishingEvents", false, "event:/SFX/Fishing/FishingEvent", 0),
+        ("AmbianceEvents", true, "event:/SFX/World/Crow_SFX", 1),
+        ("AmbianceEvents", false, "event:/Ambiance/Stream_Ambiance", 0),
     };
     public static readonly Dictionary<string, EventReference> Events = new Dictionary<string, EventReference>();
 
@@ -242,6 +245,11 @@ public static class Assets
             slot.icon = Image("Icon", go.transform);
             slot.quantityText = Text("Quantity", go.transform);
         });
+        StoryPagePrefab = Engine.Prefab("StoryPage", go =>
+        {
+            go.AddComponent<RectTransform>();
+            go.AddComponent<StoryPageUI>().Set("titleText", Text("Title", go.transform)).Set("contentText", Text("Content", go.transform));
+        });
         JournalPagePrefab = Engine.Prefab("JournalPage", go =>
         {
             go.AddComponent<RectTransform>();
@@ -361,7 +369,8 @@ public static class Assets
     static void RegisterAudio()
     {
         Events.Clear();
-        var lists = new Dictionary<string, FmodEventSO>();
+        var lists = EventLists;
+        lists.Clear();
         foreach (var (list, oneShot, path, length) in EventTable)
         {
             if (!lists.TryGetValue(list, out var so))

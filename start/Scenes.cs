@@ -240,6 +240,7 @@ public static class Scenes
         HandsAndCooking(m);
         StandPondAndRepairs(m);
         Animals(m);
+        StoryAndSounds(m);
         Shelters(m);
         Cinematic(m);
     }
@@ -616,10 +617,8 @@ public static class Scenes
         Assets.Interactable(stand, "[E] Put the frying pan", addon, nameof(Cook_Addon.CanPlayerPlacePot), "[E] Take the frying pan", addon, nameof(Cook_Addon.CanPlayerPickupPot));
         Assets.Loose("fryingpan", new Vector3(-2.6f, 101.2f, 1), m.items);
 
-        var pond = Box("Pond", null, new Vector3(15, 100.95f, 15), new Vector3(6, 0.2f, 6));
-        var edge = Go("PondEdge", pond.transform);
-        edge.transform.SetParent(null);
-        edge.transform.position = new Vector3(15, 102, 15);
+        Box("Pond", null, new Vector3(15, 100.95f, 15), new Vector3(6, 0.2f, 6));
+        var edge = Go("PondEdge", null, new Vector3(15, 102, 15));
         var edgeBox = edge.AddComponent<BoxCollider>();
         edgeBox.isTrigger = true; edgeBox.size = new Vector3(9, 3, 9);
         var detection = edge.AddComponent<InterractableDetection>();
@@ -674,5 +673,54 @@ public static class Scenes
         var spawner = Go("RabbitSpawner", null, new Vector3(30, 101, -30)).AddComponent<Spawner>();
         spawner.Set("spawnables", new List<Spawner.SpawnEntry> { new Spawner.SpawnEntry { prefab = Assets.RabbitPrefab, weight = 1 } })
             .Set("numberConcurrentEntities", 3).Set("areaRadius", 8f).Set("timeInBetween", 3f).Set("groundLayer", (LayerMask)LayerMask.GetMask("Walkable"));
+    }
+
+    /// <summary>Story zones along the way from the crash to the chalet, the story book, the audio zones and the audio check.</summary>
+    static void StoryAndSounds(Map m)
+    {
+        var panel = m.journal.transform.Find("StoryPanel");
+        var content = UI("Pages", panel);
+        var book = panel.gameObject.AddComponent<StoryBookUI>();
+        book.Set("storyJournal", Assets.StoryJournal).Set("storyDialogueSource", Assets.Thoughts).Set("contentParent", content.transform)
+            .Set("storyPagePrefab", Assets.StoryPagePrefab);
+        Button("StoryNext", panel, ">").onClick.AddPersistentListener(book, nameof(StoryBookUI.NextPage));
+        Button("StoryPrevious", panel, "<").onClick.AddPersistentListener(book, nameof(StoryBookUI.PreviousPage));
+        m.dialogueQueue.GetComponent<DynamicDialogueManager>().Set("storyBookUI", book);
+
+        var zones = Go("StoryZones");
+        var beats = new[] { (StoryEvent.PlaneCrash, 0f), (StoryEvent.FoundRadio, 8f), (StoryEvent.Mission, 13f), (StoryEvent.BloodOnFloor, 18f),
+            (StoryEvent.Animals, 23f), (StoryEvent.Stats, 28f), (StoryEvent.Chalet, 32f), (StoryEvent.InChalet, 40f) };
+        foreach (var (ev, z) in beats)
+        {
+            var zone = Go("Story_" + ev, zones.transform, new Vector3(0, 102, z));
+            var box = zone.AddComponent<BoxCollider>();
+            box.isTrigger = true; box.size = new Vector3(8, 4, ev == StoryEvent.PlaneCrash ? 6 : 3);
+            zone.AddComponent<StoryZone>().storyEvent = ev;
+            zone.AddComponent<StoryTrigger>().storyDialogueAsset = Assets.Thoughts;
+        }
+
+        AudioZone("CrowZone", new Vector3(8, 102, -8), AudioData.Type.ONESHOT, "Crow_SFX");
+        AudioZone("StreamZone", new Vector3(15, 102, 15), AudioData.Type.EVENT_INSTANCE, "Stream_Ambiance");
+
+        var check = Go("AudioCheck").AddComponent<TestingScript>();
+        check.soName = "InterfaceEvents"; check.soundName = "Click_Interface"; check.type = TestingScript.TestEnum.ONESHOT;
+
+        var thoughts = Go("PlayerThoughts");
+        var player = thoughts.AddComponent<PlayerThoughts>();
+        player.thoughtsDialogue = Assets.Thoughts;
+        player.dialogueQueue = m.dialogueQueue;
+        thoughts.AddComponent<PlayerStatusDialogue>().thoughts = player;
+    }
+
+    static void AudioZone(string name, Vector3 at, AudioData.Type type, string eventName)
+    {
+        var zone = Go(name, null, at);
+        var box = zone.AddComponent<BoxCollider>();
+        box.isTrigger = true; box.size = new Vector3(6, 4, 6);
+        var path = Assets.Events.Keys.First(p => p.Contains(eventName));
+        zone.AddComponent<AudioTriggerZone>().audioData = new AudioData
+        {
+            type = type, fmodEventSO = Assets.EventLists["AmbianceEvents"], reference = Assets.Events[path], referenceName = eventName,
+        };
     }
 }

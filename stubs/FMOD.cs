@@ -138,7 +138,7 @@ namespace FMODUnity
             {
                 state = PLAYBACK_STATE.PLAYING; elapsed = 0;
                 string label = path.Contains("Voiceline") && StudioSystem.LabelOf("VoicelinePara") is string l ? $" [{l}]" : "";
-                Log($"FMOD start {path} (volume {volume:0.##}){label}");
+                Log($"FMOD start {path} (volume {volume:0.##}){label}{(paused ? " paused" : "")}");
             }
             public void Stop(STOP_MODE m)
             {

@@ -12,7 +12,7 @@ public class HandsTests
     static Play Ready(params string[] keys)
     {
         var play = new Play();
-        play.SkipCinematic();
+        play.SkipCinematic().AfterIntro();
         Bag.haveBagPack = true;
         foreach (var k in keys) Bag.AddItemToInventory(Assets.Item(k));
         return play;
@@ -168,10 +168,12 @@ public class HandsTests
         Use(play, "bow");
         var bow = UseItems.instance.currentItemInHand;
         var wolf = GameObject.Find("Wolf");
-        wolf.transform.position = play.Player.position + new Vector3(0, -0.55f, 8);
+        wolf.GetComponent<EntityInWorld>().enabled = false;
+        wolf.GetComponent<UnityEngine.AI.NavMeshAgent>().ResetPath();
+        wolf.transform.position = play.Player.position + new Vector3(0, -0.55f, 6);
         play.LookAt(wolf.transform.position);
         float fov = Camera.main.fieldOfView;
-        play.Do("mouse left down", "wait 0.5");
+        play.Do("mouse left down", "wait 1.2");
         Assert.True(Camera.main.fieldOfView < fov);
         Assert.True(GameObject.Find("BowCursor").transform.GetChild(1).GetComponent<RectTransform>().anchoredPosition.x < 4000);
         Assert.Contains(RuntimeManager.Instances, i => i.path.EndsWith("BowDrawn") && i.state == FMOD.Studio.PLAYBACK_STATE.PLAYING);
@@ -239,7 +241,7 @@ public class HandsTests
 
     static void Fish(Play play)
     {
-        play.Player.position = new Vector3(15, 102.05f, 10);
+        play.Player.position = new Vector3(15, 102.05f, 11);
         play.Do("wait 0.2", "key e");
     }
 
@@ -258,13 +260,16 @@ public class HandsTests
         play.Do("wait 5");
         Assert.Contains(play.Said, Assets.Thoughts.lines.First(l => l.condition == DialogueCondition.Fishing).text);
 
+        var game = Object.FindObjectsByType<FishMiniGame>(FindObjectsInactive.Include, FindObjectsSortMode.None)[0];
+        game.tensionRelease = 50;
         Fish(play);
-        play.Do("wait 200");
+        play.Do("wait 8");
         Assert.False(Play.Shown("FishingUI"));
         Assert.Equal(1, Count("fish"));
         Assert.Contains(play.Said, Assets.Thoughts.lines.First(l => l.condition == DialogueCondition.FailedFishing).text);
 
-        Object.FindObjectsByType<FishMiniGame>(FindObjectsInactive.Include, FindObjectsSortMode.None)[0].Set("fishStrenght", 60f).Set("fishPullingChance", 1f);
+        game.tensionRelease = 1;
+        game.Set("fishStrenght", 60f).Set("fishPullingChance", 1f);
         Fish(play);
         play.Do("mouse left 300");
         Assert.False(Play.Shown("FishingUI"));

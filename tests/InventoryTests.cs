@@ -13,7 +13,7 @@ public class InventoryTests
     static Play WithBackpack()
     {
         var play = new Play();
-        play.SkipCinematic().Interact("bagpack").Do("key tab");
+        play.SkipCinematic().AfterIntro().Interact("bagpack").Do("key tab");
         return play;
     }
     static void Hover(Play play, string key) => play.Do("point " + Play.PointOf(SlotOf(key).visualItems.Last().transform.position), "wait 0.1");
@@ -54,7 +54,7 @@ public class InventoryTests
     public void LookingAtAnItemAndPressingInteractPutsItInItsSlotUnlessTheSlotIsFull()
     {
         using var play = new Play();
-        play.SkipCinematic().LookAt(GameObject.Find("stick").transform.position);
+        play.SkipCinematic().AfterIntro().LookAt(GameObject.Find("stick").transform.position);
         Assert.Contains("text stick/Prompt: \"[E] Pick up Stick\"", play.Screen);
         play.Do("key e");
         Assert.Equal(1, Count("stick"));

@@ -57,6 +57,9 @@ public class Play : IDisposable
         return FormattableString.Invariant($"{p.x:0} {p.y:0}");
     }
 
+    /// <summary>Lets the opening story beat (the crash, told where the player wakes) finish, so thoughts show at once.</summary>
+    public Play AfterIntro() => Do("wait 8.5");
+
     /// <summary>Skips the opening cinematic point by point with the Watch key.</summary>
     public Play SkipCinematic()
     {
