@@ -89,6 +89,13 @@ public class MeshSlicer : MonoBehaviour
                     ct.Add(map[old]);
                 }
 
+                // The chunk's own centre: its vertices are made relative to it, and the chunk is
+                // placed there, so Update measures each chunk's own distance.
+                Vector3 center = Vector3.zero;
+                foreach (Vector3 v in cv) center += v;
+                center /= cv.Count;
+                for (int v = 0; v < cv.Count; v++) cv[v] -= center;
+
                 Mesh chunkM = new Mesh();
                 // 32-bit indices let a chunk hold more than 65535 vertices.
                 chunkM.indexFormat = UnityEngine.Rendering.IndexFormat.UInt32;
@@ -101,9 +108,9 @@ public class MeshSlicer : MonoBehaviour
                 chunkGO.transform.SetParent(this.transform);
                 chunkGO.AddComponent<MeshFilter>().sharedMesh = chunkM;
                 chunkGO.AddComponent<MeshRenderer>().sharedMaterial = mat;
-                // Vertices stay in the source mesh's local space, so the chunk sits at the source
-                // position. Update also measures distance from this point.
-                chunkGO.transform.position = mf.transform.position;
+                // Vertices are relative to the chunk's centre, so the chunk sits at the source position
+                // plus that centre. Update measures distance from this point.
+                chunkGO.transform.position = mf.transform.position + center;
 
                 generatedChunks.Add(chunkGO);
             }

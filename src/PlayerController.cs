@@ -589,16 +589,18 @@ public class PlayerController : MonoBehaviour, ICanInterract, ISerializable
                     }
                 }
             }
-            else
-            {
-                if (interractMemory != objectOnView)
-                {
-                    if (objectToMemorise != null)
-                        objectToMemorise.AgentDontLookAtMeAnymore();
-                    interractMemory = objectOnView;
-                } 
-            }
 
+        }
+        else
+        {
+            // Nothing is hit (the sky, or out of reach): the last object is not looked at anymore.
+            G_Interract objectToMemorise = interractMemory != null ? interractMemory.GetComponent<G_Interract>() : null;
+            if (interractMemory != null)
+            {
+                if (objectToMemorise != null)
+                    objectToMemorise.AgentDontLookAtMeAnymore();
+                interractMemory = null;
+            } 
         }
     }
 

@@ -29,7 +29,7 @@ public class Snow : MonoBehaviour
     {
         //update la position
         this.transform.position = player.position + new Vector3(0, height, 0);
-        this.transform.eulerAngles = new Vector3(0, player.rotation.y, 0);
+        this.transform.eulerAngles = new Vector3(0, player.eulerAngles.y, 0);
         UpdateSnowValues();
         // Roof collision boxes are only sent when outside a chalet and the nearest chalet has
         // changed.

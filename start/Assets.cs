@@ -22,6 +22,8 @@ public static class Assets
     public static GameObject TorchPrefab, TorchLightPrefab, BowPrefab, CampfirePrefab, FirePrefab, FishingRodPrefab, TrapPrefab, SnowshoePrefab, FoodZonePrefab;
     public static GameObject RabbitPrefab, WolfPrefab;
     public static EntityData Rabbit, Wolf;
+    public static TerrainData Hills;
+    public static List<NatureAsset> NatureRules;
     public static CookingDatabaseSO Cooking;
     public static CookingJournal CookingJournal;
     public static List<CraftRecipe> Recipes;
@@ -82,6 +84,43 @@ public static class Assets
         RegisterHandsAndPlacedThings();
         RegisterCooking();
         RegisterAnimals();
+        RegisterNature();
+    }
+
+    /// <summary>A flat square grid mesh of the given size, centred on the origin, with cells x cells quads.</summary>
+    public static Mesh Grid(float size, int cells)
+    {
+        var v = new List<Vector3>(); var t = new List<int>();
+        for (int z = 0; z <= cells; z++)
+            for (int x = 0; x <= cells; x++) v.Add(new Vector3(x * size / cells - size / 2, 0, z * size / cells - size / 2));
+        for (int z = 0; z < cells; z++)
+            for (int x = 0; x < cells; x++)
+            {
+                int i = z * (cells + 1) + x;
+                t.AddRange(new[] { i, i + cells + 1, i + 1, i + 1, i + cells + 1, i + cells + 2 });
+            }
+        var m = new Mesh { name = "Grid" };
+        m.SetVertices(v); m.SetTriangles(t, 0);
+        return m;
+    }
+
+    static void RegisterNature()
+    {
+        Hills = new TerrainData { size = new Vector3(100, 6, 100), heightmapResolution = 17 };
+        var h = new float[17, 17];
+        for (int y = 0; y < 17; y++) for (int x = 0; x < 17; x++) h[y, x] = x >= 12 ? 0.9f : 0.05f * Mathf.Sin(x * 0.8f) * Mathf.Cos(y * 0.6f) + 0.05f;
+        Hills.SetHeights(0, 0, h);
+        var a = new float[16, 16, 4];
+        for (int y = 0; y < 16; y++) for (int x = 0; x < 16; x++) { a[y, x, x * 4 / 16] = 1; }
+        Hills.SetAlphamaps(0, 0, a);
+        NatureAsset Rule(string name, float density, float maxSlope)
+        {
+            var asset = Asset<NatureAsset>(name);
+            asset.prefab = Engine.Prefab(name, go => { go.AddComponent<MeshFilter>().sharedMesh = Cube; go.AddComponent<MeshRenderer>().sharedMaterial = Mat(name); });
+            asset.density = density; asset.maxSlope = maxSlope;
+            return asset;
+        }
+        NatureRules = new List<NatureAsset> { Rule("Pine", 4, 30), Rule("Bush", 2, 60) };
     }
 
     static GameObject Shape(string name, Vector3 size, Action<GameObject> more = null) => Engine.Prefab(name, go =>

@@ -4,6 +4,7 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.InputSystem;
+using UnityEngine.Rendering;
 using UnityEngine.Rendering.HighDefinition;
 using UnityEngine.UI;
 using static Build;
@@ -242,6 +243,8 @@ public static class Scenes
         Animals(m);
         StoryAndSounds(m);
         Shelters(m);
+        World(m);
+        SkyWeatherAndEffects(m);
         Cinematic(m);
     }
 
@@ -313,6 +316,10 @@ public static class Scenes
         m.controller.thoughtsDialogue = Assets.Thoughts;
         m.controller.dialogueQueue = m.dialogueQueue;
         m.controller.Set("defaultSpeedMult", 1f).Set("groundLayers", (LayerMask)LayerMask.GetMask("Default", "Walkable"));
+        var feet = Go("GroundCheck", m.player.transform, new Vector3(0, -1, 0));
+        var feetSphere = feet.AddComponent<SphereCollider>();
+        feetSphere.isTrigger = true; feetSphere.radius = 0.3f;
+        m.controller.Set("onGroundDetection", feet.AddComponent<OnGroundDetection>()).Set("slopePhysicMaterial", new PhysicsMaterial { name = "Slope" });
         m.player.AddComponent<PlayerWatch>();
 
         var use = m.gameManager.GetComponent<UseItems>();
@@ -581,10 +588,14 @@ public static class Scenes
         recipes.database = Assets.Cooking;
         recipes.Set("cookingJournal", Assets.CookingJournal);
 
-        // The food tray rides under the player's view; it slides out of view while closed.
-        var tray = Go("InvFood", m.camera.transform, new Vector3(0, -0.45f, 1.1f));
+        // The food tray rides under the player's view. Its rig turns the tray's x axis to point up the
+        // view, so closing (x - 1) slides it below the view.
+        var rig = Go("TrayRig", m.camera.transform);
+        rig.transform.localRotation = Quaternion.Euler(0, 0, 90);
+        var tray = Go("InvFood", rig.transform, new Vector3(-0.45f, 0, 1.1f));
         var invFood = tray.AddComponent<InvFood>();
         var zones = Go("PlacementZones", tray.transform);
+        zones.transform.localRotation = Quaternion.Euler(0, 0, -90);
         int kinds = Assets.ItemTable.Count(i => i.type == ItemType.FOOD && i.key != "bagpack");
         for (int i = 0; i < kinds; i++)
         {
@@ -595,8 +606,8 @@ public static class Scenes
             var number = Box("Count", zone.transform, new Vector3(0.12f, 0.05f, 0.12f), Vector3.one * 0.05f, collider: false);
             zone.AddComponent<InvFoodZone>().Set("numberDisplayZone", number);
         }
-        var cook = Box("CookButton", tray.transform, new Vector3(1.0f, 0, 0.16f), new Vector3(0.25f, 0.05f, 0.15f), layer: "Cooking");
-        var reset = Box("ResetButton", tray.transform, new Vector3(1.0f, 0, 0.4f), new Vector3(0.25f, 0.05f, 0.15f), layer: "Cooking");
+        var cook = Box("CookButton", zones.transform, new Vector3(1.0f, 0, 0.16f), new Vector3(0.25f, 0.05f, 0.15f), layer: "Cooking");
+        var reset = Box("ResetButton", zones.transform, new Vector3(1.0f, 0, 0.4f), new Vector3(0.25f, 0.05f, 0.15f), layer: "Cooking");
         cook.GetComponent<BoxCollider>().isTrigger = reset.GetComponent<BoxCollider>().isTrigger = true;
         invFood.Set("cookButton", cook).Set("resetButton", reset);
 
@@ -722,5 +733,155 @@ public static class Scenes
         {
             type = type, fmodEventSO = Assets.EventLists["AmbianceEvents"], reference = Assets.Events[path], referenceName = eventName,
         };
+    }
+
+    /// <summary>A slope, a lantern to look at and use, the watch and compass, chunks, sliced rocks, scattered nature and small behaviours.</summary>
+    static void World(Map m)
+    {
+        var slope = Box("Slope", null, new Vector3(-12, 101.5f, -12), new Vector3(6, 1, 12), layer: "Walkable");
+        slope.transform.rotation = Quaternion.Euler(-15, 0, 0);
+
+        var lantern = Box("Lantern", null, new Vector3(3, 101.4f, -1), new Vector3(0.4f, 0.8f, 0.4f));
+        lantern.transform.localScale = Vector3.one;
+        lantern.GetComponent<BoxCollider>().size = new Vector3(0.4f, 0.8f, 0.4f);
+        var glow = Go("Glow", lantern.transform, new Vector3(0, 0.5f, 0)).AddComponent<Light>();
+        glow.enabled = false;
+        Assets.Prompt(lantern.transform, "PromptE", 1.0f);
+        Assets.Prompt(lantern.transform, "PromptA", 1.3f);
+        var zone = Go("Zone", lantern.transform);
+        zone.AddComponent<BoxCollider>().size = new Vector3(5, 4, 5);
+        zone.AddComponent<InterractZone>();
+        var g = Assets.Interactable(lantern, null, null, null);
+        InteractionData Toggle(string text, bool on)
+        {
+            var d = new InteractionData { text = text, onInteract = new UnityEngine.Events.UnityEvent() };
+            d.onInteract.AddPersistentListener(glow, "set_enabled", on);
+            d.onInteract.AddPersistentListener(g, nameof(G_Interract.ChangeActivationTo_E), on);
+            return d;
+        }
+        g.Set("LogoTextActionE1", Toggle("[E] Light the lantern", true)).Set("LogoTextActionE2", Toggle("[E] Put it out", false));
+        var a1 = new InteractionData { text = "[Q] Look closer", onInteract = new UnityEngine.Events.UnityEvent() };
+        a1.onInteract.AddPersistentListener(g, nameof(G_Interract.ChangeActivationTo_A), true);
+        var a2 = new InteractionData { text = "[Q] Step back", onInteract = new UnityEngine.Events.UnityEvent() };
+        a2.onInteract.AddPersistentListener(g, nameof(G_Interract.ChangeActivationTo_A), false);
+        g.Set("LogoTextActionA1", a1).Set("LogoTextActionA2", a2);
+
+        var watch = UI("Watch", m.canvas.transform);
+        var manager = watch.AddComponent<WatchManager>();
+        foreach (var name in new[] { "TimePanel", "CompassPanel", "MapPanel" })
+        {
+            var panel = UI(name, watch.transform, active: name == "TimePanel");
+            Text("Title", panel.transform, name.Replace("Panel", ""));
+            manager.panels.Add(panel);
+        }
+        var compass = watch.transform.Find("CompassPanel").gameObject.AddComponent<Compass>();
+        compass.player = m.player.transform;
+        compass.needle = Image("Needle", watch.transform.Find("CompassPanel"), Sprite("Needle")).rectTransform;
+        Button("WatchNext", watch.transform, ">").onClick.AddPersistentListener(manager, nameof(WatchManager.ChangeModeWhatchNext));
+        Button("WatchBack", watch.transform, "<").onClick.AddPersistentListener(manager, nameof(WatchManager.ChangeModeWhatchBack));
+        m.player.GetComponent<PlayerWatch>().watch = watch;
+
+        var chunk = Go("Chunk_1_2", null, new Vector3(600, 101, 1750));
+        chunk.AddComponent<ChunkSwitch>();
+        for (int i = 0; i < 2; i++)
+        {
+            var holder = Go("Dig" + i, chunk.transform, new Vector3(i * 50, 0, 0));
+            Go("DigPaticlesEmitterPrefab", holder.transform, layer: "Particles").AddComponent<ParticleSystem>();
+        }
+
+        var rocks = Go("Rocks", null, new Vector3(0, 100, 0));
+        var slicer = rocks.AddComponent<MeshSlicer>();
+        slicer.Set("playerTransform", m.player.transform);
+        var rockBed = Go("RockBed", rocks.transform);
+        rockBed.AddComponent<MeshFilter>().sharedMesh = Assets.Grid(1400, 7);
+        rockBed.AddComponent<MeshRenderer>().sharedMaterial = Mat("Rock");
+        slicer.SliceAndSave();
+
+        var terrainGo = Go("Terrain", null, new Vector3(210, 100.9f, -50));
+        var terrain = terrainGo.AddComponent<Terrain>();
+        terrain.terrainData = Assets.Hills;
+        terrainGo.AddComponent<TerrainCollider>().terrainData = Assets.Hills;
+        var spawner = Go("Nature").AddComponent<NatureSpawner>();
+        spawner.surfaceType = SurfaceType.Terrain;
+        spawner.terrain = terrain;
+        spawner.spawnRules = Assets.NatureRules.Select(a => new SpawnRule { assetConfig = a }).ToList();
+        spawner.Generate();
+        Go("SplatmapExport").AddComponent<ExportSplatmapRGB>().terrain = terrain;
+
+        var beacon = Go("Beacon", null, new Vector3(-6, 103, 0));
+        var beaconLight = Go("BeaconLight", beacon.transform).AddComponent<Light>();
+        beacon.AddComponent<StrobingLight>().Set("light", beaconLight).Set("frequency", 2f);
+        Box("Windmill", null, new Vector3(-8, 103, 4), Vector3.one).AddComponent<Rotate>();
+        var post = Box("Post", null, new Vector3(-8, 101.5f, -4), new Vector3(0.3f, 1, 0.3f));
+        Box("Stake", post.transform, new Vector3(0, 0.5f, 0), Vector3.one, collider: false).AddComponent<DigDown>();
+
+        var signal = Go("Signal", null, new Vector3(-6, 101, -2));
+        var flag = Go("Flag", signal.transform);
+        var smoke = Go("Smoke", signal.transform);
+        smoke.SetActive(false);
+        signal.AddComponent<DisableObjectOnStart>().Set("objectsToInactiveOnStart", new List<GameObject> { flag })
+            .Set("objectsToActiveOnStart", new List<GameObject> { smoke }).Set("objectsToInactiveOnEnd", new List<GameObject> { smoke })
+            .Set("objectsToActiveOnEnd", new List<GameObject> { flag });
+        var onEnable = signal.AddComponent<ExecuteOnEnable>();
+        var started = new UnityEngine.Events.UnityEvent();
+        started.AddPersistentListener(beaconLight, "set_intensity", 3f);
+        var ended = new UnityEngine.Events.UnityEvent();
+        ended.AddPersistentListener(beaconLight, "set_intensity", 1f);
+        onEnable.Set("executeOnStart", started).Set("executeOnEnd", ended);
+    }
+
+    /// <summary>The sky pivot with the sun, the moon and the day and night volumes, the fog, the snow, and the post effects.</summary>
+    static void SkyWeatherAndEffects(Map m)
+    {
+        var volumes = Go("SkyVolumes");
+        Volume Vol(string name, Transform parent, VolumeProfile profile)
+        {
+            var v = Go(name, parent).AddComponent<Volume>();
+            v.sharedProfile = profile;
+            return v;
+        }
+        var day = Vol("DayVolume", volumes.transform, Asset<VolumeProfile>("DayProfile"));
+        var night = Vol("NightVolume", volumes.transform, Asset<VolumeProfile>("NightProfile"));
+        night.weight = 0;
+
+        var pivot = Go("SkyPivot");
+        var sky = pivot.AddComponent<SkyCycle>();
+        sky.sun = Go("Sun", pivot.transform).AddComponent<Light>();
+        sky.moon = Go("Moon", pivot.transform).AddComponent<Light>();
+        sky.sun.type = sky.moon.type = LightType.Directional;
+        sky.dayVolume = day; sky.nightVolume = night;
+        sky.dayCurve = new AnimationCurve(new Keyframe(0, 0), new Keyframe(0.1f, 1), new Keyframe(0.4f, 1), new Keyframe(0.5f, 0), new Keyframe(1, 0));
+        sky.nightCurve = new AnimationCurve(new Keyframe(0, 1), new Keyframe(0.1f, 0), new Keyframe(0.4f, 0), new Keyframe(0.5f, 1), new Keyframe(1, 1));
+        sky.sunIntensity = new AnimationCurve(new Keyframe(0, 0), new Keyframe(0.25f, 3), new Keyframe(0.5f, 0), new Keyframe(1, 0));
+        sky.moonIntensity = new AnimationCurve(new Keyframe(0, 0.3f), new Keyframe(0.5f, 0), new Keyframe(0.75f, 0.5f), new Keyframe(1, 0.3f));
+
+        var fogProfile = Asset<VolumeProfile>("FogProfile");
+        fogProfile.Add<Fog>(true).meanFreePath.value = 60;
+        var weather = Go("Weather").AddComponent<weatherCycle>();
+        weather.globalVolume = Vol("GlobalVolume", null, fogProfile);
+        weather.targetFog = 60;
+
+        var blizzard = Go("Blizzard");
+        var vfx = blizzard.AddComponent<UnityEngine.VFX.VisualEffect>();
+        blizzard.AddComponent<Snow>().Set("chalets", new List<Chalet> { m.chalet }).Set("blizzardIntensity", 30f);
+        var lighting = blizzard.AddComponent<SnowLighting>();
+        lighting.Set("snow", vfx);
+        lighting.lightingCurve = new AnimationCurve(new Keyframe(0, 0.2f), new Keyframe(0.5f, 1), new Keyframe(1, 0.2f));
+        var snowCam = Go("SnowCamera").AddComponent<Camera>();
+        snowCam.orthographic = true; snowCam.orthographicSize = 50;
+        snowCam.gameObject.AddComponent<CameraSnow>();
+
+        var effects = Go("PlayerEffects").AddComponent<PlayerEffectManager>();
+        var breath = Go("Breath", m.camera.transform, new Vector3(0, -0.1f, 0.4f));
+        breath.AddComponent<ParticleSystem>();
+        effects.Set("volumeParent", volumes).Set("breathObject", breath);
+
+        var postProfile = Asset<VolumeProfile>("PostProfile");
+        postProfile.Add<Vignette>(true).toggle.value = true;
+        postProfile.Add<Vignette2>(true).toggle.value = false;
+        postProfile.Add<SimpleFX_Template>(true).intensity.value = 0.2f;
+        Vol("PostVolume", null, postProfile);
+        var postFX = Go("PostFX").AddComponent<PostFX>();
+        postFX.Set("vignettage", Mat("Vignettage"));
     }
 }

@@ -59,7 +59,9 @@ namespace UnityEngine
 
     public class Light : Behaviour
     {
-        public float intensity = 1, range = 10, spotAngle = 30;
+        [SerializeField] float m_Intensity = 1;
+        public float intensity { get => m_Intensity; set => m_Intensity = value; }
+        public float range = 10, spotAngle = 30;
         public Color color = Color.white;
         public LightShadows shadows;
         public LightType type = LightType.Point;
