@@ -749,7 +749,8 @@ public static class Scenes
         Assets.Prompt(lantern.transform, "PromptE", 1.0f);
         Assets.Prompt(lantern.transform, "PromptA", 1.3f);
         var zone = Go("Zone", lantern.transform);
-        zone.AddComponent<BoxCollider>().size = new Vector3(5, 4, 5);
+        var zoneBox = zone.AddComponent<BoxCollider>();
+        zoneBox.center = new Vector3(3, 0, 0); zoneBox.size = new Vector3(5, 4, 6);
         zone.AddComponent<InterractZone>();
         var g = Assets.Interactable(lantern, null, null, null);
         InteractionData Toggle(string text, bool on)
@@ -766,7 +767,7 @@ public static class Scenes
         a2.onInteract.AddPersistentListener(g, nameof(G_Interract.ChangeActivationTo_A), false);
         g.Set("LogoTextActionA1", a1).Set("LogoTextActionA2", a2);
 
-        var watch = UI("Watch", m.canvas.transform);
+        var watch = UI("WristWatch", m.canvas.transform);
         var manager = watch.AddComponent<WatchManager>();
         foreach (var name in new[] { "TimePanel", "CompassPanel", "MapPanel" })
         {
