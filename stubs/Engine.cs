@@ -63,11 +63,6 @@ namespace UnityEngine
             try { var go = new GameObject(name); build(go); return go; }
             finally { building--; buildingPrefab = was; }
         }
-        /// <summary>Marks an existing hierarchy as a template kept out of the scene.</summary>
-        public static void MakePrefab(GameObject go)
-        {
-            foreach (var t in go.transform.SelfAndDescendants(true)) { t.gameObject.isPrefab = true; t.gameObject.inScene = false; }
-        }
 
         internal static Object ById(int id) => byId.TryGetValue(id, out var o) && Object.Alive(o) ? o : null;
         internal static void RegisterObject(Object o) => byId[o.id] = o;

@@ -56,9 +56,7 @@ namespace FMOD.Studio
         public RESULT start() { var s = State; if (s == null) return RESULT.ERR_INVALID_HANDLE; s.Start(); return RESULT.OK; }
         public RESULT stop(STOP_MODE mode) { var s = State; if (s == null) return RESULT.ERR_INVALID_HANDLE; s.Stop(mode); return RESULT.OK; }
         public RESULT setPaused(bool p) { var s = State; if (s == null) return RESULT.ERR_INVALID_HANDLE; s.SetPaused(p); return RESULT.OK; }
-        public RESULT getPaused(out bool p) { p = State?.paused ?? false; return State == null ? RESULT.ERR_INVALID_HANDLE : RESULT.OK; }
         public RESULT setVolume(float v) { var s = State; if (s == null) return RESULT.ERR_INVALID_HANDLE; s.volume = v; return RESULT.OK; }
-        public RESULT getVolume(out float v) { v = State?.volume ?? 0; return State == null ? RESULT.ERR_INVALID_HANDLE : RESULT.OK; }
         public RESULT setParameterByName(string n, float v, bool ignoreSeekSpeed = false) { var s = State; if (s == null) return RESULT.ERR_INVALID_HANDLE; s.parameters[n] = v; return RESULT.OK; }
         public RESULT getParameterByName(string n, out float v) { v = 0; var s = State; if (s == null) return RESULT.ERR_INVALID_HANDLE; return s.parameters.TryGetValue(n, out v) ? RESULT.OK : RESULT.ERR_EVENT_NOTFOUND; }
         public RESULT setParameterByNameWithLabel(string n, string label, bool ignoreSeekSpeed = false)
@@ -189,7 +187,6 @@ namespace FMODUnity
         internal static void Reset() { instances.Clear(); events.Clear(); banks.Clear(); StudioSystem = new FMOD.Studio.System(); }
 
         // ---------- the game's side ----------
-        public static GUID PathToGUID(string path) => events.FirstOrDefault(e => e.Value.path == path).Key;
         public static EventInstance CreateInstance(EventReference r)
         {
             if (!events.TryGetValue(r.Guid, out var e)) throw new EventNotFoundException($"[FMOD] Event not found: {r.Guid}");

@@ -95,8 +95,7 @@ namespace UnityEngine.Rendering
 
     public class Volume : MonoBehaviour
     {
-        public bool isGlobal = true;
-        public float weight = 1, priority, blendDistance;
+        public float weight = 1, priority;
         public VolumeProfile sharedProfile;
         public VolumeProfile profile { get => sharedProfile; set => sharedProfile = value; }
 

@@ -27,7 +27,6 @@ namespace UnityEngine.InputSystem
         {
             internal bool target, current;
             internal int pressedFrame = -1, releasedFrame = -1;
-            public bool isPressed => current;
             public bool wasPressedThisFrame => pressedFrame == Time.frameCount;
             public bool wasReleasedThisFrame => releasedFrame == Time.frameCount;
             public float ReadValue() => current ? 1 : 0;
@@ -82,8 +81,6 @@ namespace UnityEngine.InputSystem
         public Controls.KeyControl this[Key k] => (Controls.KeyControl)controls.Values.First(c => ((Controls.KeyControl)c).keyCode == k);
         public Controls.KeyControl rightArrowKey => this[Key.RightArrow];
         public Controls.KeyControl leftArrowKey => this[Key.LeftArrow];
-        public Controls.KeyControl escapeKey => this[Key.Escape];
-        public Controls.KeyControl spaceKey => this[Key.Space];
     }
 
     public class Mouse : InputDevice
@@ -168,7 +165,6 @@ namespace UnityEngine.InputSystem
         public bool WasReleasedThisFrame() => on && releasedFrame == Time.frameCount;
         public bool WasPressedThisDynamicUpdate() => WasPressedThisFrame();
         public bool WasReleasedThisDynamicUpdate() => WasReleasedThisFrame();
-        public bool WasPerformedThisFrame() => WasPressedThisFrame();
         public bool triggered => WasPressedThisFrame();
 
         public TValue ReadValue<TValue>() where TValue : struct
@@ -233,7 +229,6 @@ namespace UnityEngine.InputSystem
     public class InputActionAsset : ScriptableObject
     {
         internal readonly List<InputActionMap> maps = new List<InputActionMap>();
-        public ReadOnlyArray<InputActionMap> actionMaps => new ReadOnlyArray<InputActionMap>(maps.ToArray());
         public InputActionMap FindActionMap(string n) => maps.FirstOrDefault(m => string.Equals(m.name, n, StringComparison.OrdinalIgnoreCase));
         /// <summary>"Action" (first map that has it) or "Map/Action", ignoring case.</summary>
         public InputAction FindAction(string n)
@@ -291,10 +286,6 @@ namespace UnityEngine.InputSystem
         {
             var b = a.bindingList[index]; b.overridePath = path; a.bindingList[index] = b;
             a.wasPressed = a.IsPressed();
-        }
-        public static void RemoveAllBindingOverrides(this InputAction a)
-        {
-            for (int i = 0; i < a.bindingList.Length; i++) { var b = a.bindingList[i]; b.overridePath = null; a.bindingList[i] = b; }
         }
         public static string GetBindingDisplayString(this InputAction a, int index)
         {

@@ -30,14 +30,13 @@ namespace UnityEngine.AI
 
     public class NavMeshAgent : Behaviour
     {
-        public float speed = 3.5f, angularSpeed = 120, acceleration = 8, stoppingDistance, baseOffset, radius = 0.5f, height = 2;
+        public float speed = 3.5f, stoppingDistance, baseOffset, radius = 0.5f, height = 2;
         public bool updatePosition = true, updateRotation = true, autoBraking = true;
         [NonSerialized] bool path;
         [NonSerialized] Vector3 dest;
         public bool isStopped { get; set; }
         public bool hasPath => path;
         public bool pathPending => false;
-        public bool isOnNavMesh => true;
         public Vector3 velocity { get; set; }
         public Vector3 destination { get => dest; set => SetDestination(value); }
         public float remainingDistance => path ? Flat(dest - transform.position).magnitude : 0;
@@ -93,12 +92,10 @@ namespace UnityEngine.VFX
         public void SetInt(string n, int v) => properties[n] = v;
         public void SetBool(string n, bool v) => properties[n] = v;
         public void SetVector2(string n, Vector2 v) => properties[n] = v;
-        public void SetVector3(string n, Vector3 v) => properties[n] = v;
         public void SetMatrix4x4(string n, Matrix4x4 v) => properties[n] = v;
         public float GetFloat(string n) => properties.TryGetValue(n, out var v) && v is float f ? f : 0;
         public Vector2 GetVector2(string n) => properties.TryGetValue(n, out var v) && v is Vector2 f ? f : default;
         public Matrix4x4 GetMatrix4x4(string n) => properties.TryGetValue(n, out var v) && v is Matrix4x4 f ? f : default;
-        public bool HasFloat(string n) => properties.ContainsKey(n);
     }
 }
 

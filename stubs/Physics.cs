@@ -15,10 +15,8 @@ namespace UnityEngine
 
     public class PhysicsMaterial : Object
     {
-        public float dynamicFriction = 0.6f, staticFriction = 0.6f, bounciness;
-        public PhysicsMaterialCombine frictionCombine;
+        public float dynamicFriction = 0.6f;
     }
-    public enum PhysicsMaterialCombine { Average, Minimum, Multiply, Maximum }
 
     /// <summary>A collider's shape in world space: an oriented box, a sphere, or a terrain height field.</summary>
     internal struct Shape
@@ -119,7 +117,6 @@ namespace UnityEngine
         public Collider collider { get; internal set; }
         public Rigidbody rigidbody => collider?.attachedRigidbody;
         public Transform transform => rigidbody != null ? rigidbody.transform : collider?.transform;
-        public Vector2 textureCoord => Vector2.zero;
     }
 
     public struct ContactPoint
@@ -138,8 +135,6 @@ namespace UnityEngine
         public Transform transform => collider?.transform;
         public Rigidbody rigidbody => collider?.attachedRigidbody;
         public ContactPoint[] contacts { get; internal set; } = new ContactPoint[0];
-        public int contactCount => contacts.Length;
-        public ContactPoint GetContact(int i) => contacts[i];
         public Vector3 relativeVelocity { get; internal set; }
         public Vector3 impulse { get; internal set; }
     }
@@ -150,7 +145,7 @@ namespace UnityEngine
         public bool useGravity = true;
         public bool isKinematic;
         public bool detectCollisions = true;
-        public float linearDamping, angularDamping = 0.05f;
+        public float linearDamping;
         public RigidbodyConstraints constraints;
         public CollisionDetectionMode collisionDetectionMode;
         public RigidbodyInterpolation interpolation;
@@ -160,8 +155,6 @@ namespace UnityEngine
         public bool freezeRotation { get => (constraints & RigidbodyConstraints.FreezeRotation) == RigidbodyConstraints.FreezeRotation; set => constraints = value ? RigidbodyConstraints.FreezeRotation : RigidbodyConstraints.None; }
         public Vector3 position { get => transform.position; set => transform.position = value; }
         public Quaternion rotation { get => transform.rotation; set => transform.rotation = value; }
-        public void MovePosition(Vector3 p) => transform.position = p;
-        public void MoveRotation(Quaternion r) => transform.rotation = r;
         public void AddForce(Vector3 f) => AddForce(f, ForceMode.Force);
         public void AddForce(Vector3 f, ForceMode mode)
         {
@@ -174,7 +167,6 @@ namespace UnityEngine
                 default: linearVelocity += f; break;
             }
         }
-        public void WakeUp() { }
         public void Sleep() { linearVelocity = Vector3.zero; }
     }
 
@@ -293,7 +285,6 @@ namespace UnityEngine
             Array.Copy(all, results, n);
             return n;
         }
-        public static bool CheckSphere(Vector3 p, float r, int layerMask = AllLayers, QueryTriggerInteraction q = QueryTriggerInteraction.UseGlobal) => OverlapSphere(p, r, layerMask, q).Length > 0;
 
         /// <summary>Penetration depth of b into a (negative: separation), and the normal pointing from b to a.</summary>
         internal static float Depth(Shape a, Shape b, out Vector3 normal)

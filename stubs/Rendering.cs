@@ -12,18 +12,12 @@ namespace UnityEngine
     public enum LightShadows { None, Hard, Soft }
     public enum LightType { Spot, Directional, Point }
     public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
-    public enum FilterMode { Point, Bilinear, Trilinear }
-    public enum TextureWrapMode { Repeat, Clamp }
 
     public class Camera : Behaviour
     {
         public float fieldOfView = 60, nearClipPlane = 0.3f, farClipPlane = 1000, orthographicSize = 5, depth;
         public bool orthographic;
-        public int cullingMask = -1;
-        public Color backgroundColor = Color.black;
         public float aspect => (float)Screen.width / Screen.height;
-        public int pixelWidth => Screen.width;
-        public int pixelHeight => Screen.height;
         public static Camera main =>
             Engine.AllComponents().OfType<Camera>().FirstOrDefault(c => c.isActiveAndEnabled && c.gameObject.CompareTag("MainCamera"));
         public static Camera current => main;
@@ -53,15 +47,13 @@ namespace UnityEngine
             float nx = l.x / (l.z * t * aspect), ny = l.y / (l.z * t);
             return new Vector3((nx + 1) / 2 * Screen.width, (ny + 1) / 2 * Screen.height, l.z);
         }
-        public Vector3 WorldToViewportPoint(Vector3 w) { var s = WorldToScreenPoint(w); return new Vector3(s.x / Screen.width, s.y / Screen.height, s.z); }
-        public Vector3 ScreenToWorldPoint(Vector3 p) => ScreenPointToRay(p).GetPoint(p.z);
     }
 
     public class Light : Behaviour
     {
         [SerializeField] float m_Intensity = 1;
         public float intensity { get => m_Intensity; set => m_Intensity = value; }
-        public float range = 10, spotAngle = 30;
+        public float range = 10;
         public Color color = Color.white;
         public LightShadows shadows;
         public LightType type = LightType.Point;
@@ -73,7 +65,6 @@ namespace UnityEngine
         public bool enabled { get => on; set => on = value; }
         public Material[] sharedMaterials = new Material[0];
         public Rendering.ShadowCastingMode shadowCastingMode = Rendering.ShadowCastingMode.On;
-        public bool receiveShadows = true;
         public bool isVisible => on && gameObject.activeInHierarchy;
         public Material sharedMaterial
         {
@@ -124,7 +115,6 @@ namespace UnityEngine
         int[] tris = new int[0];
         public Rendering.IndexFormat indexFormat;
         public Vector3[] normals = new Vector3[0];
-        public Vector2[] uv = new Vector2[0];
         public Color32[] colors32 = new Color32[0];
         public Bounds bounds;
         public Mesh() { Engine.RegisterObject(this); }
@@ -170,7 +160,6 @@ namespace UnityEngine
         public static Shader Find(string name) => new Shader { name = name };
         public static void SetGlobalFloat(string n, float v) => globals[n] = v;
         public static float GetGlobalFloat(string n) => globals.TryGetValue(n, out var v) ? v : 0;
-        public static void SetGlobalVector(string n, Vector4 v) { globals[n + ".x"] = v.x; globals[n + ".y"] = v.y; globals[n + ".z"] = v.z; }
     }
 
     /// <summary>A material that keeps every property set on it.</summary>
@@ -190,29 +179,22 @@ namespace UnityEngine
         public float GetFloat(string n) => props.TryGetValue(n, out var v) ? Convert.ToSingle(v) : 0;
         public int GetInt(string n) => props.TryGetValue(n, out var v) ? Convert.ToInt32(v) : 0;
         public Color GetColor(string n) => props.TryGetValue(n, out var v) && v is Color c ? c : Color.white;
-        public Vector4 GetVector(string n) => props.TryGetValue(n, out var v) && v is Vector4 c ? c : default;
         public Texture GetTexture(string n) => props.TryGetValue(n, out var v) ? v as Texture : null;
-        public bool HasProperty(string n) => props.ContainsKey(n);
     }
 
     public class Texture : Object
     {
         public virtual int width { get; protected set; }
         public virtual int height { get; protected set; }
-        public FilterMode filterMode { get; set; }
-        public TextureWrapMode wrapMode { get; set; }
     }
 
     public class Texture2D : Texture
     {
         Color[] pixels;
-        public bool isReadable => true;
         public Texture2D(int w, int h) : this(w, h, TextureFormat.RGBA32, false) { }
         public Texture2D(int w, int h, TextureFormat f, bool mipChain) { width = w; height = h; pixels = new Color[w * h]; Engine.RegisterObject(this); }
         public Color GetPixel(int x, int y) => pixels[Mathf.Clamp(y, 0, height - 1) * width + Mathf.Clamp(x, 0, width - 1)];
         public void SetPixel(int x, int y, Color c) { if (x >= 0 && y >= 0 && x < width && y < height) pixels[y * width + x] = c; }
-        public Color[] GetPixels() => (Color[])pixels.Clone();
-        public void SetPixels(Color[] c) => pixels = (Color[])c.Clone();
         public Color GetPixelBilinear(float u, float v)
         {
             float x = u * width - 0.5f, y = v * height - 0.5f;
@@ -277,9 +259,7 @@ namespace UnityEngine
     public class ParticleSystem : Component
     {
         [NonSerialized] bool playing;
-        public bool playOnAwake = true;
         public bool isPlaying => playing;
-        public bool isEmitting => playing;
         public void Play() { playing = true; }
         public void Play(bool withChildren) => Play();
         public void Stop() { playing = false; }
@@ -301,16 +281,12 @@ namespace UnityEngine
         public void SetBool(string n, bool v) => Set(n, v);
         public void SetInteger(string n, int v) => Set(n, v);
         public void SetTrigger(string n) => Set(n, true);
-        public void ResetTrigger(string n) => parameters.Remove(n);
         public float GetFloat(string n) => parameters.TryGetValue(n, out var v) && v is float f ? f : 0;
-        public bool GetBool(string n) => parameters.TryGetValue(n, out var v) && v is bool b && b;
-        public int GetInteger(string n) => parameters.TryGetValue(n, out var v) && v is int i ? i : 0;
         public void Play(string state) { }
     }
 
-    public class Canvas : Behaviour { public RenderMode renderMode; public int sortingOrder; }
-    public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
-    public class CanvasGroup : Component { public float alpha = 1; public bool interactable = true, blocksRaycasts = true; }
+    public class Canvas : Behaviour { }
+    public class CanvasGroup : Component { public float alpha = 1; }
 
     public class TerrainData : Object
     {
@@ -321,7 +297,6 @@ namespace UnityEngine
         float[,,] alphamaps = new float[16, 16, 1];
         public int alphamapLayers => alphamaps.GetLength(2);
         public TerrainData() { Engine.RegisterObject(this); }
-        public float[,] GetHeights(int x, int y, int w, int h) => (float[,])heights.Clone();
         public void SetHeights(int x, int y, float[,] h) { heights = (float[,])h.Clone(); heightmapResolution = h.GetLength(0); }
         public float[,,] GetAlphamaps(int x, int y, int w, int h) => (float[,,])alphamaps.Clone();
         public void SetAlphamaps(int x, int y, float[,,] a) { alphamaps = (float[,,])a.Clone(); alphamapHeight = a.GetLength(0); alphamapWidth = a.GetLength(1); }
@@ -334,7 +309,6 @@ namespace UnityEngine
             float a = Mathf.LerpUnclamped(heights[y0, x0], heights[y0, x0 + 1], fx), b = Mathf.LerpUnclamped(heights[y0 + 1, x0], heights[y0 + 1, x0 + 1], fx);
             return Mathf.LerpUnclamped(a, b, fy);
         }
-        public float GetInterpolatedHeight(float u, float v) => HeightAt(u, v) * size.y;
         public Vector3 GetInterpolatedNormal(float u, float v)
         {
             float e = 1f / (heights.GetLength(0) - 1);
@@ -348,14 +322,12 @@ namespace UnityEngine
     public class Terrain : Behaviour
     {
         public TerrainData terrainData;
-        public static Terrain activeTerrain => Engine.AllComponents().OfType<Terrain>().FirstOrDefault(t => t.isActiveAndEnabled);
         /// <summary>Terrain height (relative to the terrain's position) at a world point.</summary>
         public float SampleHeight(Vector3 world)
         {
             Vector3 l = world - transform.position;
             return terrainData.HeightAt(l.x / terrainData.size.x, l.z / terrainData.size.z) * terrainData.size.y;
         }
-        public Vector3 GetPosition() => transform.position;
         internal Bounds WorldBounds()
         {
             var b = new Bounds(); b.SetMinMax(transform.position + new Vector3(0, -1, 0), transform.position + terrainData.size);
@@ -373,7 +345,6 @@ namespace UnityEngine
         public static Color color { get; set; }
         public static Matrix4x4 matrix { get; set; }
         public static void DrawSphere(Vector3 c, float r) { }
-        public static void DrawWireSphere(Vector3 c, float r) { }
         public static void DrawCube(Vector3 c, Vector3 s) { }
         public static void DrawWireCube(Vector3 c, Vector3 s) { }
         public static void DrawLine(Vector3 a, Vector3 b) { }

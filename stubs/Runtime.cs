@@ -15,7 +15,6 @@ namespace UnityEngine
         public static float unscaledDeltaTime { get; private set; }
         public static float time { get; private set; }
         public static float unscaledTime { get; private set; }
-        public static float realtimeSinceStartup => unscaledTime;
         public static float fixedDeltaTime { get; set; } = Engine.FrameTime;
         public static int frameCount { get; private set; }
         public static float timeScale { get; set; } = 1;
@@ -64,7 +63,6 @@ namespace UnityEngine
         /// <summary>The project's data folder: "Assets" under the persistent data folder.</summary>
         public static string dataPath { get { string p = Path.Combine(persistentDataPath, "Assets"); Directory.CreateDirectory(p); return p; } }
         public static bool isPlaying => true;
-        public static int targetFrameRate { get; set; }
         public static void Quit() { Engine.QuitRequested = true; Debug.Log("Application.Quit"); }
     }
 
@@ -76,10 +74,6 @@ namespace UnityEngine
         public static void SetInt(string k, int v) => values[k] = v;
         public static float GetFloat(string k, float d = 0) => values.TryGetValue(k, out var v) && v is float f ? f : d;
         public static void SetFloat(string k, float v) => values[k] = v;
-        public static string GetString(string k, string d = "") => values.TryGetValue(k, out var v) && v is string s ? s : d;
-        public static void SetString(string k, string v) => values[k] = v;
-        public static bool HasKey(string k) => values.ContainsKey(k);
-        public static void DeleteKey(string k) => values.Remove(k);
         public static void DeleteAll() => values.Clear();
         public static void Save() { }
     }
@@ -140,7 +134,6 @@ namespace UnityEngine
         public static implicit operator int(LayerMask m) => m.m_Mask;
         public static implicit operator LayerMask(int i) => new LayerMask { m_Mask = i };
         public static int NameToLayer(string name) => Array.IndexOf(Tags.layers, name) is int i && i >= 0 && name != "" ? i : -1;
-        public static string LayerToName(int layer) => layer >= 0 && layer < Tags.layers.Length ? Tags.layers[layer] : "";
         public static int GetMask(params string[] names)
         {
             int m = 0;
@@ -182,7 +175,6 @@ namespace UnityEngine.SceneManagement
     public struct Scene
     {
         public string name { get; internal set; }
-        public bool IsValid() => !string.IsNullOrEmpty(name);
         public override string ToString() => name;
     }
 

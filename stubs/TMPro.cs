@@ -39,7 +39,6 @@ namespace TMPro
         [SerializeField] protected string m_text = "";
         public float fontSize = 36;
         public TextAlignmentOptions alignment;
-        public bool enableAutoSizing;
         [NonSerialized] TMP_TextInfo info;
         [NonSerialized] string meshText;
         [NonSerialized] float shownAlpha = -1;
@@ -105,7 +104,5 @@ namespace TMPro
             set { int v = Mathf.Clamp(value, 0, Math.Max(0, options.Count - 1)); if (v == m_Value) return; m_Value = v; RefreshShownValue(); onValueChanged.Invoke(v); }
         }
         public void RefreshShownValue() { if (captionText != null && m_Value < options.Count) captionText.text = options[m_Value].text; }
-        public void AddOptions(List<string> o) => options.AddRange(o.Select(s => new OptionData(s)));
-        public void ClearOptions() => options.Clear();
     }
 }

@@ -21,14 +21,9 @@ namespace UnityEngine.Events
         internal class PersistentCall { public Object target; public string method; public object argument; public bool dynamic; }
         [SerializeField] internal List<PersistentCall> persistent = new List<PersistentCall>();
         public int GetPersistentEventCount() => persistent.Count;
-        public string GetPersistentMethodName(int i) => persistent[i].method;
-        public Object GetPersistentTarget(int i) => persistent[i].target;
         /// <summary>Adds a listener as a scene file holds it: target and method by name, with a fixed argument or none.</summary>
         public void AddPersistentListener(Object target, string method, object argument = null) =>
             persistent.Add(new PersistentCall { target = target, method = method, argument = argument });
-        /// <summary>Adds a persistent listener that receives the event's own argument.</summary>
-        public void AddDynamicPersistentListener(Object target, string method) =>
-            persistent.Add(new PersistentCall { target = target, method = method, dynamic = true });
         internal void CopyPersistent(UnityEventBase from, Dictionary<Object, Object> map)
         {
             persistent = from.persistent.Select(p => new PersistentCall
@@ -102,7 +97,6 @@ namespace UnityEngine.EventSystems
         public InputButton button { get; set; }
         public GameObject pointerEnter { get; set; }
         public GameObject pointerPress { get; set; }
-        public int clickCount { get; set; } = 1;
     }
 
     public class UIBehaviour : MonoBehaviour { }
@@ -111,7 +105,6 @@ namespace UnityEngine.EventSystems
     {
         public static EventSystem current { get; set; }
         public GameObject currentSelectedGameObject { get; private set; }
-        public GameObject firstSelectedGameObject;
         void OnEnable() { if (current == null) current = this; }
         void OnDisable() { if (current == this) current = null; }
         public void SetSelectedGameObject(GameObject go)
@@ -121,7 +114,6 @@ namespace UnityEngine.EventSystems
             if (old != null && old != go) foreach (var s in old.GetComponents<UI.Selectable>()) s.selected = false;
             if (go != null) foreach (var s in go.GetComponents<UI.Selectable>()) s.selected = true;
         }
-        public bool IsPointerOverGameObject() => false;
     }
 }
 
@@ -130,7 +122,6 @@ namespace UnityEngine.UI
     public class Graphic : UIBehaviour
     {
         public Color color = Color.white;
-        public bool raycastTarget = true;
         public RectTransform rectTransform => transform as RectTransform;
     }
     public class MaskableGraphic : Graphic { }
@@ -138,13 +129,10 @@ namespace UnityEngine.UI
     public class Image : MaskableGraphic
     {
         public enum Type { Simple, Sliced, Tiled, Filled }
-        public enum FillMethod { Horizontal, Vertical, Radial90, Radial180, Radial360 }
         public Sprite sprite;
         public Type type;
-        public FillMethod fillMethod;
         [SerializeField] float m_FillAmount = 1;
         public float fillAmount { get => m_FillAmount; set => m_FillAmount = Mathf.Clamp01(value); }
-        public bool preserveAspect;
     }
     public class RawImage : MaskableGraphic { public Texture texture; }
 
@@ -170,7 +158,6 @@ namespace UnityEngine.UI
         [NonSerialized] internal bool selected;
         protected SelectionState currentSelectionState =>
             !interactable ? SelectionState.Disabled : down ? SelectionState.Pressed : selected ? SelectionState.Selected : inside ? SelectionState.Highlighted : SelectionState.Normal;
-        public bool IsInteractable() => interactable;
         public void Select() => EventSystem.current?.SetSelectedGameObject(gameObject);
         public virtual void OnPointerEnter(PointerEventData e) { inside = true; }
         public virtual void OnPointerExit(PointerEventData e) { inside = false; }
@@ -204,7 +191,6 @@ namespace UnityEngine.UI
         public SliderEvent onValueChanged = new SliderEvent();
         public float minValue = 0, maxValue = 1;
         public bool wholeNumbers;
-        public RectTransform fillRect, handleRect;
         [SerializeField] float m_Value;
         float Clamp(float v) { v = Mathf.Clamp(v, minValue, maxValue); return wholeNumbers ? Mathf.Round(v) : v; }
         public float value
@@ -212,13 +198,11 @@ namespace UnityEngine.UI
             get => m_Value;
             set { float v = Clamp(value); if (v == m_Value) return; m_Value = v; onValueChanged.Invoke(v); }
         }
-        public float normalizedValue { get => Mathf.InverseLerp(minValue, maxValue, m_Value); set => this.value = Mathf.Lerp(minValue, maxValue, value); }
         public void SetValueWithoutNotify(float v) => m_Value = Clamp(v);
     }
 
     public static class LayoutRebuilder
     {
         public static void ForceRebuildLayoutImmediate(RectTransform rt) { }
-        public static void MarkLayoutForRebuild(RectTransform rt) { }
     }
 }
