@@ -83,6 +83,9 @@ public class Play : IDisposable
     public static GameObject Named(string name) =>
         UnityEngine.Object.FindObjectsByType<GameObject>(FindObjectsInactive.Include, FindObjectsSortMode.None).FirstOrDefault(g => g.name == name);
     public static bool Shown(string name) => Named(name) is GameObject g && g.activeInHierarchy;
+    /// <summary>An instance of the event plays and is not paused (it would be heard).</summary>
+    public static bool Playing(string fragment) =>
+        FMODUnity.RuntimeManager.Instances.Any(i => i.path.Contains(fragment) && i.state == FMOD.Studio.PLAYBACK_STATE.PLAYING && !i.paused);
     public static float Volume(string fragment) => FMODUnity.RuntimeManager.Instances.First(i => i.path.Contains(fragment)).volume;
     public T Find<T>() where T : UnityEngine.Object => UnityEngine.Object.FindFirstObjectByType<T>();
 

@@ -9,8 +9,6 @@ public class StoryTests
     static string[] Lines(DialogueCondition c) => Assets.Thoughts.lines.First(l => l.condition == c).text;
     static string[] Story(StoryEvent e) => Assets.Thoughts.storyLines.First(l => l.storyEvent == e).text;
     static DialogueQueue Queue => Object.FindFirstObjectByType<DialogueQueue>();
-    static bool Playing(string fragment) =>
-        RuntimeManager.Instances.Any(i => i.path.Contains(fragment) && i.state == FMOD.Studio.PLAYBACK_STATE.PLAYING && !i.paused);
 
     [Fact]
     public void ThoughtsShowOneAtATimeByPriorityFadeAndWaitForTheirCooldown()
@@ -155,17 +153,17 @@ public class StoryTests
         Assert.Contains(RuntimeManager.Instances, i => i.path.Contains("Stream_Ambiance") && i.state == FMOD.Studio.PLAYBACK_STATE.PLAYING && i.paused);
         play.Player.position = new Vector3(15, 102.05f, 14);
         play.Do("wait 0.2");
-        Assert.True(Playing("Stream_Ambiance"));
+        Assert.True(Play.Playing("Stream_Ambiance"));
         play.Do("key escape");
-        Assert.False(Playing("Stream_Ambiance"));
-        Assert.False(Playing("Wind2D"));
+        Assert.False(Play.Playing("Stream_Ambiance"));
+        Assert.False(Play.Playing("Wind2D"));
         play.Do("click Resume");
-        Assert.True(Playing("Stream_Ambiance"));
-        Assert.True(Playing("Wind2D"));
+        Assert.True(Play.Playing("Stream_Ambiance"));
+        Assert.True(Play.Playing("Wind2D"));
         play.Player.position = new Vector3(-15, 102.05f, -15);
         play.Do("wait 0.2");
-        Assert.False(Playing("Stream_Ambiance"));
-        Assert.True(Playing("Wind2D"));
+        Assert.False(Play.Playing("Stream_Ambiance"));
+        Assert.True(Play.Playing("Wind2D"));
     }
 
     [Fact]

@@ -6,8 +6,6 @@ using Xunit;
 
 public class SurvivalTests
 {
-    static bool Playing(string fragment) =>
-        RuntimeManager.Instances.Any(i => i.path.Contains(fragment) && i.state == FMOD.Studio.PLAYBACK_STATE.PLAYING && !i.paused);
 
     [Fact]
     public void ANewGameFliesThroughTheCinematicThenPlaysWithTheWindAndSavesOnce()
@@ -27,7 +25,7 @@ public class SurvivalTests
         play.Do("wait 0.1");
         Assert.False(cam.orthographic);
         Assert.True(cam.GetComponent<CameraControllerPlayer>().enabled);
-        Assert.True(Playing("Wind2D_Ambiance"));
+        Assert.True(Play.Playing("Wind2D_Ambiance"));
         Assert.True(File.Exists(Path.Combine(play.Slot(5), "saveData.json")));
         Assert.True(File.Exists(Path.Combine(play.Slot(5), "saveScreen.png")));
         Assert.Single(play.Log, l => l == "Log: Save Start");

@@ -9,8 +9,6 @@ using Xunit;
 /// <summary>Movement, look, interaction, the watch, the sky, weather, snow, chunks, nature and post effects.</summary>
 public class WorldTests
 {
-    static bool Playing(string fragment) =>
-        RuntimeManager.Instances.Any(i => i.path.Contains(fragment) && i.state == FMOD.Studio.PLAYBACK_STATE.PLAYING && !i.paused);
 
     [Fact]
     public void WalkingRunningAndJumpingFollowStaminaSlopesAndOpenMenus()
@@ -22,7 +20,7 @@ public class WorldTests
         play.Do("key w 50");
         Assert.InRange(play.Player.position.z - z, 2.8f, 3.2f);
         Assert.Contains(play.Log, l => l.Contains("FMOD start event:/SFX/Player/WalkSnow"));
-        Assert.False(Playing("WalkSnow"));
+        Assert.False(Play.Playing("WalkSnow"));
 
         play.Find<PlayerController>().Set("staminaPoints", 1f);
         z = play.Player.position.z;
@@ -286,10 +284,10 @@ public class WorldTests
         play.Do("wait 3.5");
         Assert.Contains("post effect Blur: intensity 5", play.Screen);
         Assert.Contains("post effect Frost: intensity 0.5", play.Screen);
-        Assert.True(Playing("Hungry"));
+        Assert.True(Play.Playing("Hungry"));
         play.Game.HungerPoints = 60;
         play.Do("wait 0.1");
-        Assert.False(Playing("Hungry"));
+        Assert.False(Play.Playing("Hungry"));
         play.Do("key tab");
         var mat = (Material)play.Find<PostFX>().Get("vignettage");
         Assert.Equal(0.1f, mat.GetFloat("_Intensity"));
