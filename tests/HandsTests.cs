@@ -239,6 +239,22 @@ public class HandsTests
         Assert.Contains(Object.FindObjectsByType<ItemInWorld>(FindObjectsSortMode.None), i => i.getData().name == "meat");
     }
 
+    [Fact]
+    public void AnimalsAreLuredOnlyByTrapsThatWouldHoldThem()
+    {
+        using var play = Ready();
+        var trap = Object.Instantiate(Assets.TrapPrefab, new Vector3(0, 101.5f, -60), Quaternion.identity).GetComponentInChildren<Trap>();
+        foreach (var (name, lured) in new[] { ("Rabbit", true), ("Wolf", false) })
+        {
+            var animal = GameObject.Find(name);
+            animal.transform.position = new Vector3(0, 101.3f, -64);
+            animal.transform.rotation = Quaternion.identity;
+            var entity = animal.GetComponent<EntityInWorld>();
+            typeof(EntityInWorld).GetMethod("Search", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(entity, null);
+            Assert.Equal(lured, (Vector3)entity.Get("trapFound") == trap.transform.position);
+        }
+    }
+
     static void Fish(Play play)
     {
         play.Player.position = new Vector3(15, 102.05f, 11);
