@@ -386,14 +386,7 @@ namespace UnityEngine
             Advance(co);
             return co;
         }
-        internal static void StopCoroutine(Coroutine c) { if (c != null) c.done = true; }
-        internal static void StopCoroutine(MonoBehaviour owner, IEnumerator e) { foreach (var c in coroutines) if (c.owner == owner && c.stack.Contains(e)) c.done = true; }
         internal static void StopAllCoroutines(MonoBehaviour owner) { foreach (var c in coroutines) if (c.owner == owner) c.done = true; }
-        internal static IEnumerator InvokeLater(MonoBehaviour mb, string method, float delay)
-        {
-            yield return new WaitForSeconds(delay);
-            Message(mb, method);
-        }
 
         static bool Ready(Coroutine co)
         {
@@ -401,10 +394,8 @@ namespace UnityEngine
             {
                 case null: return true;
                 case WaitForSeconds w: return Time.time >= co.until;
-                case WaitForSecondsRealtime w: return Time.unscaledTime >= co.until;
                 case Coroutine c: return c.done;
                 case AsyncOperation a: return a.isDone;
-                case CustomYieldInstruction y: return !y.keepWaiting;
                 default: return true;
             }
         }
@@ -422,20 +413,18 @@ namespace UnityEngine
                 if (y is IEnumerator nested) { co.stack.Push(nested); continue; }
                 co.waiting = y ?? co.nextFrame;
                 if (y is WaitForSeconds w) co.until = Time.time + w.seconds;
-                if (y is WaitForSecondsRealtime wr) co.until = Time.unscaledTime + wr.seconds;
                 co.resumeFrame = Time.frameCount + 1;
                 return;
             }
             co.done = true;
         }
-        static void StepCoroutines(bool endOfFrame)
+        static void StepCoroutines()
         {
             foreach (var co in coroutines.ToList())
             {
                 if (co.done || !Object.Alive(co.owner)) { co.done = true; continue; }
-                if ((co.waiting is WaitForEndOfFrame) != endOfFrame) continue;
-                if (Time.frameCount < co.resumeFrame && !(co.waiting is WaitForEndOfFrame)) continue;
-                if (co.waiting == co.nextFrame || co.waiting is WaitForEndOfFrame ? true : Ready(co)) Advance(co);
+                if (Time.frameCount < co.resumeFrame) continue;
+                if (co.waiting == co.nextFrame || Ready(co)) Advance(co);
             }
             coroutines.RemoveAll(c => c.done);
         }
@@ -484,12 +473,11 @@ namespace UnityEngine
                 }
             ForEachBehaviour("Update");
             AI.NavMeshAgent.StepAll();
-            StepCoroutines(false);
+            StepCoroutines();
             ForEachBehaviour("LateUpdate");
             global::FMODUnity.RuntimeManager.Step();
             EndOfFrame?.Invoke();
             Rendering.Volume.RenderAll();
-            StepCoroutines(true);
             foreach (var (o, t) in destroyQueue.ToList())
                 if (Time.time >= t) { destroyQueue.Remove((o, t)); DestroyNow(o); }
             if (pendingScene != null && pendingFrames-- <= 0)
@@ -545,9 +533,6 @@ namespace UnityEngine
     }
     public class YieldInstruction { }
     public sealed class WaitForSeconds : YieldInstruction { internal float seconds; public WaitForSeconds(float s) { seconds = s; } }
-    public sealed class WaitForSecondsRealtime : YieldInstruction { internal float seconds; public WaitForSecondsRealtime(float s) { seconds = s; } }
-    public sealed class WaitForEndOfFrame : YieldInstruction { }
-    public abstract class CustomYieldInstruction { public abstract bool keepWaiting { get; } }
 
     public class AsyncOperation : YieldInstruction
     {

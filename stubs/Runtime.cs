@@ -178,16 +178,12 @@ namespace UnityEngine.SceneManagement
         public override string ToString() => name;
     }
 
-    public enum LoadSceneMode { Single, Additive }
-
     public static class SceneManager
     {
         public static event Events.UnityAction<Scene, Scene> activeSceneChanged;
-        public static event Events.UnityAction<Scene, LoadSceneMode> sceneLoaded;
         public static Scene GetActiveScene() => new Scene { name = Engine.ActiveScene };
         /// <summary>Loads at the end of the frame, as the engine does.</summary>
         public static void LoadScene(string name) => Engine.RequestScene(name, null);
-        public static void LoadScene(string name, LoadSceneMode mode) => LoadScene(name);
         public static AsyncOperation LoadSceneAsync(string name)
         {
             var op = new AsyncOperation();
@@ -197,8 +193,7 @@ namespace UnityEngine.SceneManagement
         internal static void RaiseActiveSceneChanged(Scene old, Scene now)
         {
             activeSceneChanged?.Invoke(old, now);
-            sceneLoaded?.Invoke(now, LoadSceneMode.Single);
         }
-        internal static void ClearEvents() { activeSceneChanged = null; sceneLoaded = null; }
+        internal static void ClearEvents() { activeSceneChanged = null; }
     }
 }
