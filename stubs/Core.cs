@@ -66,8 +66,6 @@ namespace UnityEngine
         [NonSerialized] internal bool activeSelfFlag = true;
         [NonSerialized] internal bool dontDestroy;
         [NonSerialized] internal bool isPrefab;
-        [NonSerialized] internal bool inScene;
-        [NonSerialized] internal int order;
         [NonSerialized] string tagName = "Untagged";
         public int layer { get; set; }
         public string tag

@@ -31,7 +31,6 @@ namespace UnityEngine
         static readonly List<Coroutine> coroutines = new List<Coroutine>();
         static readonly Dictionary<string, Action> sceneBuilders = new Dictionary<string, Action>();
         static int building;
-        static int order;
         static string pendingScene;
         static AsyncOperation pendingAsync;
         static int pendingFrames;
@@ -40,7 +39,7 @@ namespace UnityEngine
 
         /// <summary>Where Debug.Log and the FMOD stand-in write: (level, text).</summary>
         public static Action<LogType, string> LogSink = (l, m) => Console.WriteLine(l == LogType.Log ? m : $"[{l}] {m}");
-        /// <summary>Called after the physics step and before rendering, each frame (the start's input release hook).</summary>
+        /// <summary>Raised each frame after LateUpdate, before rendering (the host delivers animation events there).</summary>
         public static event Action EndOfFrame;
         public static bool QuitRequested { get; internal set; }
         public static string ActiveScene { get; private set; } = "";
@@ -48,10 +47,8 @@ namespace UnityEngine
         // ---------- registry ----------
         internal static void Register(GameObject go)
         {
-            go.order = order++;
             byId[go.id] = go;
             objects.Add(go);
-            go.inScene = building == 0 || !buildingPrefab;
             go.isPrefab = buildingPrefab;
         }
         static bool buildingPrefab;
@@ -285,7 +282,7 @@ namespace UnityEngine
         static GameObject CloneTree(GameObject src, Dictionary<Object, Object> map)
         {
             var go = new GameObject(src.name, src.transform is RectTransform);
-            go.isPrefab = false; go.inScene = true;
+            go.isPrefab = false;
             go.layer = src.layer; go.tag = src.tag; go.activeSelfFlag = src.activeSelfFlag;
             var st = src.transform; var dt = go.transform;
             map[src] = go; map[st] = dt;
@@ -448,7 +445,6 @@ namespace UnityEngine
             int first = comps.Count;
             try { builder(); }
             finally { building--; }
-            foreach (var g in objects) if (!g.isPrefab) g.inScene = true;
             foreach (var c in comps.Skip(first).ToList())
                 if (!c.go.isPrefab && c.go.activeInHierarchy) Awaken(c);
             SceneManager.RaiseActiveSceneChanged(old, SceneManager.GetActiveScene());
