@@ -244,7 +244,7 @@ namespace UnityEngine
         /// <summary>Writes a blank PNG of the screen's size (there is no renderer to read back).</summary>
         public static void CaptureScreenshot(string path)
         {
-            var t = new Texture2D(Screen.width / 8, Screen.height / 8);
+            var t = new Texture2D(Screen.width, Screen.height);
             File.WriteAllBytes(path, t.Encode());
         }
     }
