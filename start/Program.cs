@@ -10,6 +10,11 @@ public static class Program
     public static int Main(string[] args)
     {
         string scene = args.Length > 0 ? args[0] : "Menu";
+        if (scene != "Menu" && scene != "MapGame")
+        {
+            Console.Error.WriteLine($"Unknown scene: {scene} (Menu or MapGame)");
+            return 1;
+        }
         Host.Boot(scene);
         Engine.Step();
         string line;
