@@ -19,7 +19,6 @@ public static class Host
 {
     static GameObject hovered;
 
-    /// <summary>Clears the engine, registers the game's assets and scenes, and loads a scene.</summary>
     /// <summary>Animation clips that end after a parameter is set: (parameter, value, seconds, event sent to the animator's object).</summary>
     static readonly (string parameter, object value, float length, string animationEvent)[] ClipEvents = { ("Bow", false, 0.5f, "BowRemove") };
     static readonly List<(Animator animator, float at, string message)> pendingEvents = new List<(Animator, float, string)>();
@@ -39,6 +38,7 @@ public static class Host
         }
     }
 
+    /// <summary>Clears the engine (unless the caller did), registers the game's assets and scenes, and loads a scene.</summary>
     public static void Boot(string scene, bool reset = true)
     {
         if (reset) Engine.Reset();

@@ -251,8 +251,7 @@ public static class Scenes
     static void Ground()
     {
         // Flat ground whose top is at y = 101 (arrows die at y <= 100).
-        var ground = Box("Ground", null, new Vector3(0, 100, 0), new Vector3(400, 2, 400), layer: "Walkable");
-        ground.GetComponent<MeshRenderer>().enabled = true;
+        Box("Ground", null, new Vector3(0, 100, 0), new Vector3(400, 2, 400), layer: "Walkable");
     }
 
     static void Canvas(Map m)
