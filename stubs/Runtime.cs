@@ -55,7 +55,7 @@ namespace UnityEngine
             {
                 string p = Environment.GetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH");
                 if (string.IsNullOrEmpty(p))
-                    p = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".local", "share", "SnowCrash");
+                    p = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".local", "share", "Program");
                 Directory.CreateDirectory(p);
                 return p;
             }

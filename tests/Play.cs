@@ -17,7 +17,7 @@ public class Play : IDisposable
     public Play(string scene = "MapGame", Action before = null, string folder = null)
     {
         owned = folder == null;
-        Folder = folder ?? Path.Combine(Path.GetTempPath(), "snow-tests-" + Guid.NewGuid().ToString("N"));
+        Folder = folder ?? Path.Combine(Path.GetTempPath(), "program-tests-" + Guid.NewGuid().ToString("N"));
         Directory.CreateDirectory(Folder);
         Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", Folder);
         Engine.LogSink = (level, text) => Log.Add($"{level}: {text}");
