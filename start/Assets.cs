@@ -336,10 +336,7 @@ public static class Assets
             go.transform.localScale = Vector3.one * 0.25f;
             go.AddComponent<ItemInWorld>().Set("itemData", item);
             if (item.name == "fryingpan") { Interactable(go, null, null, null); return; }
-            var pick = go.AddComponent<ItemPickUp>();
-            pick.thoughtsDialogue = Thoughts;
-            Prompt(go.transform, "Prompt", 2.5f);
-            var interact = Interactable(go, "[E] Pick up " + item.nameItem, pick, nameof(ItemPickUp.PickUp));
+            var interact = PickUpOnE(go, item);
             if (item.name == "bagpack")
                 ((InteractionData)interact.Get("LogoTextActionE1")).onInteract.AddPersistentListener(go.AddComponent<BackpackPickUp>(), nameof(BackpackPickUp.PickUp));
             if (item.name == "bow") go.AddComponent<Bow>().thoughtsDialogue = Thoughts;
@@ -396,13 +393,19 @@ public static class Assets
         go.name = key;
         if (go.GetComponent<ItemPickUp>() == null)
         {
-            var pick = go.AddComponent<ItemPickUp>();
-            pick.thoughtsDialogue = Thoughts;
-            Prompt(go.transform, "Prompt", 2.5f);
             UnityEngine.Object.DestroyImmediate(go.GetComponent<G_Interract>());
-            Interactable(go, "[E] Pick up " + Item(key).nameItem, pick, nameof(ItemPickUp.PickUp));
+            PickUpOnE(go, Item(key));
         }
         return go;
+    }
+
+    /// <summary>ItemPickUp with its prompt, run by the object's E action.</summary>
+    static G_Interract PickUpOnE(GameObject go, ItemData item)
+    {
+        var pick = go.AddComponent<ItemPickUp>();
+        pick.thoughtsDialogue = Thoughts;
+        Prompt(go.transform, "Prompt", 2.5f);
+        return Interactable(go, "[E] Pick up " + item.nameItem, pick, nameof(ItemPickUp.PickUp));
     }
 
     static void RegisterAudio()
