@@ -74,8 +74,8 @@ public static class Host
                 case "point": InputSystem.MoveMouse(new Vector2(F(w[1]), F(w[2]))); Engine.Step(); return true;
                 case "turn": InputSystem.AddMouseDelta(new Vector2(F(w[1]), F(w[2]))); Engine.Step(); return true;
                 case "click": return Click(w[1]);
-                case "slide": return Slide(w[1], F(w[2]));
-                case "choose": return Choose(w[1], int.Parse(w[2]));
+                case "slide": { float v = F(w[2]); return SetOn<Slider>(w[1], "slider", sl => sl.value = v); }
+                case "choose": { int i = int.Parse(w[2]); return SetOn<TMP_Dropdown>(w[1], "dropdown", d => d.value = i); }
                 case "wait": Engine.Run(F(w[1])); return true;
                 case "screen": Console.Write(Screen()); return true;
             }
@@ -136,20 +136,12 @@ public static class Host
         return true;
     }
 
-    static bool Slide(string name, float value)
+    /// <summary>Sets the value of the slider or dropdown with that name, as a player drags or picks it.</summary>
+    static bool SetOn<T>(string name, string kind, Action<T> set) where T : Selectable
     {
-        var s = FindUI(name)?.GetComponentInChildren<Slider>();
-        if (s == null) { Console.WriteLine($"No slider named {name} on screen"); return false; }
-        if (s.interactable) s.value = value;
-        Engine.Step();
-        return true;
-    }
-
-    static bool Choose(string name, int index)
-    {
-        var d = FindUI(name)?.GetComponentInChildren<TMP_Dropdown>();
-        if (d == null) { Console.WriteLine($"No dropdown named {name} on screen"); return false; }
-        if (d.interactable) d.value = index;
+        var control = FindUI(name)?.GetComponentInChildren<T>();
+        if (control == null) { Console.WriteLine($"No {kind} named {name} on screen"); return false; }
+        if (control.interactable) set(control);
         Engine.Step();
         return true;
     }
