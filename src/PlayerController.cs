@@ -589,7 +589,6 @@ public class PlayerController : MonoBehaviour, ICanInterract, ISerializable
                     }
                 }
             }
-
         }
         else
         {
@@ -600,7 +599,7 @@ public class PlayerController : MonoBehaviour, ICanInterract, ISerializable
                 if (objectToMemorise != null)
                     objectToMemorise.AgentDontLookAtMeAnymore();
                 interractMemory = null;
-            } 
+            }
         }
     }
 

@@ -88,7 +88,7 @@ public class RepairableItem : MonoBehaviour, ISerializable
 
                 // Supprimez l'item de l'inventaire
                 InventaireBag.instance.RemoveItemFromInventory(InventaireBag.instance.itemsInInventory[i]);
-                // Returning right after RemoveAt means the shifted indices are never iterated.
+                // One part is taken per repair: return once it has been removed from the inventory.
                 return;
             }
         }

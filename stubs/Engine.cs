@@ -533,7 +533,6 @@ namespace UnityEngine
     public class AsyncOperation : YieldInstruction
     {
         public bool isDone { get; internal set; }
-        public float progress => isDone ? 1 : 0.9f;
         public bool allowSceneActivation { get; set; } = true;
     }
 }

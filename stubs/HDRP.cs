@@ -135,7 +135,7 @@ namespace UnityEngine.Rendering
         internal static void ResetAll() { setUp.Clear(); Rendered.Clear(); }
     }
 
-    public class CommandBuffer { public string name = ""; public readonly List<string> draws = new List<string>(); }
+    public class CommandBuffer { public string name = ""; }
 
     public class RTHandle
     {
@@ -181,8 +181,8 @@ namespace UnityEngine.Rendering.HighDefinition
 
     public static class HDUtils
     {
-        public static void DrawFullScreen(CommandBuffer cmd, Material material, RTHandle destination) =>
-            cmd.draws.Add($"{material?.shader?.name} -> {destination?.name}");
+        /// <summary>Nothing is drawn here (no renderer).</summary>
+        public static void DrawFullScreen(CommandBuffer cmd, Material material, RTHandle destination) { }
     }
 
     public class Fog : VolumeComponent

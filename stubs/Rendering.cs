@@ -99,9 +99,7 @@ namespace UnityEngine
         }
     }
     public class MeshRenderer : Renderer { }
-    public class SkinnedMeshRenderer : Renderer { public Mesh sharedMesh; }
     public class SpriteRenderer : Renderer { public Sprite sprite; public Color color = Color.white; }
-    public class LineRenderer : Renderer { }
 
     public class MeshFilter : Component
     {
@@ -140,16 +138,6 @@ namespace UnityEngine
                 n[tris[i]] += f; n[tris[i + 1]] += f; n[tris[i + 2]] += f;
             }
             normals = n.Select(x => x.normalized).ToArray();
-        }
-        /// <summary>A unit cube mesh (the host program's placeholder for missing art).</summary>
-        public static Mesh Cube()
-        {
-            var m = new Mesh { name = "Cube" };
-            var v = new List<Vector3>();
-            for (int i = 0; i < 8; i++) v.Add(new Vector3((i & 1) - 0.5f, ((i >> 1) & 1) - 0.5f, ((i >> 2) & 1) - 0.5f));
-            m.vertices = v.ToArray();
-            m.triangles = new[] { 0, 2, 1, 1, 2, 3, 4, 5, 6, 5, 7, 6, 0, 1, 4, 1, 5, 4, 2, 6, 3, 3, 6, 7, 0, 4, 2, 2, 4, 6, 1, 3, 5, 3, 7, 5 };
-            return m;
         }
     }
 

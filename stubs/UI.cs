@@ -134,7 +134,6 @@ namespace UnityEngine.UI
         [SerializeField] float m_FillAmount = 1;
         public float fillAmount { get => m_FillAmount; set => m_FillAmount = Mathf.Clamp01(value); }
     }
-    public class RawImage : MaskableGraphic { public Texture texture; }
 
     [Serializable]
     public struct ColorBlock
@@ -174,15 +173,6 @@ namespace UnityEngine.UI
             if (e.button != PointerEventData.InputButton.Left || !isActiveAndEnabled || !interactable) return;
             onClick.Invoke();
         }
-    }
-
-    public class Toggle : Selectable, IPointerClickHandler
-    {
-        [Serializable] public class ToggleEvent : Events.UnityEvent<bool> { }
-        public ToggleEvent onValueChanged = new ToggleEvent();
-        [SerializeField] bool m_IsOn;
-        public bool isOn { get => m_IsOn; set { if (m_IsOn == value) return; m_IsOn = value; onValueChanged.Invoke(value); } }
-        public void OnPointerClick(PointerEventData e) { if (interactable && isActiveAndEnabled) isOn = !isOn; }
     }
 
     public class Slider : Selectable

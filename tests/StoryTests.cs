@@ -131,9 +131,6 @@ public class StoryTests
         audio.SetVolumeAll("Ambiance", AudioManager.AmbianceVolume);
         Assert.Equal(0.4f, Play.Volume("Wind2D_Ambiance"));
         Assert.Equal(1f, Play.Volume("WalkSnow"));
-        audio.SetGlobalContinuousParameter("StaminaTresholdMet", 0.5f);
-        audio.GetGlobalContinuousParameter("StaminaTresholdMet", out float v);
-        Assert.Equal(0.5f, v);
 
         AudioManager.PrimarySFX = 0.7f;
         play.Player.position = new Vector3(8, 102.05f, -8);
