@@ -613,7 +613,7 @@ public class AudioManager : MonoBehaviour
 
     /// <summary>
     /// Stops and releases every tracked and remembered instance so none carry into the next scene.
-    /// Both lists end empty.
+    /// Both lists end empty, and the voice lines still queued are dropped with them.
     /// </summary>
     private void CleanUp(Scene _s1, Scene _s2)
     {
@@ -633,6 +633,7 @@ public class AudioManager : MonoBehaviour
         eventInstances.Clear();
         eventInstancesPauseOnMenu.Clear();
         Instance.voicelinesManager = GetComponent<VoicelinesManager>();
+        Instance.voicelinesManager.ClearQueue();
     }
     
     private void CleanUp()

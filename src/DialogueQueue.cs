@@ -59,15 +59,16 @@ public class DialogueQueue : MonoBehaviour
 
         while (dialogueList.Count > 0)
         {
-            QueuedDialogue current = dialogueList[0];
-
-            dialogueList.RemoveAt(0);
-
-            // ShowDialogue drops a line while another (a story line) plays, so the queue waits first.
+            // ShowDialogue drops a line while another (a story line) plays, so the queue waits
+            // before it takes the head entry: a line queued meanwhile still goes by its priority.
             while (DynamicDialogueManager.Instance.IsDialoguePlaying())
             {
                 yield return null;
             }
+            QueuedDialogue current = dialogueList[0];
+
+            dialogueList.RemoveAt(0);
+
             DynamicDialogueManager.Instance.ShowDialogue(current.dialogue, current.condition);
             // Waits until the manager reports the line finished before taking the next entry.
             while (DynamicDialogueManager.Instance.IsDialoguePlaying())

@@ -38,6 +38,12 @@ public class VoicelinesManager : MonoBehaviour
         }
         else voicelinesQueue.Enqueue(_labelValue);
     }
+    // On a scene change the old scene's lines are dropped, as its sounds are.
+    public void ClearQueue()
+    {
+        voicelinesQueue.Clear();
+        busy = false;
+    }
     void BusyCheck()
     {
         foreach (FMOD.Studio.EventInstance evenInstant in AudioManager.Instance.eventInstances)

@@ -41,6 +41,23 @@ public class StoryTests
     }
 
     [Fact]
+    public void AThoughtQueuedBehindAStoryLineStillGoesByItsPriority()
+    {
+        using var play = new Play();
+        play.SkipCinematic().AfterIntro().Interact("bagpack").Do("wait 6");
+        play.Player.position = new Vector3(0, 102.05f, 8);
+        play.Do("wait 0.5", "key tab", "click CraftButton");
+        Assert.Contains(play.Said, Story(StoryEvent.FoundRadio));
+        Object.FindFirstObjectByType<PlayerStatusDialogue>().thirst = 30.05f;
+        play.Do("wait 0.5");
+        Assert.Contains(play.Said, Story(StoryEvent.FoundRadio));
+        play.Do("wait 5");
+        Assert.Contains(play.Said, Lines(DialogueCondition.Thirsty));
+        play.Do("wait 5");
+        Assert.Contains(play.Said, Lines(DialogueCondition.FailedCraft));
+    }
+
+    [Fact]
     public void AHappyLineWavesItsCharactersUpAndDown()
     {
         using var play = new Play();
@@ -90,6 +107,18 @@ public class StoryTests
         Assert.Contains("text StoryPage_PlaneCrash/Title", play.Screen);
         play.Do("click StoryNext");
         Assert.Contains("text StoryPage_FoundRadio/Title", play.Screen);
+    }
+
+    [Fact]
+    public void VoiceLinesAreDroppedWhenLeavingAGameAndPlayInTheNextOne()
+    {
+        using var play = new Play("Menu");
+        play.Do("click Play", "click Slot1", "click PlaySave", "click Normal", "wait 0.2");
+        play.SkipCinematic().Do("wait 1", "key escape", "click ToMenu", "wait 1");
+        Assert.False(Play.Playing("Voicelines"));
+        play.Do("click Play", "click Slot3", "click PlaySave", "click Normal", "wait 0.2");
+        play.SkipCinematic().Do("wait 0.5");
+        Assert.Equal(2, play.Log.Count(l => l.Contains("[VLMeLeg]")));
     }
 
     [Fact]
