@@ -51,8 +51,9 @@ public class CreditsPanel : MonoBehaviour, MenuPanel
     {
         if (IABack.WasPressedThisFrame())
         {
-            // Reactivates the main menu; this panel itself is not deactivated here.
+            // Reactivates the main menu and closes this panel, as Back does.
             mainMenu.gameObject.SetActive(true);
+            gameObject.SetActive(false);
         }
     }
 }

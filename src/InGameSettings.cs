@@ -67,9 +67,8 @@ public class InGameSettings : MonoBehaviour
         
         // Control
         CBcontrolButtons.Clear();
-        // GetComponentsInChildren skips inactive objects by default, so only buttons active at
-        // Start are tracked.
-        CBcontrolButtons.AddRange(controlPanel.GetComponentsInChildren<ControlButton>().ToList());
+        // The control tab is hidden while the audio tab shows, so inactive buttons are tracked too.
+        CBcontrolButtons.AddRange(controlPanel.GetComponentsInChildren<ControlButton>(true).ToList());
     }
 
     void ResetVolumes()

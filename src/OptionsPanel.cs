@@ -70,17 +70,18 @@ public class OptionsPanel : MonoBehaviour, MenuPanel
         // Met à jour les listes de composants avec les composants des enfants du panel
         buttons.AddRange(transform.Find("NavigationPanel").transform.GetComponentsInChildren<Button>().ToList());
         // The child names "NavigationPanel", "ControlsPanel", "AudioPanel" and "FontPanel" must
-        // exist, or Find returns null and Start throws.
-        CBcontrolButtons.AddRange(transform.Find("ControlsPanel").transform.GetComponentsInChildren<ControlButton>().ToList());
+        // exist, or Find returns null and Start throws. Only the first tab is shown, so the
+        // hidden tabs are searched too.
+        CBcontrolButtons.AddRange(transform.Find("ControlsPanel").transform.GetComponentsInChildren<ControlButton>(true).ToList());
 
         // Met à jour les composants sliders du panel
-        mouseSensitivity = transform.Find("ControlsPanel").Find("MouseSensitivity").GetComponentInChildren<Slider>();
+        mouseSensitivity = transform.Find("ControlsPanel").Find("MouseSensitivity").GetComponentInChildren<Slider>(true);
         masterVolume = transform.Find("AudioPanel").Find("MasterVolume").GetComponentInChildren<Slider>();
         ambientVolume = transform.Find("AudioPanel").Find("AmbientVolume").GetComponentInChildren<Slider>();
         interfaceVolume = transform.Find("AudioPanel").Find("InterfaceVolume").GetComponentInChildren<Slider>();
         musicVolume = transform.Find("AudioPanel").Find("MusicVolume").GetComponentInChildren<Slider>();
         sfxVolume = transform.Find("AudioPanel").Find("SFXVolume").GetComponentInChildren<Slider>();
-        fontSize = transform.Find("FontPanel").Find("SizeSlider").GetComponentInChildren<Slider>();
+        fontSize = transform.Find("FontPanel").Find("SizeSlider").GetComponentInChildren<Slider>(true);
 
         // Ajoute les sliders dans la liste de sliders pour les manipuler
         sliders.Add(mouseSensitivity);
@@ -224,8 +225,8 @@ public class OptionsPanel : MonoBehaviour, MenuPanel
 
         foreach (Slider sld in sliders) // Pour chaque sliders
         {
-            // Set la couleur d'un élément du slider sur la couleur du menu
-            sld.transform.Find("Fill Area").GetComponentInChildren<Image>().color = colors.highlightedColor;
+            // Set la couleur d'un élément du slider sur la couleur du menu (aussi dans les tabs cachés)
+            sld.transform.Find("Fill Area").GetComponentInChildren<Image>(true).color = colors.highlightedColor;
         }
     }
 
@@ -246,10 +247,10 @@ public class OptionsPanel : MonoBehaviour, MenuPanel
     {
         if (IABack.WasPressedThisFrame()) // Si le bouton de retour est appuyé
         {
-            // Escape saves first, then shows the main menu; this panel itself is not deactivated
-            // here.
+            // Escape saves first, then shows the main menu and closes this panel, as Back does.
             SaveSettings(); // Sauvegarde les modifications apportés aux settings
             mainMenu.gameObject.SetActive(true); // Retourne au menu principal
+            gameObject.SetActive(false); // Ferme ce panel
         }
     }
 }

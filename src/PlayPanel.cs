@@ -102,7 +102,6 @@ public class PlayPanel : MonoBehaviour, MenuPanel
 
     private void Update() // Fonction appelé à chaque frame
     {
-        ManageInput(); // Manage les inputs
         // SlotNumber 0, also returned when the key is absent, means no slot is chosen. Valid slots
         // are 1 to 4.
         if (PlayerPrefs.GetInt("SlotNumber") != 0) // Si le slot n'est pas 0
@@ -115,6 +114,7 @@ public class PlayPanel : MonoBehaviour, MenuPanel
             textSlotDeleteConfirm.text = "Error";
             saveInterractionPanel.GetComponentInChildren<TextMeshProUGUI>().text = "Error";
         }
+        ManageInput(); // Manage les inputs, en dernier: Escape ferme ce panel
     }
 
     // Fonction d'actualisation de la couleur en fonction de la couleur du menu
@@ -152,7 +152,10 @@ public class PlayPanel : MonoBehaviour, MenuPanel
             if (confirmationPanel.gameObject.activeSelf == true) // Si la box de confirmation de delete est actif
                 confirmationPanel.gameObject.SetActive(false); // Enleve le panel
             else
+            {
                 mainMenu.gameObject.SetActive(true); // Retourne au menu principal
+                gameObject.SetActive(false); // Ferme ce panel, comme le bouton Back
+            }
         }
         // The play and delete shortcuts only work once a slot is chosen.
         if (PlayerPrefs.GetInt("SlotNumber") != 0) // Si le slot n'est pas 0

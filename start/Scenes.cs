@@ -15,10 +15,14 @@ using static Build;
 /// </summary>
 public static class Scenes
 {
+    /// <summary>True until the first scene is built: a scene opened directly is played as in the editor.</summary>
+    static bool openedDirectly;
+
     public static void Register()
     {
-        Engine.RegisterScene("Menu", Menu);
-        Engine.RegisterScene("MapGame", MapGame);
+        openedDirectly = true;
+        Engine.RegisterScene("Menu", () => { Menu(); openedDirectly = false; });
+        Engine.RegisterScene("MapGame", () => { MapGame(); openedDirectly = false; });
     }
 
     // ======================================================================= Menu
@@ -26,7 +30,6 @@ public static class Scenes
     {
         Go("EventSystem").AddComponent<EventSystem>();
         Go("Main Camera", tag: "MainCamera").AddComponent<Camera>();
-        Go("MusicStarter").AddComponent<MainMenuMusicStarter>();
 
         var canvas = UI("Canvas", null);
         canvas.AddComponent<Canvas>();
@@ -40,7 +43,6 @@ public static class Scenes
         var credits = UI("CreditsPanel", menuGo.transform);
         credits.AddComponent<CreditsPanel>().Set("mainMenu", main.transform);
         Text("CreditsText", credits.transform, "A game made by students. Thanks for playing!").gameObject.AddComponent<SetTextSettings>();
-        Button("CreditsOk", credits.transform, "Ok");
 
         main.transform.SetParent(menuGo.transform, false);
         Image("Title", main.transform);
@@ -65,6 +67,8 @@ public static class Scenes
         menuGo.AddComponent<DisableObjectOnStart>().Set("objectsToInactiveOnStart", panels.ToList())
             .Set("objectsToActiveOnStart", new List<GameObject>()).Set("objectsToInactiveOnEnd", new List<GameObject>())
             .Set("objectsToActiveOnEnd", new List<GameObject>());
+        // After MainMenu, whose Start loads the saved settings that the music's volume comes from.
+        Go("MusicStarter").AddComponent<MainMenuMusicStarter>();
     }
 
     /// <summary>MainMenu's background, mask and back button, and its theme lists.</summary>
@@ -140,6 +144,7 @@ public static class Scenes
             Text("Label", holder.transform, parent);
             var b = Button(parent + "Key", holder.transform);
             var warn = Image("Warn", holder.transform, Sprite("Warning"));
+            warn.gameObject.SetActive(false);
             var cb = b.gameObject.AddComponent<ControlButton>();
             cb.text = Text("Key", b.transform);
             cb.Set("input", InputActionReference.Create(InputSystem.actions.FindAction(action))).Set("warnSprite", warn);
@@ -164,17 +169,17 @@ public static class Scenes
         var nav = UI("NavigationPanel", go.transform);
         var audio = UI("AudioPanel", go.transform);
         VolumeSliders(audio.transform);
-        var controls = UI("ControlsPanel", go.transform);
+        var controls = UI("ControlsPanel", go.transform, active: false);
         ControlButtons(controls.transform);
         var mouse = Slider("MouseSensitivity", controls.transform, 0.17f);
         mouse.minValue = 0.01f;
         Text("Indicator", mouse.transform);
-        var font = UI("FontPanel", go.transform);
+        var font = UI("FontPanel", go.transform, active: false);
         Slider("SizeSlider", font.transform, 0);
         foreach (var (name, color) in new[] { ("WhiteButton", 0), ("BlueButton", 1), ("OrangeButton", 2) })
         {
             var b = Button(name, font.transform, name.Replace("Button", ""));
-            var style = b.GetComponentInChildren<TMP_Text>().gameObject.AddComponent<SetTextSettings>();
+            var style = b.GetComponentInChildren<TMP_Text>(true).gameObject.AddComponent<SetTextSettings>();
             b.onClick.AddPersistentListener(style, nameof(SetTextSettings.SetGlobalTextColor), color);
         }
         var sample = UI("DropdownSample", font.transform);
@@ -350,11 +355,17 @@ public static class Scenes
         Button("ToMenu", buttons.transform, "Main menu").onClick.AddPersistentListener(menu, nameof(MainMenu.LoadMenu));
         var quit = Button("QuitGame", buttons.transform, "Quit");
 
-        var settings = UI("SettingsPanel", m.pause.transform);
+        var settings = UI("SettingsPanel", m.pause.transform, active: false);
+        var open = Button("Settings", buttons.transform, "Settings");
+        open.onClick.AddPersistentListener(buttons, nameof(GameObject.SetActive), false);
+        open.onClick.AddPersistentListener(settings, nameof(GameObject.SetActive), true);
+        var back = m.pause.transform.Find("Back").GetComponent<Button>();
+        back.onClick.AddPersistentListener(buttons, nameof(GameObject.SetActive), true);
+        back.onClick.AddPersistentListener(settings, nameof(GameObject.SetActive), false);
         var ingame = settings.AddComponent<InGameSettings>();
         var audio = UI("AudioPanel", settings.transform);
         VolumeSliders(audio.transform);
-        var controls = UI("ControlPanel", settings.transform);
+        var controls = UI("ControlPanel", settings.transform, active: false);
         ControlButtons(controls.transform);
         ingame.Set("audioPanel", audio.transform).Set("controlPanel", controls.transform);
         foreach (var (name, tab, other) in new[] { ("AudioTab", audio, controls), ("ControlsTab", controls, audio) })
@@ -366,10 +377,6 @@ public static class Scenes
         Button("ResetSettings", settings.transform, "Reset").onClick.AddPersistentListener(ingame, nameof(InGameSettings.ResetSettings));
         Button("SaveSettings", settings.transform, "Save").onClick.AddPersistentListener(ingame, nameof(InGameSettings.SaveSettings));
         m.pause.SetActive(false);
-
-        m.openCanva = m.player.AddComponent<OpenCanva>();
-        m.openCanva.Set("canvas", m.pause).Set("loadButton", load);
-        quit.onClick.AddPersistentListener(m.openCanva, nameof(OpenCanva.QuitGame));
         m.loadButton = load;
     }
 
@@ -413,6 +420,10 @@ public static class Scenes
 
         var save = Go("SaveManager").AddComponent<SaveManager>();
         m.loadButton.onClick.AddPersistentListener(save, nameof(SaveManager.Load));
+        // The pause menu after SaveManager: its Start reads the difficulty of the loaded save.
+        m.openCanva = m.player.AddComponent<OpenCanva>();
+        m.openCanva.Set("canvas", m.pause).Set("loadButton", m.loadButton);
+        m.pause.transform.Find("PauseButtons/QuitGame").GetComponent<Button>().onClick.AddPersistentListener(m.openCanva, nameof(OpenCanva.QuitGame));
         m.items = Go("Items").transform;
         save.Set("itemsContainer", m.items).Set("tentsContainer", Go("Tents").transform).Set("tentPrefab", Assets.TentPrefab);
 
@@ -460,7 +471,8 @@ public static class Scenes
         }
         var cinematic = Go("Cinematique");
         cinematic.AddComponent<Cinematique>().Set("TravelPointsList", points.transform).Set("skybox", skybox);
-        cinematic.AddComponent<CinematiqueTestStart>();
+        // The scene's test start, for MapGame played directly; the menu sets the state of a new or continued game.
+        if (openedDirectly) cinematic.AddComponent<CinematiqueTestStart>();
     }
 
     static void Inventory(Map m)

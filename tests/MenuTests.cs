@@ -22,13 +22,19 @@ public class MenuTests
         play.Do("click Options");
         Assert.True(Play.Shown("OptionsPanel"));
         Assert.False(Play.Shown("MainPanel"));
+        Assert.True(Play.Shown("AudioPanel"));
+        Assert.False(Play.Shown("ControlsPanel") || Play.Shown("FontPanel"));
         Assert.Equal(tint, Play.Named("AudioTab").GetComponent<Button>().colors.highlightedColor);
-        play.Do("key escape");
-        Assert.True(Play.Shown("MainPanel"));
-        play.Do("click Credits");
-        Assert.True(Play.Shown("CreditsPanel"));
-        Assert.Equal(Color.white, Play.Named("CreditsOk").GetComponent<Button>().colors.normalColor);
-        play.Do("key escape", "click Back");
+        foreach (var panel in new[] { "OptionsPanel", "CreditsPanel", "PlayPanel" })
+        {
+            if (!Play.Shown(panel)) play.Do("click " + panel.Replace("Panel", ""));
+            if (panel == "PlayPanel") play.Do("click Slot2");
+            play.Do("key escape", "key e");
+            Assert.True(Play.Shown("MainPanel"));
+            Assert.False(Play.Shown(panel));
+            Assert.False(Play.Shown("ModeChoosePanel"));
+        }
+        play.Do("click Credits", "click Back");
         Assert.False(Play.Shown("CreditsPanel"));
         Assert.True(Play.Shown("MainPanel"));
         Assert.Contains(FMODUnity.RuntimeManager.Instances, i => i.path.EndsWith("MainMenuTheme") && i.state == FMOD.Studio.PLAYBACK_STATE.PLAYING);
@@ -52,6 +58,7 @@ public class MenuTests
         play.Do("wait 0.2");
         Assert.Equal("MapGame", Engine.ActiveScene);
         Assert.Equal(2, PlayerPrefs.GetInt("Difficulty"));
+        Assert.Equal(GameManager.GAME_STATE.CINEMATIC, GameManager.GameState);
         play.SkipCinematic().Do("wait 0.2");
         Assert.True(File.Exists(Path.Combine(play.Slot(2), "saveData.json")));
         GameManager.instance.ThirstPoints = 61;
@@ -65,9 +72,10 @@ public class MenuTests
         Assert.Equal(GameManager.GAME_STATE.PLAY, GameManager.GameState);
         play.Do("wait 0.2");
         Assert.Equal("MapGame", Engine.ActiveScene);
+        Assert.Equal(GameManager.GAME_STATE.PLAY, GameManager.GameState);
         Assert.Equal(61f, GameManager.instance.ThirstPoints);
 
-        play.SkipCinematic().Do("key escape", "click ToMenu", "click Play", "click Slot2", "key f");
+        play.Do("key escape", "click ToMenu", "click Play", "click Slot2", "key f");
         Assert.True(Play.Shown("RaycastStopDeletion"));
         Assert.Contains("text RaycastStopDeletion/DeleteText: \"Slot 2\"", play.Screen);
         play.Do("click ConfirmDelete");
@@ -86,10 +94,11 @@ public class MenuTests
         string folder = play.Folder;
         {
             Assert.False(File.Exists(Path.Combine(folder, "Saves", "settings.json")));
-            play.Do("click Options", "slide MusicVolume 0.3", "slide SFXVolume 0.8", "slide MouseSensitivity 0.5", "slide SizeSlider 0.5", "click OrangeButton");
+            play.Do("click Options", "slide MusicVolume 0.3", "slide SFXVolume 0.8", "click ControlsTab", "slide MouseSensitivity 0.5");
+            Assert.Contains("text MouseSensitivity/Indicator: \"0.5\"", play.Screen);
+            play.Do("click FontTab", "slide SizeSlider 0.5", "click OrangeButton");
             Assert.Equal(0.3f, AudioManager.MusicVolume);
             Assert.Equal(0.5f, GameManager.MouseSensitivity);
-            Assert.Contains("text MouseSensitivity/Indicator: \"0.5\"", play.Screen);
             Assert.Equal(35f, GameManager.TextSize);
             Assert.Equal(35f, Play.Named("OrangeButton").GetComponentInChildren<TMP_Text>().fontSize);
             Assert.NotEqual(Color.white, Play.Named("OrangeButton").GetComponentInChildren<TMP_Text>().color);
@@ -112,6 +121,7 @@ public class MenuTests
         using (var again = new Play("Menu", folder: folder))
         {
             Assert.Equal(0.3f, AudioManager.MusicVolume);
+            Assert.Equal(0.3f, Play.Volume("MainMenuTheme"));
             Assert.Equal(0.17f, GameManager.MouseSensitivity);
         }
         using (var game = new Play("MapGame", folder: folder, before: () => AudioManager.MusicVolume = 1))
@@ -122,7 +132,7 @@ public class MenuTests
     public void RebindingWarnsOnDuplicatesResetsAndKeepsThePauseKeyWorking()
     {
         using var play = new Play("Menu");
-        play.Do("click Options", "click ForwardKey", "key upArrow");
+        play.Do("click Options", "click ControlsTab", "click ForwardKey", "key upArrow");
         Assert.Contains("text ForwardKey/Key: \"Up Arrow\"", play.Screen);
         Assert.Equal("<Keyboard>/upArrow", InputSystem.actions.FindAction("Move").bindings[1].effectivePath);
         Assert.DoesNotContain("image Warn", play.Screen);
@@ -160,8 +170,15 @@ public class MenuTests
         float clock = GameManager.instance.timer;
         play.Do("wait 1");
         Assert.Equal(clock, GameManager.instance.timer);
-        play.Do("slide MusicVolume 0.2", "click SaveSettings");
+        Assert.False(Play.Shown("SettingsPanel"));
+        play.Do("click Settings", "click ControlsTab");
+        Assert.False(Play.Shown("PauseButtons"));
+        Assert.DoesNotContain("image Warn", play.Screen);
+        play.Do("click AudioTab", "slide MusicVolume 0.2", "click SaveSettings");
         Assert.Equal(0.2f, AudioManager.MusicVolume);
+        play.Do("click Back");
+        Assert.True(Play.Shown("PauseButtons"));
+        Assert.False(Play.Shown("SettingsPanel"));
         play.Do("click Resume");
         Assert.Equal(GameManager.GAME_STATE.PLAY, GameManager.GameState);
         Assert.False(Play.Shown("PauseMenu"));
@@ -174,10 +191,16 @@ public class MenuTests
     }
 
     [Fact]
-    public void TheLoadButtonIsOffFromDifficultyThree()
+    public void TheLoadButtonIsOffForAContinuedHardGameAfterAnEasyOne()
     {
-        using var play = new Play(before: () => PlayerPrefs.SetInt("Difficulty", 3));
+        using var play = new Play("Menu");
+        play.Do("click Play", "click Slot1", "click PlaySave", "click Hard", "wait 0.2");
+        play.SkipCinematic().Do("wait 0.2", "key escape");
+        Assert.Contains("button LoadSave (disabled)", play.Screen);
+        play.Do("click ToMenu", "click Play", "click Slot2", "click PlaySave", "click Easy", "wait 0.2");
         play.SkipCinematic().Do("key escape");
+        Assert.DoesNotContain("button LoadSave (disabled)", play.Screen);
+        play.Do("click ToMenu", "click Play", "click Slot1", "click PlaySave", "wait 0.2", "key escape");
         Assert.Contains("button LoadSave (disabled)", play.Screen);
     }
 
@@ -185,7 +208,7 @@ public class MenuTests
     public void TheDropdownSampleShowsTheChosenValuesOrItsErrorLine()
     {
         using var play = new Play("Menu");
-        play.Do("click Options", "click SampleSubmit");
+        play.Do("click Options", "click FontTab", "click SampleSubmit");
         Assert.Contains("Error: Please make a selection", play.Screen);
         play.Do("choose Dropdown 2", "choose DropdownPlaceholder 1", "click SampleSubmit");
         Assert.Contains("text DropdownSample/SampleResult: \"Selected values:\\n2 - 1\"", play.Screen);
