@@ -91,15 +91,19 @@ public static class Host
 
     static float F(string s) => float.Parse(s, CultureInfo.InvariantCulture);
 
-    static bool Hold(string control, int frames)
+    /// <summary>Holds the controls (several joined by +, such as leftShift+w) together for the frames.</summary>
+    static bool Hold(string controls, int frames)
     {
-        if (!InputSystem.SetControl(control, true))
-        {
-            Console.WriteLine($"Unknown key: {control}");
-            return false;
-        }
+        var held = controls.Split('+');
+        foreach (var control in held)
+            if (!InputSystem.SetControl(control, true))
+            {
+                Console.WriteLine($"Unknown key: {control}");
+                foreach (var c in held) InputSystem.SetControl(c, false);
+                return false;
+            }
         for (int i = 0; i < Math.Max(1, frames) && !Engine.QuitRequested; i++) Engine.Step();
-        InputSystem.SetControl(control, false);
+        foreach (var control in held) InputSystem.SetControl(control, false);
         Engine.Step();
         return true;
     }
@@ -175,6 +179,13 @@ public static class Host
             }
             foreach (var (n, p) in seen.OrderBy(s => s.Item2.z).Take(40))
                 sb.AppendLine($"object {n} at {p.x:0} {p.y:0} ({p.z:0.0} m)");
+            var effects = Engine.AllComponentsOf<UnityEngine.VFX.VisualEffect>().Where(v => v.isActiveAndEnabled).Select(v => v.transform)
+                .Concat(Engine.AllComponentsOf<ParticleSystem>().Where(ps => ps.gameObject.activeInHierarchy).Select(ps => ps.transform));
+            foreach (var t in effects)
+            {
+                Vector3 p = cam.WorldToScreenPoint(t.position);
+                sb.AppendLine($"effect {t.name} at {p.x:0} {p.y:0} ({p.z:0.0} m)");
+            }
         }
         foreach (var g in Engine.AllComponentsOf<CanvasGroup>().Where(g => g.gameObject.activeInHierarchy && g.alpha > 0))
             sb.AppendLine($"canvas group {g.name} alpha {g.alpha:0.00}");

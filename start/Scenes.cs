@@ -319,7 +319,7 @@ public static class Scenes
         m.controller.speedMultiplier = 1;
         m.controller.thoughtsDialogue = Assets.Thoughts;
         m.controller.dialogueQueue = m.dialogueQueue;
-        m.controller.Set("defaultSpeedMult", 1f).Set("groundLayers", (LayerMask)LayerMask.GetMask("Default", "Walkable"));
+        m.controller.Set("defaultSpeedMult", 1f).Set("groundLayers", (LayerMask)LayerMask.GetMask("Walkable"));
         var feet = Go("GroundCheck", m.player.transform, new Vector3(0, -1, 0));
         var feetSphere = feet.AddComponent<SphereCollider>();
         feetSphere.isTrigger = true; feetSphere.radius = 0.3f;
@@ -798,7 +798,9 @@ public static class Scenes
         for (int i = 0; i < 2; i++)
         {
             var holder = Go("Dig" + i, chunk.transform, new Vector3(i * 50, 0, 0));
-            Go("DigPaticlesEmitterPrefab", holder.transform, layer: "Particles").AddComponent<ParticleSystem>();
+            var emitter = Go("DigPaticlesEmitterPrefab", holder.transform, layer: "Particles");
+            emitter.AddComponent<ParticleSystem>();
+            emitter.SetActive(false);
         }
 
         var rocks = Go("Rocks", null, new Vector3(0, 100, 0));
@@ -809,7 +811,7 @@ public static class Scenes
         rockBed.AddComponent<MeshRenderer>().sharedMaterial = Mat("Rock");
         slicer.SliceAndSave();
 
-        var terrainGo = Go("Terrain", null, new Vector3(210, 100.9f, -50));
+        var terrainGo = Go("Terrain", null, new Vector3(210, 100.9f, -50), layer: "Walkable");
         var terrain = terrainGo.AddComponent<Terrain>();
         terrain.terrainData = Assets.Hills;
         terrainGo.AddComponent<TerrainCollider>().terrainData = Assets.Hills;

@@ -24,12 +24,12 @@ public class WorldTests
 
         play.Find<PlayerController>().Set("staminaPoints", 1f);
         z = play.Player.position.z;
-        InputSystemHold(play, "leftShift", () => play.Do("key w 25"));
+        play.Do("key leftShift+w 25");
         Assert.InRange(play.Player.position.z - z, 2.5f, 2.9f);
         Assert.True((bool)play.Find<PlayerController>().Get("isExhausted"));
         Assert.Contains(play.Log, l => l.Contains("FMOD start event:/SFX/Player/OutOfBreathEvent"));
         z = play.Player.position.z;
-        InputSystemHold(play, "leftShift", () => play.Do("key w 50"));
+        play.Do("key leftShift+w 50");
         Assert.InRange(play.Player.position.z - z, 2.8f, 3.2f);
         play.Do("wait 5.5");
         Assert.False((bool)play.Find<PlayerController>().Get("isExhausted"));
@@ -37,6 +37,9 @@ public class WorldTests
 
         play.Do("key space", "wait 0.2");
         Assert.True(body.position.y > 102.5f);
+        float top = 0;
+        for (int i = 0; i < 8; i++) { play.Do("key space", "wait 0.05"); top = Mathf.Max(top, body.position.y); }
+        Assert.True(top < 104, $"jumped again in the air to {top}");
         play.Do("wait 1.5");
         Assert.InRange(body.position.y, 101.9f, 102.1f);
 
@@ -50,14 +53,6 @@ public class WorldTests
         float y = play.Player.position.y;
         play.Do("key w 100");
         Assert.True(play.Player.position.y > y + 0.4f, $"{y} -> {play.Player.position.y}");
-    }
-
-    static void InputSystemHold(Play play, string key, System.Action during)
-    {
-        UnityEngine.InputSystem.InputSystem.SetControl(key, true);
-        during();
-        UnityEngine.InputSystem.InputSystem.SetControl(key, false);
-        play.Do("wait 0.05");
     }
 
     [Fact]
@@ -223,7 +218,13 @@ public class WorldTests
         play.SkipCinematic();
         var emitters = GameObject.Find("Chunk_1_2").GetComponentsInChildren<Transform>(true).Where(t => t.name == "DigPaticlesEmitterPrefab").ToList();
         Assert.Equal(2, emitters.Count);
+        Assert.All(emitters, e => Assert.False(e.gameObject.activeSelf));
+        Assert.Contains("effect Blizzard at", play.Screen);
+        Assert.Contains("effect Breath at", play.Screen);
+        Assert.DoesNotContain("effect DigPaticlesEmitterPrefab", play.Screen);
         void At(float x, float z) { play.Player.position = new Vector3(x, 102.05f, z); play.Do("wait 0.05"); }
+        play.Do("key p", "key 4", "wait 0.05");
+        Assert.Equal(2, play.Screen.Split('\n').Count(l => l.StartsWith("effect DigPaticlesEmitterPrefab at")));
         At(600, 1750);
         Assert.All(emitters, e => Assert.True(e.gameObject.activeSelf));
         At(0, 0);
