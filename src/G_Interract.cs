@@ -56,6 +56,11 @@ public class G_Interract : MonoBehaviour
 
     void Awake()
     {
+        // Set all the interract zone in the parent gameObject into a list.
+        interractZone = GetComponentsInChildren<InterractZone>().ToList();
+
+        // Set all the textLookAt in the parent gameObject into a list.
+        textLookAt = GetComponentsInChildren<TextLookAt>().ToList();
     }
 
     // Use start for initialisation
@@ -69,11 +74,6 @@ public class G_Interract : MonoBehaviour
         // Both assets must sit in a Resources folder under exactly these names.
         spriteSave = Resources.Load<Sprite>(spriteName);
 
-        // Set all the interract zone in the parent gameObject into a list.
-        interractZone = GetComponentsInChildren<InterractZone>().ToList();
-
-        // Set all the textLookAt in the parent gameObject into a list.
-        textLookAt = GetComponentsInChildren<TextLookAt>().ToList();
         // Renderer.materials returns per-renderer instances, not the shared assets.
         materials = goRenderer.materials.ToList();
 

@@ -123,11 +123,13 @@ public static class Assets
         NatureRules = new List<NatureAsset> { Rule("Pine", 4, 30), Rule("Bush", 2, 60) };
     }
 
-    static GameObject Shape(string name, Vector3 size, Action<GameObject> more = null) => Engine.Prefab(name, go =>
+    /// <summary>A prefab whose box (mesh and collider) has the given size around the given centre from its pivot.</summary>
+    static GameObject Shape(string name, Vector3 size, Vector3 center, Action<GameObject> more = null) => Engine.Prefab(name, go =>
     {
-        go.AddComponent<MeshFilter>().sharedMesh = Cube;
+        go.AddComponent<MeshFilter>().sharedMesh = Block(size, center);
         go.AddComponent<MeshRenderer>().sharedMaterial = Mat(name);
-        go.AddComponent<BoxCollider>().size = size;
+        var box = go.AddComponent<BoxCollider>();
+        box.size = size; box.center = center;
         go.transform.localScale = Vector3.one;
         more?.Invoke(go);
     });
@@ -151,23 +153,24 @@ public static class Assets
     {
         Placed(TentPrefab, "sleepingbag", false);
         TorchLightPrefab = Engine.Prefab("TorchLight", go => { var l = go.AddComponent<Light>(); l.intensity = 2; l.color = new Color(1, 0.6f, 0.2f); });
-        TorchPrefab = Shape("Torch", Vector3.one * 0.1f, go => go.AddComponent<Torch>());
-        BowPrefab = Shape("BowInHand", Vector3.one * 0.1f, go => go.AddComponent<Bow>().thoughtsDialogue = Thoughts);
-        FishingRodPrefab = Shape("FishingRod", Vector3.one * 0.1f);
-        SnowshoePrefab = Shape("Snowshoe", Vector3.one * 0.1f);
+        TorchPrefab = Shape("Torch", Vector3.one * 0.1f, Vector3.zero, go => go.AddComponent<Torch>());
+        BowPrefab = Shape("BowInHand", Vector3.one * 0.1f, Vector3.zero, go => go.AddComponent<Bow>().thoughtsDialogue = Thoughts);
+        FishingRodPrefab = Shape("FishingRod", Vector3.one * 0.1f, Vector3.zero);
+        SnowshoePrefab = Shape("Snowshoe", Vector3.one * 0.1f, Vector3.zero);
         FirePrefab = Engine.Prefab("Fire", go => go.AddComponent<ParticleSystem>());
         FoodZonePrefab = Engine.Prefab("FoodZone", go => go.AddComponent<FoodZone>());
-        TrapPrefab = Shape("TrapPlaced", new Vector3(1, 0.3f, 1), go =>
+        // UseItems places the trap and the sleeping bag 1.1 above the ground: their pivot is that high above their base.
+        TrapPrefab = Shape("TrapPlaced", new Vector3(1, 0.3f, 1), new Vector3(0, -0.95f, 0), go =>
         {
-            var jaws = Go("Jaws", go.transform);
-            var t = jaws.AddComponent<BoxCollider>();
-            t.isTrigger = true; t.size = new Vector3(1.5f, 2, 1.5f);
-            var trap = jaws.AddComponent<Trap>();
+            // The jaws reach the agents' stopping distance (3) around the bait.
+            var jaws = go.AddComponent<BoxCollider>();
+            jaws.isTrigger = true; jaws.size = new Vector3(7, 2, 7); jaws.center = new Vector3(0, -1.1f, 0);
+            var trap = go.AddComponent<Trap>();
             trap.acceptableSize = EntitySize.Medium;
             trap.trapDelay = 1;
             Placed(go, "trap", false);
         });
-        CampfirePrefab = Shape("CampfirePlaced", new Vector3(1, 0.4f, 1), go =>
+        CampfirePrefab = Shape("CampfirePlaced", new Vector3(1, 0.4f, 1), new Vector3(0, 0.2f, 0), go =>
         {
             var pot = Go("Pot", go.transform, new Vector3(0, 0.5f, 0));
             var zone = pot.AddComponent<CookingZone>();
@@ -243,6 +246,8 @@ public static class Assets
     static void RegisterAnimals()
     {
         Rabbit = Animal("Rabbit", true, true, EntitySize.Small, 3, 6, 1);
+        // Rabbits roam and look for traps a little further than the wolf.
+        Rabbit.wanderRadius = 10;
         Wolf = Animal("Wolf", false, false, EntitySize.Large, 4, 15, 2);
         RabbitPrefab = AnimalPrefab(Rabbit, 0.4f);
         WolfPrefab = AnimalPrefab(Wolf, 0.9f);
@@ -335,7 +340,6 @@ public static class Assets
             go.AddComponent<BoxCollider>();
             go.transform.localScale = Vector3.one * 0.25f;
             go.AddComponent<ItemInWorld>().Set("itemData", item);
-            if (item.name == "fryingpan") { Interactable(go, null, null, null); return; }
             var interact = PickUpOnE(go, item);
             if (item.name == "bagpack")
                 ((InteractionData)interact.Get("LogoTextActionE1")).onInteract.AddPersistentListener(go.AddComponent<BackpackPickUp>(), nameof(BackpackPickUp.PickUp));
@@ -355,11 +359,8 @@ public static class Assets
         foreach (var item in Items.Items)
             JsonUtility.FromJsonOverwrite($"{{\"worldPrefab\":{{\"instanceID\":{WorldItem(item).GetInstanceID()}}}}}", item);
 
-        TentPrefab = Engine.Prefab("Tent", go =>
+        TentPrefab = Shape("Tent", new Vector3(2, 0.3f, 1), new Vector3(0, -0.95f, 0), go =>
         {
-            go.AddComponent<MeshFilter>().sharedMesh = Cube;
-            go.AddComponent<MeshRenderer>().sharedMaterial = Mat("Tent");
-            go.AddComponent<BoxCollider>().size = new Vector3(2, 1, 2);
             go.AddComponent<Tent>();
             Scenes.SleepPlace(go, new Vector3(4, 3, 4));
         });
@@ -391,11 +392,6 @@ public static class Assets
     {
         var go = UnityEngine.Object.Instantiate(Item(key).WorldPrefab, position, Quaternion.identity, parent);
         go.name = key;
-        if (go.GetComponent<ItemPickUp>() == null)
-        {
-            UnityEngine.Object.DestroyImmediate(go.GetComponent<G_Interract>());
-            PickUpOnE(go, Item(key));
-        }
         return go;
     }
 

@@ -557,17 +557,26 @@ public static class Scenes
         manager.pageUI = first.GetComponent<JournalPageUI>();
     }
 
-    /// <summary>Things lying in reach of the player's start, on crates behind them.</summary>
+    /// <summary>
+    /// Things lying in reach of the player's start, on three rows of crates behind them: enough to make each craft
+    /// recipe once and to cook each cooking recipe (fish and meat come from fishing and hunting), and a sleeping bag.
+    /// </summary>
     static void ItemsAround(Map m)
     {
         var crates = Go("Crates");
-        var keys = new[] { "stick", "stone", "fiber", "fiber", "clothe", "bagpack", "fiber", "bottle", "can", "berry", "rope" };
-        for (int i = 0; i < keys.Length; i++)
+        var rows = new[]
         {
-            float x = (i - (keys.Length - 1) / 2f) * 0.55f;
-            Box("Crate" + i, crates.transform, new Vector3(x, 101.5f, -2), new Vector3(0.5f, 1, 0.5f));
-            Object.Instantiate(Assets.Item(keys[i]).WorldPrefab, new Vector3(x, 102.2f, -2), Quaternion.identity, m.items).name = keys[i];
-        }
+            new[] { "stick", "stone", "fiber", "fiber", "clothe", "bagpack", "fiber", "bottle", "can", "berry", "rope" },
+            new[] { "stick", "stick", "stick", "stick", "stick", "stick", "stick", "stick", "stick", "stone", "stone", "fiber", "rope" },
+            new[] { "rope", "rope", "mushroom", "mushroom", "mushroom", "mushroom", "mushroom", "mushroom", "berry", "berry", "bagofsoup", "sleepingbag" },
+        };
+        for (int r = 0; r < rows.Length; r++)
+            for (int i = 0; i < rows[r].Length; i++)
+            {
+                float x = (i - (rows[r].Length - 1) / 2f) * 0.55f, z = -2 - r * 1.2f;
+                Box("Crate" + (r == 0 ? "" : r + "_") + i, crates.transform, new Vector3(x, 101.5f, z), new Vector3(0.5f, 1, 0.5f));
+                Assets.Loose(rows[r][i], new Vector3(x, 102.2f, z), m.items);
+            }
     }
 
     /// <summary>What UseItems places and equips, the bow's crosshair and props, and the cooking at a campfire.</summary>
@@ -599,14 +608,15 @@ public static class Scenes
         recipes.database = Assets.Cooking;
         recipes.Set("cookingJournal", Assets.CookingJournal);
 
-        // The food tray rides under the player's view. Its rig turns the tray's x axis to point up the
-        // view, so closing (x - 1) slides it below the view.
+        // The food tray rides under the player's view. Its rig turns the tray's x axis to point up and ahead,
+        // so closing (x - 1) slides it down and back, out of the view and of the rays that place things ahead.
         var rig = Go("TrayRig", m.camera.transform);
-        rig.transform.localRotation = Quaternion.Euler(0, 0, 90);
-        var tray = Go("InvFood", rig.transform, new Vector3(-0.45f, 0, 1.1f));
+        var toward = Quaternion.FromToRotation(Vector3.right, new Vector3(0, 0.8f, 0.6f));
+        rig.transform.localRotation = toward;
+        var tray = Go("InvFood", rig.transform, Quaternion.Inverse(toward) * new Vector3(0, -0.45f, 1.1f));
         var invFood = tray.AddComponent<InvFood>();
         var zones = Go("PlacementZones", tray.transform);
-        zones.transform.localRotation = Quaternion.Euler(0, 0, -90);
+        zones.transform.localRotation = Quaternion.Inverse(toward);
         int kinds = Assets.ItemTable.Count(i => i.type == ItemType.FOOD && i.key != "bagpack");
         for (int i = 0; i < kinds; i++)
         {
@@ -678,7 +688,7 @@ public static class Scenes
         var needs = new List<PartRequirement>();
         for (int i = 0; i < parts.Length; i++)
         {
-            var part = Go("Part_" + parts[i], root.transform, new Vector3(0, 0.6f + i * 0.2f, 0));
+            var part = Box("Part_" + parts[i], root.transform, new Vector3(0, 0.6f + i * 0.2f, 0), Vector3.one * 0.4f, collider: false);
             part.SetActive(false);
             spawnable.Add(part.transform);
             needs.Add(new PartRequirement { requiredItem = Assets.Item(parts[i]) });
@@ -694,7 +704,7 @@ public static class Scenes
         Object.Instantiate(Assets.WolfPrefab, new Vector3(-20, 101.45f, -25), Quaternion.identity).name = "Wolf";
         var spawner = Go("RabbitSpawner", null, new Vector3(30, 101, -30)).AddComponent<Spawner>();
         spawner.Set("spawnables", new List<Spawner.SpawnEntry> { new Spawner.SpawnEntry { prefab = Assets.RabbitPrefab, weight = 1 } })
-            .Set("numberConcurrentEntities", 3).Set("areaRadius", 8f).Set("timeInBetween", 3f).Set("groundLayer", (LayerMask)LayerMask.GetMask("Walkable"));
+            .Set("numberConcurrentEntities", 5).Set("areaRadius", 8f).Set("timeInBetween", 3f).Set("groundLayer", (LayerMask)LayerMask.GetMask("Walkable"));
     }
 
     /// <summary>Story zones along the way from the crash to the chalet, the story book, the audio zones and the audio check.</summary>

@@ -1,6 +1,6 @@
-// Stand-in of the smaller Unity packages the scripts use: AI navigation (UnityEngine.AI: NavMeshAgent moves
-// straight to its destination at its speed on the ground below it; NavMesh.SamplePosition gives the nearest
-// ground point), the VFX Graph's VisualEffect (keeps its properties and play state), XR Core Utils
+// Stand-in of the smaller Unity packages the scripts use: AI navigation (UnityEngine.AI: the baked NavMesh is the
+// scene's walkable ground, the colliders on the Walkable layer; NavMeshAgent moves straight to its destination at
+// its speed on that ground; NavMesh.SamplePosition gives the nearest ground point), the VFX Graph's VisualEffect (keeps its properties and play state), XR Core Utils
 // (Unity.XR.CoreUtils.GameObjectUtils) and the UnityEngine.XR namespace.
 using System;
 using System.Collections.Generic;
@@ -18,7 +18,7 @@ namespace UnityEngine.AI
     public static class NavMesh
     {
         public const int AllAreas = -1;
-        /// <summary>The ground point (top of a non-trigger collider) nearest below or above the source, within range.</summary>
+        /// <summary>The walkable ground point (top of a non-trigger collider on the Walkable layer) nearest below or above the source, within range.</summary>
         public static bool SamplePosition(Vector3 source, out NavMeshHit hit, float maxDistance, int areaMask)
         {
             hit = default;
@@ -48,7 +48,7 @@ namespace UnityEngine.AI
         internal static bool Ground(Vector3 at, float range, Transform ignore, out Vector3 point)
         {
             point = at;
-            foreach (var h in Physics.RaycastAll(at + Vector3.up * range, Vector3.down, range * 2, Physics.AllLayers, QueryTriggerInteraction.Ignore))
+            foreach (var h in Physics.RaycastAll(at + Vector3.up * range, Vector3.down, range * 2, LayerMask.GetMask("Walkable"), QueryTriggerInteraction.Ignore))
             {
                 if (ignore != null && h.collider.transform.IsChildOf(ignore)) continue;
                 if (h.collider.attachedRigidbody != null && !h.collider.attachedRigidbody.isKinematic) continue;

@@ -8,6 +8,8 @@ public class HandsTests
 {
     static InventaireBag Bag => InventaireBag.instance;
     static int Count(string key) => Bag.GetItemCount(Assets.Item(key));
+    /// <summary>The placed thing's base lies on the ground, whose top is at y = 101.</summary>
+    static void OnTheGround(Component placed) => Assert.InRange(placed.GetComponent<Renderer>().bounds.min.y, 100.95f, 101.05f);
 
     static Play Ready(params string[] keys)
     {
@@ -32,17 +34,18 @@ public class HandsTests
         Use(play, "sleepingbag");
         var bag = Object.FindFirstObjectByType<Tent>();
         Assert.True(Vector3.Distance(bag.transform.position, play.Player.position + play.Player.forward * 2) < 1.5f);
+        OnTheGround(bag);
         Assert.Equal(0, Count("sleepingbag"));
         Assert.False(Bag.isInventoryOpen);
-        play.Interact(bag.name);
+        play.Interact(bag.gameObject);
         Assert.Equal(1, Count("sleepingbag"));
         Assert.Null(Object.FindFirstObjectByType<Tent>());
 
         play.Do("turn 500 0");
         Use(play, "trap");
         var trap = Object.FindFirstObjectByType<Trap>();
-        Assert.NotNull(trap);
-        play.Interact(trap.transform.parent.name);
+        OnTheGround(trap);
+        play.Interact(trap.gameObject);
         Assert.Equal(1, Count("trap"));
 
         foreach (var (key, component) in new[] { ("torch", typeof(Torch)), ("bow", typeof(Bow)), ("fishingrod", typeof(MeshRenderer)) })
@@ -106,6 +109,7 @@ public class HandsTests
         play.Do("turn 530 0");
         Use(play, "campfire");
         var fire = Object.FindFirstObjectByType<Campfire>();
+        OnTheGround(fire);
         Assert.NotNull(fire.GetComponentInChildren<ParticleSystem>());
         play.Do("key e", "wait 0.1");
         Assert.True(Play.Shown("CookingPanel"));
@@ -144,8 +148,19 @@ public class HandsTests
         Assert.Contains("text CookingPage(Clone)/Title: \"Fish stew\"", play.Screen);
     }
 
+    /// <summary>Drags the frying pan out of the backpack into the world and returns the pan lying there.</summary>
+    static GameObject DropPan(Play play)
+    {
+        play.Do("key tab");
+        var visual = Bag.GetSlot(Bag.itemToSlot["fryingpan"]).visualItems.Last();
+        play.Do("point " + Play.PointOf(visual.transform.position), "mouse left down",
+            "point " + Play.PointOf(GameObject.Find("Outside").transform.position), "wait 0.1", "mouse left up", "key tab");
+        Assert.Equal(0, Count("fryingpan"));
+        return Object.FindObjectsByType<ItemInWorld>(FindObjectsSortMode.None).Single(i => i.getData().name == "fryingpan").gameObject;
+    }
+
     [Fact]
-    public void ThePanGoesOnTheStandAndComesBackWithTheNextPress()
+    public void ThePanGoesOnTheStandComesBackWithTheNextPressAndIsTakenAgainFromTheGroundAndAfterALoad()
     {
         using var play = Ready();
         play.Interact("fryingpan");
@@ -159,6 +174,18 @@ public class HandsTests
         Assert.Equal(1, Count("fryingpan"));
         Assert.Empty(stand.GetComponentsInChildren<ItemInWorld>());
         Assert.Contains("\"[E] Put the frying pan\"", play.Screen);
+
+        play.Interact(DropPan(play));
+        Assert.Equal(1, Count("fryingpan"));
+        DropPan(play);
+        Object.FindAnyObjectByType<SaveManager>().Save();
+        using var again = new Play(folder: play.Folder);
+        again.SkipCinematic().Do("wait 0.2");
+        var pan = Object.FindObjectsByType<ItemInWorld>(FindObjectsSortMode.None).Single(i => i.getData().name == "fryingpan").gameObject;
+        again.LookAt(pan.GetComponent<Renderer>().bounds.center);
+        Assert.Contains("\"[E] Pick up Frying pan\"", again.Screen);
+        again.Do("key e");
+        Assert.Equal(1, Count("fryingpan"));
     }
 
     [Fact]
@@ -215,28 +242,30 @@ public class HandsTests
         Assert.True(Vector3.Distance(rabbit.position, play.Player.position) > 6);
         Assert.True(Vector3.Distance(wolf.position, play.Player.position) < 8);
         play.Do("wait 10");
-        Assert.Equal(3, GameObject.Find("RabbitSpawner").transform.childCount);
+        Assert.Equal(5, GameObject.Find("RabbitSpawner").transform.childCount);
     }
 
     [Fact]
-    public void ATrapHoldsAndKillsAnimalsOfItsSizeOrSmallerAndIsGone()
+    public void ATrapPlacedNearTheRabbitsLuresOneHoldsAndKillsItAndIsGone()
     {
         using var play = Ready("trap");
+        play.Do("turn 529.4 0", "key w 420", "turn 529.4 0", "key w 370");
         Use(play, "trap");
         var trap = Object.FindFirstObjectByType<Trap>();
-        var wolf = GameObject.Find("Wolf");
-        wolf.transform.position = trap.transform.position;
-        play.Do("wait 3");
-        Assert.True(wolf != null);
-        var rabbit = GameObject.Find("Rabbit");
-        play.Player.position += new Vector3(30, 0, 0);
-        rabbit.transform.position = trap.transform.position + new Vector3(0, 0, 0.2f);
-        play.Do("wait 0.1");
-        Assert.True(Vector3.Distance(rabbit.transform.position, trap.transform.position) < 0.1f);
-        play.Do("wait 1.5");
-        Assert.True(rabbit == null);
+        Vector3 at = trap.transform.position;
+        var rabbits = Object.FindObjectsByType<EntityInWorld>(FindObjectsSortMode.None).Where(e => e.getData() == Assets.Rabbit).ToList();
+        Assert.All(rabbits, r => Assert.True(Vector3.Distance(r.transform.position, at) > 5));
+        play.Do("turn 1058.8 0", "key w 400");
+        var lured = new System.Collections.Generic.HashSet<EntityInWorld>();
+        for (int s = 0; s < 1200 && trap != null; s++)
+        {
+            play.Do("wait 0.1");
+            lured.UnionWith(rabbits.Where(r => r != null && (Vector3)r.Get("trapFound") == at));
+        }
         Assert.True(trap == null);
-        Assert.Contains(Object.FindObjectsByType<ItemInWorld>(FindObjectsSortMode.None), i => i.getData().name == "meat");
+        Assert.Contains(lured, r => r == null);
+        Assert.Equal(rabbits.Count - 1, rabbits.Count(r => r != null));
+        Assert.Contains(Object.FindObjectsByType<ItemInWorld>(FindObjectsSortMode.None), i => i.getData().name == "meat" && Vector3.Distance(i.transform.position, at) < 2);
     }
 
     [Fact]
@@ -244,6 +273,10 @@ public class HandsTests
     {
         using var play = Ready();
         var trap = Object.Instantiate(Assets.TrapPrefab, new Vector3(0, 101.5f, -60), Quaternion.identity).GetComponentInChildren<Trap>();
+        var wolf = GameObject.Find("Wolf");
+        wolf.transform.position = trap.transform.position;
+        play.Do("wait 2");
+        Assert.True(wolf != null && trap != null);
         foreach (var (name, lured) in new[] { ("Rabbit", true), ("Wolf", false) })
         {
             var animal = GameObject.Find(name);
@@ -305,7 +338,7 @@ public class HandsTests
 
         Bag.AddItemToInventory(Assets.Item("radio"));
         play.Do("wait 5", "key e", "wait 0.1");
-        Assert.True(Play.Shown("Part_radio"));
+        Assert.Contains("object Part_radio at", play.Screen);
         Assert.Equal(0, Count("radio"));
         Assert.DoesNotContain(Bag.itemsInInventory, i => i.name == "radio");
         Assert.Contains("Log: ShowStoryDialogue called with event: ReaparedRadio", play.Log);

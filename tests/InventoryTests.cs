@@ -54,11 +54,12 @@ public class InventoryTests
     public void LookingAtAnItemAndPressingInteractPutsItInItsSlotUnlessTheSlotIsFull()
     {
         using var play = new Play();
-        play.SkipCinematic().AfterIntro().LookAt(GameObject.Find("stick").transform.position);
+        var stick = GameObject.Find("stick");
+        play.SkipCinematic().AfterIntro().LookAt(stick.transform.position);
         Assert.Contains("text stick/Prompt: \"[E] Pick up Stick\"", play.Screen);
         play.Do("key e");
         Assert.Equal(1, Count("stick"));
-        Assert.Null(GameObject.Find("stick"));
+        Assert.True(stick == null);
         Assert.Contains("Log: FMOD start event:/SFX/Items/ItemDropPH (volume 1)", play.Log);
         Assert.Contains(play.Said, Assets.Thoughts.lines.First(l => l.condition == DialogueCondition.FoundItem).text);
         play.Do("turn 0 -400", "wait 0.1");
@@ -196,6 +197,42 @@ public class InventoryTests
         play.Do("key r", "click CraftButton");
         Assert.Equal(1, Count("bow"));
         Assert.Equal(0, Count("stick"));
+    }
+
+    [Fact]
+    public void TheCratesGiveANewUserEachCraftRecipeOnceAndACampfireMealWithASleepingBagLeft()
+    {
+        using var play = new Play();
+        play.SkipCinematic().AfterIntro().Interact("bagpack");
+        var onCrates = Object.FindObjectsByType<ItemInWorld>(FindObjectsSortMode.None).Where(i => i.transform.position.z < -1.5f).ToList();
+        foreach (var item in onCrates)
+        {
+            play.Player.position = new Vector3(item.transform.position.x, 102.05f, -0.5f);
+            play.Do("wait 0.05").Interact(item.gameObject);
+            Assert.True(item == null, item.name);
+        }
+        play.Do("key tab");
+        foreach (var recipe in Assets.Recipes)
+        {
+            foreach (var ingredient in recipe.ingredients)
+                for (int n = 0; n < ingredient.quantity; n++) { play.Do("point 0 0"); Hover(play, ingredient.item.Key); play.Do("key r"); }
+            int before = Count(recipe.result.Key);
+            play.Do("click CraftButton");
+            Assert.True(Count(recipe.result.Key) > before, recipe.displayName);
+        }
+        Assert.Equal(1, Count("sleepingbag"));
+
+        play.Do("key tab", "turn 1058.8 0", "key tab");
+        Hover(play, "campfire");
+        play.Do("key r");
+        play.Interact(Object.FindFirstObjectByType<Campfire>().gameObject).Do("wait 0.1");
+        for (int n = 0; n < 2; n++)
+        {
+            var zone = Object.FindFirstObjectByType<InvFood>().GetComponentsInChildren<InvFoodZone>().First(z => z.objectToDisplay == Assets.Item("berry"));
+            play.Do("point " + Play.PointOf(zone.transform.position), "mouse left");
+        }
+        play.Do("point " + Play.PointOf(GameObject.Find("CookButton").transform.position), "mouse left");
+        Assert.Equal(1, Count("berrycompote"));
     }
 
     [Fact]

@@ -47,8 +47,10 @@ public class Play : IDisposable
         }
         return this;
     }
-    /// <summary>Looks at the named object and presses Interact.</summary>
-    public Play Interact(string name) => LookAt(GameObject.Find(name).transform.position).Do("key e");
+    /// <summary>Looks at the named object (at what is seen of it) and presses Interact.</summary>
+    public Play Interact(string name) => Interact(GameObject.Find(name));
+    public Play Interact(GameObject go) =>
+        LookAt(go.GetComponent<Renderer>() is Renderer r ? r.bounds.center : go.transform.position).Do("key e");
     /// <summary>Where the active camera shows a world point, as "X Y" for point.</summary>
     public static string PointOf(Vector3 world)
     {
