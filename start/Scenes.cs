@@ -353,7 +353,7 @@ public static class Scenes
         resume.onClick.AddPersistentListener(resume.gameObject.AddComponent<ResumeAllPausedSoundUIButton>(), nameof(ResumeAllPausedSoundUIButton.ResumeButtonMethod));
         var load = Button("LoadSave", buttons.transform, "Load");
         Button("ToMenu", buttons.transform, "Main menu").onClick.AddPersistentListener(menu, nameof(MainMenu.LoadMenu));
-        var quit = Button("QuitGame", buttons.transform, "Quit");
+        Button("QuitGame", buttons.transform, "Quit");
 
         var settings = UI("SettingsPanel", m.pause.transform, active: false);
         var open = Button("Settings", buttons.transform, "Settings");
