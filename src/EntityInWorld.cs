@@ -293,9 +293,17 @@ public class EntityInWorld : MonoBehaviour, ISerializable
         // Seuil pour ignorer les petites variations de target
         float angleThreshold = 0.5f;
 
-        // A target within 0.5 units of the current look target starts no turn.
+        // A target within 0.5 units of the current look target starts no turn, so a move queued
+        // for it starts here: a lured animal that stopped on its way goes on to the trap.
         if (Vector3.Distance(currentLookTarget, targetPos) < angleThreshold)
+        {
+            if (hasMoveTarget)
+            {
+                agent.SetDestination(currentMoveTarget);
+                hasMoveTarget = false;
+            }
             return;
+        }
 
         currentLookTarget = targetPos;
         currentRotationSpeed = rotationSpeed;

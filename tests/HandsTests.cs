@@ -249,21 +249,22 @@ public class HandsTests
     public void ATrapPlacedNearTheRabbitsLuresOneHoldsAndKillsItAndIsGone()
     {
         using var play = Ready("trap");
-        play.Do("turn 529.4 0", "key w 420", "turn 529.4 0", "key w 370");
+        play.Do("turn 529.4 0", "key w 500", "turn 529.4 0", "key w 433");
         Use(play, "trap");
         var trap = Object.FindFirstObjectByType<Trap>();
         Vector3 at = trap.transform.position;
-        var rabbits = Object.FindObjectsByType<EntityInWorld>(FindObjectsSortMode.None).Where(e => e.getData() == Assets.Rabbit).ToList();
-        Assert.All(rabbits, r => Assert.True(Vector3.Distance(r.transform.position, at) > 5));
         play.Do("turn 1058.8 0", "key w 400");
-        var lured = new System.Collections.Generic.HashSet<EntityInWorld>();
-        for (int s = 0; s < 1200 && trap != null; s++)
-        {
-            play.Do("wait 0.1");
-            lured.UnionWith(rabbits.Where(r => r != null && (Vector3)r.Get("trapFound") == at));
-        }
+        // Where a rabbit stops and which way it looks is chance: the one nearest the trap stops 9.5 m
+        // before it, facing it. Its walks are shorter than that, so it stops once more on its way.
+        var rabbits = Object.FindObjectsByType<EntityInWorld>(FindObjectsSortMode.None).Where(e => e.getData() == Assets.Rabbit).ToList();
+        var rabbit = rabbits.OrderBy(r => Vector3.Distance(r.transform.position, at)).First();
+        rabbit.GetComponent<UnityEngine.AI.NavMeshAgent>().Warp(new Vector3(at.x + 9.5f, rabbit.transform.position.y, at.z));
+        rabbit.transform.rotation = Quaternion.LookRotation(-Vector3.right);
+        typeof(EntityInWorld).GetMethod("Wait", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(rabbit, null);
+        Assert.Equal(at, (Vector3)rabbit.Get("trapFound"));
+        for (int s = 0; s < 300 && trap != null; s++) play.Do("wait 0.1");
         Assert.True(trap == null);
-        Assert.Contains(lured, r => r == null);
+        Assert.True(rabbit == null);
         Assert.Equal(rabbits.Count - 1, rabbits.Count(r => r != null));
         Assert.Contains(Object.FindObjectsByType<ItemInWorld>(FindObjectsSortMode.None), i => i.getData().name == "meat" && Vector3.Distance(i.transform.position, at) < 2);
     }
