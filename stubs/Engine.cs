@@ -451,22 +451,22 @@ namespace UnityEngine
         }
 
         // ---------- frame ----------
-        /// <summary>Runs one frame: physics and FixedUpdate, Start, Update, coroutines, LateUpdate, rendering, destroys, scene loads.</summary>
+        /// <summary>Runs one frame: Start, physics and FixedUpdate, Update, coroutines, LateUpdate, rendering, destroys, scene loads.</summary>
         public static void Step()
         {
             Time.Advance();
             InputSystem.InputSystem.BeginFrame();
-            if (Time.deltaTime > 0)
-            {
-                ForEachBehaviour("FixedUpdate");
-                Physics.Simulate(Time.deltaTime);
-            }
             foreach (var c in comps.ToList())
                 if (c is MonoBehaviour mb && !mb.started && mb.awoken && mb.isActiveAndEnabled && !mb.destroyed)
                 {
                     mb.started = true;
                     Message(mb, "Start");
                 }
+            if (Time.deltaTime > 0)
+            {
+                ForEachBehaviour("FixedUpdate");
+                Physics.Simulate(Time.deltaTime);
+            }
             ForEachBehaviour("Update");
             AI.NavMeshAgent.StepAll();
             StepCoroutines();

@@ -37,6 +37,10 @@ public class HandsTests
         OnTheGround(bag);
         Assert.Equal(0, Count("sleepingbag"));
         Assert.False(Bag.isInventoryOpen);
+        play.Do("key q", "wait 1.1");
+        Assert.True(Vector3.Distance(play.Player.position, bag.transform.Find("SpawnPoint").position) < 0.3f);
+        Assert.Contains("\"tents\": [\n    {", System.IO.File.ReadAllText(Object.FindAnyObjectByType<SaveManager>().SavePath + "/saveData.json"));
+        play.Do("wait 11");
         play.Interact(bag.gameObject);
         Assert.Equal(1, Count("sleepingbag"));
         Assert.Null(Object.FindFirstObjectByType<Tent>());
