@@ -249,6 +249,10 @@ public class HandsTests
         Assert.Equal(5, GameObject.Find("RabbitSpawner").transform.childCount);
     }
 
+    /// <summary>Runs one of an animal's own AI steps (Wait, Search) now.</summary>
+    static void Step(EntityInWorld animal, string step) =>
+        typeof(EntityInWorld).GetMethod(step, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(animal, null);
+
     [Fact]
     public void ATrapPlacedNearTheRabbitsLuresOneHoldsAndKillsItAndIsGone()
     {
@@ -264,7 +268,7 @@ public class HandsTests
         var rabbit = rabbits.OrderBy(r => Vector3.Distance(r.transform.position, at)).First();
         rabbit.GetComponent<UnityEngine.AI.NavMeshAgent>().Warp(new Vector3(at.x + 9.5f, rabbit.transform.position.y, at.z));
         rabbit.transform.rotation = Quaternion.LookRotation(-Vector3.right);
-        typeof(EntityInWorld).GetMethod("Wait", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(rabbit, null);
+        Step(rabbit, "Wait");
         Assert.Equal(at, (Vector3)rabbit.Get("trapFound"));
         for (int s = 0; s < 300 && trap != null; s++) play.Do("wait 0.1");
         Assert.True(trap == null);
@@ -288,7 +292,7 @@ public class HandsTests
             animal.transform.position = new Vector3(0, 101.3f, -64);
             animal.transform.rotation = Quaternion.identity;
             var entity = animal.GetComponent<EntityInWorld>();
-            typeof(EntityInWorld).GetMethod("Search", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(entity, null);
+            Step(entity, "Search");
             Assert.Equal(lured, (Vector3)entity.Get("trapFound") == trap.transform.position);
         }
     }
