@@ -117,9 +117,12 @@ public class CookingZone : MonoBehaviour
             Debug.Log("[CookingZone] Ajout inventaire : " + added);
 
             if (!added)
+            {
+                // The ingredients stay in the pot when the inventory refuses the result.
                 Debug.LogWarning("[CookingZone] Inventaire plein !");
+                return;
+            }
 
-            // The pot is emptied after any matching recipe; added only affects logging.
             ClearAllSlots();
         }
         else
@@ -188,8 +191,8 @@ public class CookingZone : MonoBehaviour
     public GameObject AddFoodToThePot(ItemData _item)
     {
         // Returns null when all maxFoodSlot (8) slots are taken or _item is null.
-        int foodSlotIndex = CreateZone();
-        if (foodSlotIndex >= 0 && _item != null)
+        int foodSlotIndex = _item != null ? CreateZone() : -1;
+        if (foodSlotIndex >= 0)
         {
             foodSlots[foodSlotIndex].GetComponent<FoodZone>()?.AddFood(_item);
             UpdateZonePlacement();
@@ -278,6 +281,7 @@ public class CookingZone : MonoBehaviour
             return;
         }
 
+        List<GameObject> kept = new List<GameObject>();
         foreach (GameObject foodSlot in foodSlots)
         {
             if (foodSlot == null) continue;
@@ -286,7 +290,12 @@ public class CookingZone : MonoBehaviour
 
             if (foodZone?.foodData != null)
             {
-                InventaireBag.instance.AddItemToInventory(foodZone.foodData);
+                // An ingredient the inventory refuses stays in the pot.
+                if (!InventaireBag.instance.AddItemToInventory(foodZone.foodData))
+                {
+                    kept.Add(foodSlot);
+                    continue;
+                }
             }
 
             Destroy(foodSlot);
@@ -294,6 +303,8 @@ public class CookingZone : MonoBehaviour
 
         // Cleared after the loop, since removing items during foreach would throw.
         foodSlots.Clear();
+        foodSlots.AddRange(kept);
+        UpdateZonePlacement();
 
         if (InvFood.Instance != null)
         {

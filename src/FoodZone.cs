@@ -49,7 +49,10 @@ public class FoodZone : MonoBehaviour
     }
     public void ChangeFood(ItemData _food)
     {
-        // Unlike AddFood, no animation is started here. A null item leaves the zone empty.
+        // Unlike AddFood, no animation is started here, and the old food's animation stops with it.
+        // A null item leaves the zone empty.
+        if (spawnCoroutine != null) StopCoroutine(spawnCoroutine);
+        if (floatingCoroutine != null) StopCoroutine(floatingCoroutine);
         foodData = _food;
         if (food != null)
         {

@@ -174,11 +174,9 @@ public class InvFoodZone : MonoBehaviour
         MeshRenderer mr = numberDisplayZone.GetComponentInChildren<MeshRenderer>();
         if (mr != null)
         {
-            // A new material instance per refresh leaves renderers sharing the original material
-            // unchanged.
-            Material mat = new Material(mr.sharedMaterial);
-            mat.mainTexture = sprite.texture;
-            mr.material = mat;
+            // The renderer's own material instance, made on the first refresh and reused after,
+            // leaves renderers sharing the original material unchanged.
+            mr.material.mainTexture = sprite.texture;
 
             numberDisplayZone.SetActive(true);
             return;

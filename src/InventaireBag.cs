@@ -430,9 +430,11 @@ public class InventaireBag : MonoBehaviour, ISerializable
 
         if (slotSelected.nbItemPerSlot <= 0) { return; }
 
-        // Only BOTTLE slots count as drinks, each giving 30 to Drink.
+        // Only BOTTLE slots count as drinks. Each drink removes one bottle and gives 30 to Drink.
         if (slotSelected.slotType == SlotType.BOTTLE)
         {
+            ItemData drink = ItemDatabase.Instance.Get(slotSelected.getNameItem());
+            RemoveItemFromInventory(drink);
             GameManager.instance.Drink(30f);
 
             AudioManager.Instance.PlayOneShot(AudioManager.Instance.GetSoundReference("PlayerEvents", AudioData.Type.ONESHOT, "DrinkPlaceholder"),

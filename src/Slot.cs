@@ -26,8 +26,8 @@ public class Slot : MonoBehaviour
 
     private void Awake()
     {
-        // visualScale is shared by every visual this slot spawns, and PostionItem can change it.
-        // Awake sets it back to double size.
+        // visualScale is shared by every visual this slot spawns. Awake and PostionItem set it to
+        // double size, and PostionItem shrinks it for campfires and traps.
         visualScale = Vector3.one * 2f;
     }
 
@@ -102,6 +102,7 @@ public class Slot : MonoBehaviour
 
         // Matches on the display name (nameItem), not Key. Names not listed keep their position
         // and get no rotation.
+        visualScale = Vector3.one * 2f;
         switch (item.nameItem)
         {
             case "Campfire":

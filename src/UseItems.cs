@@ -112,6 +112,8 @@ public class UseItems : MonoBehaviour
             {
                 return;
             };
+            // The item already in hand goes back to the inventory first.
+            ItemInHand();
 
             // Instantiate the torch in the player's hand
             GameObject torchInHand =
@@ -174,6 +176,8 @@ public class UseItems : MonoBehaviour
             {
                 return;
             };
+            // The item already in hand goes back to the inventory first.
+            ItemInHand();
 
             // Instantiate the bow in the player's hand
             Debug.Log("Utilisation de l'arc");
@@ -214,6 +218,8 @@ public class UseItems : MonoBehaviour
             {
                 return;
             };
+            // The item already in hand goes back to the inventory first.
+            ItemInHand();
 
             // Instantiate the fishing rod in the player's hand
             GameObject fishinRodInHand =

@@ -189,6 +189,7 @@ namespace UnityEngine
     public class MonoBehaviour : Behaviour
     {
         public Coroutine StartCoroutine(IEnumerator routine) => Engine.StartCoroutine(this, routine);
+        public void StopCoroutine(Coroutine routine) { if (routine != null) routine.done = true; }
     }
 
     public class ScriptableObject : Object

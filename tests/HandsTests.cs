@@ -64,6 +64,17 @@ public class HandsTests
             Assert.Equal(1, Count(key));
             Assert.False(play.Game.canFishing);
         }
+
+        Use(play, "torch");
+        Use(play, "bow");
+        Assert.Equal(1, Count("torch"));
+        Assert.False(UseItems.instance.hotTorch);
+        Use(play, "fishingrod");
+        Assert.Equal(1, Count("bow"));
+        Assert.True(play.Game.canFishing);
+        play.Do("wait 0.1");
+        Assert.Null(Object.FindFirstObjectByType<Torch>());
+        Assert.Null(Object.FindFirstObjectByType<Bow>());
     }
 
     [Fact]
@@ -129,11 +140,21 @@ public class HandsTests
         var pot = fire.GetComponentInChildren<CookingZone>().transform;
         foreach (var food in pot.GetComponentsInChildren<FoodZone>())
             Assert.InRange(food.transform.GetChild(0).position.y, pot.position.y - 0.3f, pot.position.y + 0.3f);
+        for (int i = 0; i < 10; i++) Bag.AddItemToInventory(Assets.Item("fishstew"));
+        play.Do("point " + Play.PointOf(GameObject.Find("CookButton").transform.position), "mouse left");
+        Assert.Equal(10, Count("fishstew"));
+        Assert.Equal(2, pot.GetComponentsInChildren<FoodZone>().Length);
+        for (int i = 0; i < 10; i++) Bag.RemoveItemFromInventory(Assets.Item("fishstew"));
         play.Do("point " + Play.PointOf(GameObject.Find("CookButton").transform.position), "mouse left");
         Assert.Equal(1, Count("fishstew"));
         Assert.True(Assets.CookingJournal.IsDiscovered(Assets.Cooking.recipes[0]));
 
         play.Do("point " + Play.PointOf(mushroomZone.transform.position), "mouse left");
+        for (int i = 0; i < 10; i++) Bag.AddItemToInventory(Assets.Item("mushroom"));
+        play.Do("point " + Play.PointOf(GameObject.Find("ResetButton").transform.position), "mouse left", "wait 0.1");
+        Assert.Equal(10, Count("mushroom"));
+        Assert.Single(pot.GetComponentsInChildren<FoodZone>());
+        for (int i = 0; i < 10; i++) Bag.RemoveItemFromInventory(Assets.Item("mushroom"));
         play.Do("point " + Play.PointOf(GameObject.Find("ResetButton").transform.position), "mouse left");
         Assert.Equal(1, Count("mushroom"));
         Assert.Empty(pot.GetComponentsInChildren<FoodZone>());

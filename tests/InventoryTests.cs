@@ -96,7 +96,7 @@ public class InventoryTests
         Assert.Contains("text Tooltip/PressDrink: \"Press X to Drink\"", play.Screen);
         play.Do("key r");
         Assert.Equal(80f, play.Game.ThirstPoints);
-        Assert.Equal(1, Count("bottle"));
+        Assert.Equal(0, Count("bottle"));
 
         Hover(play, "stick");
         Assert.Contains("text Tooltip/PressCraft: \"Press X to Craft\"", play.Screen);
