@@ -224,14 +224,14 @@ public class TentSave
         string rtb = "";
 
         rtb += "------ Position : \n";
-        rtb += "-------- x : \n" + position.x;
-        rtb += "-------- y : \n" + position.y;
-        rtb += "-------- z : \n" + position.z;
+        rtb += "-------- x : " + position.x + "\n";
+        rtb += "-------- y : " + position.y + "\n";
+        rtb += "-------- z : " + position.z + "\n";
         rtb += "------ Rotation : \n";
-        rtb += "-------- x : \n" + rotation.x;
-        rtb += "-------- y : \n" + rotation.y;
-        rtb += "-------- z : \n" + rotation.z;
-        rtb += "-------- w : \n" + rotation.w;
+        rtb += "-------- x : " + rotation.x + "\n";
+        rtb += "-------- y : " + rotation.y + "\n";
+        rtb += "-------- z : " + rotation.z + "\n";
+        rtb += "-------- w : " + rotation.w + "\n";
         return rtb;
     }
     #endregion

@@ -33,8 +33,8 @@ public class MeshSlicer : MonoBehaviour
 
     public void SliceAndSave()
     {
-        MeshFilter[] filters = GetComponentsInChildren<MeshFilter>();
         ClearChunks();
+        MeshFilter[] filters = GetComponentsInChildren<MeshFilter>();
         string folder = "Assets/GeneratedChunks_" + gameObject.name;
         if (!Directory.Exists(folder)) Directory.CreateDirectory(folder);
 
@@ -108,9 +108,12 @@ public class MeshSlicer : MonoBehaviour
                 chunkGO.transform.SetParent(this.transform);
                 chunkGO.AddComponent<MeshFilter>().sharedMesh = chunkM;
                 chunkGO.AddComponent<MeshRenderer>().sharedMaterial = mat;
-                // Vertices are relative to the chunk's centre, so the chunk sits at the source position
-                // plus that centre. Update measures distance from this point.
-                chunkGO.transform.position = mf.transform.position + center;
+                // Vertices are relative to the chunk's centre in the source's local space, so the
+                // chunk sits at that centre with the source's rotation and scale. Update measures
+                // distance from this point.
+                chunkGO.transform.position = mf.transform.TransformPoint(center);
+                chunkGO.transform.rotation = mf.transform.rotation;
+                chunkGO.transform.localScale = mf.transform.lossyScale;
 
                 generatedChunks.Add(chunkGO);
             }

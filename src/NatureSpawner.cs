@@ -82,6 +82,8 @@ public class NatureSpawner : MonoBehaviour
 
         if (spawnRules.Count == 0)
         {
+            // With no rule left, what the last rules spawned goes too.
+            Clear();
             return;
         }
 

@@ -333,7 +333,8 @@ public class PlayerController : MonoBehaviour, ICanInterract, ISerializable
          * Check each sprint pressed and calcucate
          * */
 
-        if (actionSprint.IsPressed() && direction.magnitude > 0 && isGrounded && staminaPoints > 0 && !isExhausted)
+        if (actionSprint.IsPressed() && direction.magnitude > 0 && isGrounded && staminaPoints > 0 && !isExhausted
+            && !JournalToggleUI.IsJournalOpen && !(InventaireBag.instance != null && InventaireBag.instance.isInventoryOpen))
         {
 
             speed = runSpeed;
@@ -379,7 +380,7 @@ public class PlayerController : MonoBehaviour, ICanInterract, ISerializable
             }
 
             // Speed is forced to 0 while the journal or inventory is open. This is done here, in
-            // the non-sprint branch.
+            // the non-sprint branch, which an open journal or inventory always takes.
             if (direction == Vector3.zero || JournalToggleUI.IsJournalOpen || (InventaireBag.instance != null && InventaireBag.instance.isInventoryOpen))
             {
                 speed = 0;
@@ -742,6 +743,7 @@ public class PlayerController : MonoBehaviour, ICanInterract, ISerializable
         if (!saveManager.loadSaveOnStart)
         {
             Application.Quit();
+            return;
         }
         //Auto save mode off so all modes are on auto save
         if (GameManager.instance.difficulty < 3)

@@ -97,7 +97,8 @@ public class PlayerEffectManager : MonoBehaviour
         {
             return;
         }
-        if (volumeParent == null)
+        // Start left the effects unset when it returned early.
+        if (volumeParent == null || volumes == null)
         {
             return;
         }

@@ -83,10 +83,10 @@ public class SaveManager : MonoBehaviour
 
     bool firstSave = false;
     /// <summary>
-    /// Start replaces this with a full path under persistentDataPath only when loadSaveOnStart is
-    /// true.
+    /// The slot folder. Start puts it under persistentDataPath, and when loadSaveOnStart is true
+    /// replaces it with the chosen slot's folder.
     /// </summary>
-    String savePath = "/Saves/Slot5/saveData.json";
+    String savePath = "/Saves/Slot5";
     #endregion
 
     #region properties
@@ -172,6 +172,9 @@ public class SaveManager : MonoBehaviour
 
         if (!loadSaveOnStart)
         {
+            // Nothing is loaded, but sleeping still saves, into the default slot's folder.
+            savePath = Application.persistentDataPath + savePath;
+            Directory.CreateDirectory(savePath);
             return;
         }
 

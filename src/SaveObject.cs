@@ -76,8 +76,9 @@ public class SaveObject : MonoBehaviour
         //set player position/rotation to the spawn position of the object and save
         GameObject.FindAnyObjectByType<PlayerController>().transform.position = playerSpawnPos.position;
         GameObject.FindAnyObjectByType<PlayerController>().transform.rotation = playerSpawnPos.rotation;
-        // The player is moved before Save so the saved position is the spawn point.
-        saveManager.Save(saveManager.loadSaveOnStart);
+        // The player is moved before Save so the saved position is the spawn point. The screenshot
+        // was taken before the fade, so Save takes none of the black screen.
+        saveManager.Save(false);
 
         //wait for the sleep duration
         yield return new WaitForSeconds(GameManager.instance.sleepTime);

@@ -121,7 +121,11 @@ public class SkyCycle : MonoBehaviour
 
     private void SetShadow()
     {
-        // At a weight of exactly 0.5 neither light casts shadows.
+        // At a weight of exactly 0.5 neither light casts shadows. Without a day volume the shadows
+        // stay as they are, as SetVolumes leaves the weights.
+        if (dayVolume == null)
+            return;
+
         sun.shadows = dayVolume.weight > 0.5f ? LightShadows.Soft : LightShadows.None;
         moon.shadows = dayVolume.weight < 0.5f ? LightShadows.Soft : LightShadows.None;
     }

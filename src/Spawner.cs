@@ -63,7 +63,9 @@ public class Spawner : MonoBehaviour
         // A miss spawns nothing, but Update still resets the timer.
         if (hits.Length > 0)
         {
+            // The hits come in no set order; the nearest to the ray's start is the topmost ground.
             RaycastHit firstHit = hits[0];
+            foreach (RaycastHit hit in hits) if (hit.distance < firstHit.distance) firstHit = hit;
             Quaternion rotation = Quaternion.FromToRotation(Vector3.up, firstHit.normal);
             // Placed 0.1 above the hit and tilted to match the ground normal.
             Instantiate(prefab, firstHit.point + Vector3.up * 0.1f, rotation, transform);

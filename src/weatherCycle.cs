@@ -43,6 +43,8 @@ public class weatherCycle : MonoBehaviour
             // sharedProfile is the profile asset itself, so fog changes affect every Volume that
             // uses it.
             fog = globalVolume.sharedProfile.Add<Fog>(false);
+            // Added with its parameters off, so the mean free path is turned on to take effect.
+            fog.meanFreePath.overrideState = true;
         }
     }  
     void Update()

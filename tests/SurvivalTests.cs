@@ -2,6 +2,7 @@ using System.IO;
 using System.Linq;
 using FMODUnity;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 public class SurvivalTests
@@ -142,8 +143,14 @@ public class SurvivalTests
         play.SkipCinematic().Do("turn 265 0", "key w 140");
         Assert.Contains("text SleepPoint/SleepPrompt: \"[Q] Sleep\"", play.Screen);
         play.Game.HungerPoints = 42;
-        play.Do("key q", "wait 1.2");
+        string picture = Path.Combine(play.Slot(5), "saveScreen.png");
+        File.Delete(picture);
+        play.Do("key q", "wait 0.5");
+        Assert.True(File.Exists(picture));
+        File.Delete(picture);
+        play.Do("wait 0.7");
         Assert.Contains("canvas group Fade alpha 1.00", play.Screen);
+        Assert.False(File.Exists(picture));
         var spawn = GameObject.Find("SleepPoint").transform.Find("SpawnPoint");
         Assert.True(Vector3.Distance(play.Player.position, spawn.position) < 0.3f);
         string json = File.ReadAllText(Path.Combine(play.Slot(5), "saveData.json"));
@@ -152,6 +159,25 @@ public class SurvivalTests
         Assert.Equal(10, play.Game.displayHours);
         Assert.InRange(play.Game.displayMinutes, 0, 4);
         Assert.DoesNotContain("canvas group Fade", play.Screen);
+    }
+
+    [Fact]
+    public void WithoutASaveToLoadSleepingSavesInTheDefaultSlotAndDyingQuits()
+    {
+        using var play = new Play(before: () => SceneManager.activeSceneChanged += (_, _) =>
+        {
+            if (Object.FindAnyObjectByType<SaveManager>() is SaveManager save) save.loadSaveOnStart = false;
+        });
+        play.SkipCinematic().Do("turn 265 0", "key w 140", "key q", "wait 1.2");
+        Assert.True(File.Exists(Path.Combine(play.Slot(5), "saveData.json")));
+        play.Do("wait 11.5");
+        Assert.DoesNotContain("canvas group Fade", play.Screen);
+
+        play.Game.healthPoints = 0;
+        play.Do("wait 0.1");
+        Assert.Contains("Log: Application.Quit", play.Log);
+        Assert.DoesNotContain("Log: Load Start", play.Log);
+        Assert.Equal(0f, play.Game.healthPoints);
     }
 
     [Fact]

@@ -45,7 +45,7 @@ public class WorldTests
 
         play.Do("key j");
         z = play.Player.position.z;
-        play.Do("key w 30", "key j");
+        play.Do("key w 30", "key leftShift+w 30", "key j");
         Assert.Equal(z, play.Player.position.z, 2);
 
         play.Player.position = new Vector3(-12, 102.2f, -20);
@@ -254,6 +254,18 @@ public class WorldTests
         Assert.Contains(list, c => !c.activeSelf);
         Assert.All(list, c => Assert.Equal(Vector2.Distance(new Vector2(c.transform.position.x, c.transform.position.z), new Vector2(600, 600)) <= 500, c.activeSelf));
 
+        int count = list.Count;
+        chunks.SliceAndSave();
+        Assert.Equal(count, list.Count);
+        var bed = GameObject.Find("RockBed").transform;
+        bed.rotation = Quaternion.Euler(0, 30, 0);
+        bed.localScale = new Vector3(1.5f, 1, 1);
+        chunks.SliceAndSave();
+        var source = bed.GetComponent<MeshFilter>().sharedMesh.vertices.Select(v => bed.TransformPoint(v)).ToList();
+        var sliced = list.SelectMany(c => c.GetComponent<MeshFilter>().sharedMesh.vertices.Select(v => c.transform.TransformPoint(v))).ToList();
+        Assert.Equal(source.Min(p => p.x), sliced.Min(p => p.x), 1);
+        Assert.Equal(source.Max(p => p.z), sliced.Max(p => p.z), 1);
+
         var nature = play.Find<NatureSpawner>();
         var first = nature.GetComponentsInChildren<Transform>().Where(t => t != nature.transform).Select(t => t.position).ToList();
         Assert.True(first.Count > 10);
@@ -293,6 +305,19 @@ public class WorldTests
         var mat = (Material)play.Find<PostFX>().Get("vignettage");
         Assert.Equal(0.1f, mat.GetFloat("_Intensity"));
         Assert.Equal(new Color(0, 0, 0, 1), mat.GetColor("_Color"));
+    }
+
+    [Fact]
+    public void WithoutABreathObjectOrADayVolumeTheEffectsAndTheSkyRunWithoutErrors()
+    {
+        using var play = new Play(before: () => UnityEngine.SceneManagement.SceneManager.activeSceneChanged += (_, _) =>
+        {
+            Object.FindAnyObjectByType<PlayerEffectManager>()?.Set("breathObject", null);
+            if (Object.FindAnyObjectByType<SkyCycle>() is SkyCycle sky) sky.dayVolume = null;
+        });
+        play.SkipCinematic().Do("wait 1");
+        Assert.Empty(play.Errors);
+        Assert.Contains("light Sun intensity", play.Screen);
     }
 
     [Fact]
