@@ -203,8 +203,8 @@ public class AudioManager : MonoBehaviour
         var instance = RuntimeManager.CreateInstance(_reference);
         if (Instance.DoesExist(instance))
         {
-            instance.clearHandle();
             instance.release();
+            instance.clearHandle();
         }
         else
         {

@@ -137,8 +137,8 @@ public class ControlButton : MonoBehaviour
             input.action.PerformInteractiveRebinding()
                 .WithTargetBinding(vec2Index)
                 .OnPotentialMatch(operation => CheckLMB(operation))
-                .OnComplete(operation => { input.action.Enable(); EndRebind(); })
-                .OnCancel(operation => input.action.Enable())
+                .OnComplete(operation => { input.action.Enable(); EndRebind(); operation.Dispose(); })
+                .OnCancel(operation => { input.action.Enable(); EndRebind(); operation.Dispose(); })
                 .Start();
             return;
         }
@@ -146,7 +146,7 @@ public class ControlButton : MonoBehaviour
         {
             input.action.PerformInteractiveRebinding()
                 .WithTargetBinding(vec2Index)
-                .OnComplete(operation => EndRebind())
+                .OnComplete(operation => { EndRebind(); operation.Dispose(); })
                 .Start();
         }
         input.action.Enable(); // Enable l'inputAction pour pouvoir setter les nouveaux binding

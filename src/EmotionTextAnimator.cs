@@ -27,7 +27,7 @@ public class EmotionTextAnimator : MonoBehaviour
 
     /// <summary>
     /// Restarts the fade-in from fully transparent. If no effect asset matches the emotion, all
-    /// per-frame animation stops.
+    /// per-frame animation stops and the text shows as it is, without a fade.
     /// </summary>
     public void Play(DialogueEmotion emotion, float fadeTime = 0.5f)
     {
@@ -37,6 +37,8 @@ public class EmotionTextAnimator : MonoBehaviour
         if (activeEffect == null)
         {
             Debug.LogWarning("No effect found for emotion: " + emotion);
+            // Update fades nothing in without an effect, so the text keeps its alpha.
+            return;
         }
 
         // The mesh is regenerated first so that zero alpha applies to the new text's vertices.

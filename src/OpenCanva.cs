@@ -37,7 +37,8 @@ public class OpenCanva : MonoBehaviour
             AudioManager.Instance.TogglePauseAllRunning();
             // Inventory and journal close before the toggle, so Escape never leaves two screens
             // open.
-            InventaireBag.instance.CloseInventory();
+            if (InventaireBag.instance != null)
+                InventaireBag.instance.CloseInventory();
             JournalToggleUI.instance.CloseJournal();
             ToggleCanva();
         }

@@ -68,6 +68,13 @@ public class StoryTests
         var mesh = text.textInfo.meshInfo[0];
         Assert.NotEqual(mesh.vertices[0], mesh.mesh.vertices[0]);
         Assert.Equal(mesh.vertices[0].x, mesh.mesh.vertices[0].x, 3);
+
+        text.GetComponent<EmotionTextAnimator>().effects.RemoveAll(e => e.emotion == DialogueEmotion.Neutral);
+        play.Do("wait 10");
+        Queue.EnqueueDialogue(Assets.Thoughts, DialogueCondition.FailedCraft, 0);
+        play.Do("wait 1");
+        Assert.Equal(Lines(DialogueCondition.FailedCraft)[0], play.Said);
+        Assert.Equal(255, text.textInfo.meshInfo[0].colors32[0].a);
     }
 
     [Fact]
@@ -152,9 +159,10 @@ public class StoryTests
         play.SkipCinematic();
         var audio = AudioManager.Instance;
         Assert.Single(Object.FindObjectsByType<AudioManager>(FindObjectsSortMode.None));
-        int count = audio.eventInstances.Count;
+        int count = audio.eventInstances.Count, live = RuntimeManager.Instances.Count();
         audio.CreateEventInstance(audio.GetSoundReference("AmbianceEvents", AudioData.Type.EVENT_INSTANCE, "Wind2D_Ambiance"));
         Assert.Equal(count, audio.eventInstances.Count);
+        Assert.Equal(live, RuntimeManager.Instances.Count());
 
         AudioManager.AmbianceVolume = 0.4f;
         audio.SetVolumeAll("Ambiance", AudioManager.AmbianceVolume);
