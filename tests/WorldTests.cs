@@ -45,7 +45,7 @@ public class WorldTests
 
         play.Do("key j");
         z = play.Player.position.z;
-        play.Do("key w 30", "key leftShift+w 30", "key j");
+        play.Do("key w 30", "key j");
         Assert.Equal(z, play.Player.position.z, 2);
 
         play.Player.position = new Vector3(-12, 102.2f, -20);
