@@ -13,8 +13,9 @@ public class Play : IDisposable
     public readonly string Folder;
     readonly bool owned;
 
-    /// <summary>Boots the scene; a given folder is reused (a restart of the game on the same machine).</summary>
-    public Play(string scene = "MapGame", Action before = null, string folder = null)
+    /// <summary>Boots the scene; a given folder is reused (a restart of the game on the same machine). built changes
+    /// the loaded scene before its first frame: after Awake, before Start.</summary>
+    public Play(string scene = "MapGame", Action before = null, string folder = null, Action built = null)
     {
         owned = folder == null;
         Folder = folder ?? Path.Combine(Path.GetTempPath(), "program-tests-" + Guid.NewGuid().ToString("N"));
@@ -30,6 +31,7 @@ public class Play : IDisposable
         Engine.Reset();
         before?.Invoke();
         Host.Boot(scene, reset: false);
+        built?.Invoke();
         Engine.Step();
     }
 

@@ -2,7 +2,6 @@ using System.IO;
 using System.Linq;
 using FMODUnity;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
 
 public class SurvivalTests
@@ -164,10 +163,7 @@ public class SurvivalTests
     [Fact]
     public void WithoutASaveToLoadSleepingSavesInTheDefaultSlotAndDyingQuits()
     {
-        using var play = new Play(before: () => SceneManager.activeSceneChanged += (_, _) =>
-        {
-            if (Object.FindAnyObjectByType<SaveManager>() is SaveManager save) save.loadSaveOnStart = false;
-        });
+        using var play = new Play(built: () => Object.FindAnyObjectByType<SaveManager>().loadSaveOnStart = false);
         play.SkipCinematic().Do("turn 265 0", "key w 140", "key q", "wait 1.2");
         Assert.True(File.Exists(Path.Combine(play.Slot(5), "saveData.json")));
         play.Do("wait 11.5");

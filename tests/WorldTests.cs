@@ -310,10 +310,10 @@ public class WorldTests
     [Fact]
     public void WithoutABreathObjectOrADayVolumeTheEffectsAndTheSkyRunWithoutErrors()
     {
-        using var play = new Play(before: () => UnityEngine.SceneManagement.SceneManager.activeSceneChanged += (_, _) =>
+        using var play = new Play(built: () =>
         {
-            Object.FindAnyObjectByType<PlayerEffectManager>()?.Set("breathObject", null);
-            if (Object.FindAnyObjectByType<SkyCycle>() is SkyCycle sky) sky.dayVolume = null;
+            Object.FindAnyObjectByType<PlayerEffectManager>().Set("breathObject", null);
+            Object.FindAnyObjectByType<SkyCycle>().dayVolume = null;
         });
         play.SkipCinematic().Do("wait 1");
         Assert.Empty(play.Errors);
