@@ -291,11 +291,11 @@ public class EntityInWorld : MonoBehaviour, ISerializable
         if (shouldRotate) return;
 
         // Seuil pour ignorer les petites variations de target
-        float angleThreshold = 0.5f;
+        float distanceThreshold = 0.5f;
 
         // A target within 0.5 units of the current look target starts no turn, so a move queued
         // for it starts here: a lured animal that stopped on its way goes on to the trap.
-        if (Vector3.Distance(currentLookTarget, targetPos) < angleThreshold)
+        if (Vector3.Distance(currentLookTarget, targetPos) < distanceThreshold)
         {
             if (hasMoveTarget)
             {

@@ -288,9 +288,9 @@ public class GameManager : MonoBehaviour, ISerializable
         timerCold = 0;
     }
 
-    public void TogglePlayerMouse(bool isLocked)
+    public void TogglePlayerMouse(bool isUnlocked)
     {
-        onMouseToggle?.Invoke(isLocked);
+        onMouseToggle?.Invoke(isUnlocked);
     }
     public void BowEvent(string eventType)
     {

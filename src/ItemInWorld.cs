@@ -69,13 +69,13 @@ public class ItemInWorld : MonoBehaviour, ISerializable
     {
         // A tent is left out of the save but still reported as success.
         if (itemData.name == "tent") return true;
-        ItemSave entitySave = new ItemSave();
+        ItemSave itemSave = new ItemSave();
 
-        entitySave.nameItem = itemData.name;
-        entitySave.position = transform.position;
-        entitySave.rotation = transform.rotation;
+        itemSave.nameItem = itemData.name;
+        itemSave.position = transform.position;
+        itemSave.rotation = transform.rotation;
 
-        save.itemOnMap.Add(entitySave);
+        save.itemOnMap.Add(itemSave);
 
         return true;
     }

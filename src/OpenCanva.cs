@@ -22,10 +22,10 @@ public class OpenCanva : MonoBehaviour
         {
             // The button is briefly activated so it can be updated, then restored to its previous
             // active state. Loading is allowed only below difficulty 3.
-            bool activeInHierarchy = loadButton.gameObject.activeSelf;
+            bool wasActive = loadButton.gameObject.activeSelf;
             loadButton.gameObject.SetActive(true);
             loadButton.interactable = GameManager.instance.difficulty < 3;
-            loadButton.gameObject.SetActive(activeInHierarchy);
+            loadButton.gameObject.SetActive(wasActive);
         }
     }
 

@@ -205,17 +205,17 @@ public class PlayPanel : MonoBehaviour, MenuPanel
     {
         // Returns the last digit in the name, or 5 when there is none. "Slot3" gives 3 and
         // "Slot12" gives 2. Callers reject results outside 1 to 4.
-        int val = 5;
+        int saveNumber = 5;
 
         foreach (char c in name)
         {
             if (c >= '0' && c <= '9')
             {
                 // 48 is the character code of '0'.
-                val = (int)c - 48;
+                saveNumber = (int)c - 48;
             }
         }
-        return val;
+        return saveNumber;
     }
 
     public void SetPlayFunction() // Fonction pour select la fonction "play" en fonction de si la save est vide ou non

@@ -299,9 +299,9 @@ public class PlayerController : MonoBehaviour, ICanInterract, ISerializable
         rotationY = Mathf.Clamp(rotationY, maxRotationY, minRotationY);
     }
 
-    private void ToggleCursor(bool boolean)
+    private void ToggleCursor(bool isUnlocked)
     {
-        if(boolean)
+        if(isUnlocked)
         {
             actionLook.Disable();
             Cursor.lockState = CursorLockMode.None;

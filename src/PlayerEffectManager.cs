@@ -150,24 +150,24 @@ public class PlayerEffectManager : MonoBehaviour
     {
         // Maps thirst below the threshold onto 0..10 and floors it, so blur moves in whole steps.
         // With threshold 30, thirst 15 gives 5, thirst 0 gives 10, and anything above 30 gives 0.
-        float volume = Mathf.Clamp(((thirstEffectThreshold - GameManager.instance.ThirstPoints) * 10) / thirstEffectThreshold, 0, 10);
-        blurFXDay.intensity.value = Mathf.FloorToInt(volume);
-        blurFXNight.intensity.value = Mathf.FloorToInt(volume);
+        float intensity = Mathf.Clamp(((thirstEffectThreshold - GameManager.instance.ThirstPoints) * 10) / thirstEffectThreshold, 0, 10);
+        blurFXDay.intensity.value = Mathf.FloorToInt(intensity);
+        blurFXNight.intensity.value = Mathf.FloorToInt(intensity);
     }
 
     private void ToggleColdEffect()
     {
         // Target frost runs from 0 to 1. With threshold 30, cold 15 gives 0.5.
-        float volume = Mathf.Clamp01((coldEffectThreshold - GameManager.instance.ColdPoints) / coldEffectThreshold);
+        float intensity = Mathf.Clamp01((coldEffectThreshold - GameManager.instance.ColdPoints) / coldEffectThreshold);
         // Eases from the current value toward the target. The lerp factor grows by a third of
         // deltaTime per frame, so the target is reached after at most three seconds of mismatch.
         // Exact equality resets the factor.
-        if(volume != frostFXDay.intensity.value)
+        if(intensity != frostFXDay.intensity.value)
         {
             coldTimer += Time.deltaTime /3;
-            volume = Mathf.Lerp(frostFXDay.intensity.value, volume, coldTimer);
-            frostFXDay.intensity.value = volume;
-            frostFXNight.intensity.value = volume;
+            intensity = Mathf.Lerp(frostFXDay.intensity.value, intensity, coldTimer);
+            frostFXDay.intensity.value = intensity;
+            frostFXNight.intensity.value = intensity;
         }
         else
         {

@@ -105,16 +105,16 @@ public class SaveManager : MonoBehaviour
     /// </summary>
     public static string getDirectoryName(string path)
     {
-        string foo = "";
+        string directoryName = "";
         foreach (var character in path)
         {
-            foo += character;
+            directoryName += character;
             if (character == '\\' || character == '/')
             {
-                foo = "";
+                directoryName = "";
             }
         }
-        return foo;
+        return directoryName;
     }
 
     /// <summary>

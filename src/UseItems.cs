@@ -132,10 +132,10 @@ public class UseItems : MonoBehaviour
             {
                 col.enabled = false;
             }
-            MeshCollider mere = torchInHand.GetComponent<MeshCollider>();
-            if (mere != null)
+            MeshCollider meshCol = torchInHand.GetComponent<MeshCollider>();
+            if (meshCol != null)
             {
-                mere.enabled = false;
+                meshCol.enabled = false;
             }
 
 
@@ -197,10 +197,10 @@ public class UseItems : MonoBehaviour
             {
                 col.enabled = false;
             }
-            MeshCollider mere = bowInHand.GetComponent<MeshCollider>();
-            if (mere != null)
+            MeshCollider meshCol = bowInHand.GetComponent<MeshCollider>();
+            if (meshCol != null)
             {
-                mere.enabled = false;
+                meshCol.enabled = false;
             }
 
             //Get things for itemInHand
@@ -238,10 +238,10 @@ public class UseItems : MonoBehaviour
             {
                 col.enabled = false;
             }
-            MeshCollider mere = fishinRodInHand.GetComponent<MeshCollider>();
-            if (mere != null)
+            MeshCollider meshCol = fishinRodInHand.GetComponent<MeshCollider>();
+            if (meshCol != null)
             {
-                mere.enabled = false;
+                meshCol.enabled = false;
             }
 
             //Get things for itemInHand
@@ -360,12 +360,12 @@ public class UseItems : MonoBehaviour
                     col1.enabled = false;
                 }
                 // Disable the collider if it has one
-                MeshCollider mere = snowshoesL.GetComponent<MeshCollider>();
-                MeshCollider mere1 = snowshoesR.GetComponent<MeshCollider>();
-                if (mere != null && mere1 != null)
+                MeshCollider meshCol = snowshoesL.GetComponent<MeshCollider>();
+                MeshCollider meshCol1 = snowshoesR.GetComponent<MeshCollider>();
+                if (meshCol != null && meshCol1 != null)
                 {
-                    mere.enabled = false;
-                    mere1.enabled = false;
+                    meshCol.enabled = false;
+                    meshCol1.enabled = false;
                 }
 
                 InventaireBag.instance.RemoveItemFromInventory(data);

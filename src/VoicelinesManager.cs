@@ -46,15 +46,15 @@ public class VoicelinesManager : MonoBehaviour
     }
     void BusyCheck()
     {
-        foreach (FMOD.Studio.EventInstance evenInstant in AudioManager.Instance.eventInstances)
+        foreach (FMOD.Studio.EventInstance eventInstance in AudioManager.Instance.eventInstances)
         {
-            evenInstant.getDescription(out var desc);
+            eventInstance.getDescription(out var desc);
             desc.getPath(out var path);
             // The last matching instance decides busy. With no matching instance, busy keeps its
             // previous value.
             if (path.Contains("@VoicelinesMultEvent"))
             {
-                evenInstant.getPlaybackState(out var playbackState);
+                eventInstance.getPlaybackState(out var playbackState);
                 if (playbackState != FMOD.Studio.PLAYBACK_STATE.STOPPED) busy = true;
                 else  busy = false;
             }
