@@ -13,13 +13,11 @@ public class Arrow : MonoBehaviour
     {
         dialogueQueue = FindFirstObjectByType<DialogueQueue>();
 
-        {
-            Rigidbody rb = GetComponent<Rigidbody>();
-            // Continuous detection keeps a fast arrow from passing through thin colliders in one
-            // step.
-            rb.collisionDetectionMode = CollisionDetectionMode.ContinuousDynamic;
-            rb.interpolation = RigidbodyInterpolation.Interpolate;
-        }
+        Rigidbody rb = GetComponent<Rigidbody>();
+        // Continuous detection keeps a fast arrow from passing through thin colliders in one
+        // step.
+        rb.collisionDetectionMode = CollisionDetectionMode.ContinuousDynamic;
+        rb.interpolation = RigidbodyInterpolation.Interpolate;
     }
 
     void Update()

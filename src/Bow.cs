@@ -79,14 +79,12 @@ public class Bow : MonoBehaviour
 
         if (bowCursor != null)
         {
-            {
-                // bowCursor must have two RectTransform children, left first and right second.
-                RectTransform left = bowCursor.transform.GetChild(0).GetComponent<RectTransform>();
-                RectTransform right = bowCursor.transform.GetChild(1).GetComponent<RectTransform>();
+            // bowCursor must have two RectTransform children, left first and right second.
+            RectTransform left = bowCursor.transform.GetChild(0).GetComponent<RectTransform>();
+            RectTransform right = bowCursor.transform.GetChild(1).GetComponent<RectTransform>();
 
-                left.anchoredPosition = new Vector2(-targetCursor, 0);
-                right.anchoredPosition = new Vector2(targetCursor, 0);
-            }
+            left.anchoredPosition = new Vector2(-targetCursor, 0);
+            right.anchoredPosition = new Vector2(targetCursor, 0);
         }
 
         if (haveArrow)

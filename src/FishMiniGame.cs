@@ -49,7 +49,7 @@ public class FishMiniGame : MonoBehaviour
         Canvas canvas = GameObject.Find("Canvas").GetComponent<Canvas>();
 
         target = canvas.transform.Find("FishingUI");
-        tensionMeter = (target.Find("tensionMeter")).GetComponent<Image>();
+        tensionMeter = target.Find("tensionMeter").GetComponent<Image>();
         fish = target.Find("fish");
 
         if (target == null)
@@ -68,80 +68,77 @@ public class FishMiniGame : MonoBehaviour
         // The game stays live only while 0 < tension < 100 and progress < 1.
         if (lineTension > 0 && lineTension < 100 && fishingProgress < 1.0f)
         {
-
+            // Poisson tire ou pas
+            if (Random.value < fishPullingChance && !isFishPulling && fishPullingCooldown <= 0f && fishPullingRollCooldown <= 0f)
             {
-                // Poisson tire ou pas
-                if (Random.value < fishPullingChance && !isFishPulling && fishPullingCooldown <= 0f && fishPullingRollCooldown <= 0f)
-                {
-                    // Nouveau tirage déclenchant la traction
-                    isFishPulling = true;
-                    // With int arguments the max is excluded, so a pull lasts 1, 2, 3 or 4
-                    // seconds.
-                    fishPullingTimer = Random.Range(1, 5);
-                }
-                else
-                {
-                    // Cooldown avant de re-tenter une traction (anti spam)
-                    if (fishPullingRollCooldown >= 0f)
-                    {
-                        // A roll is allowed at zero or below. Once the value goes negative it
-                        // resets to 0.5, so failed rolls then wait about half a second.
-                        fishPullingRollCooldown -= Time.deltaTime;
-                    }
-                    else
-                    {
-                        fishPullingRollCooldown = 0.5f;
-                    }
-                    if (fishPullingCooldown > 0f)
-                    {
-                        fishPullingCooldown -= Time.deltaTime;
-                    }
-                }
-
-                if (isFishPulling)
-                {
-                    // Monter la tension
-                    lineTension += fishStrenght * Time.deltaTime;
-                    fishPullingTimer -= Time.deltaTime;
-                    if (fishPullingTimer <= 0f)
-                    {
-                        isFishPulling = false;
-                        // After a pull ends, no new pull can start for 3 s.
-                        fishPullingCooldown = 3.0f; // 3 sec avant prochaine possibilité de tirer
-                    }
-                }
-                else
-                {
-                    // Baisse naturelle de tension si le poisson ne tire pas
-                    lineTension -= tensionRelease * Time.deltaTime;
-                }
-
-                // Holding the click adds 1 tension per second. With a 1 per second release, the
-                // net is 0 when the fish is idle and +1.5 when it pulls. Progress fills in 10 s of
-                // holding.
-                if (leftClic.IsPressed())
-                {
-                    lineTension += playerStrenght * Time.deltaTime;
-                    // Progression du jeu (avance tant que le clic est maintenu)
-                    fishingProgress += Time.deltaTime / 10.0f; // on avance la barre
-                }
-
-                // Calcul du fillAmount inversé (1 = start, 0 = arrivé)
-                tensionMeter.fillAmount = -fishingProgress + 1.0f;
-
-                // The fish rises from its base by meter height × 3.21 × progress. At progress 0 it
-                // sits at the base.
-                Vector2 fishPos = new Vector2(fishBasePos.x, fishBasePos.y + ((tensionMeter).rectTransform.rect.height * 3.21f) - ((tensionMeter).rectTransform.rect.height * tensionMeter.fillAmount) * 3.21f);
-
-                fish.position = fishPos;
-
-                // Couleur selon la tension
-                if (lineTension > 50)
-                    (tensionMeter).color = new Color(1.0f, 1.0f - (lineTension - 50) / 50, 1.0f - (lineTension - 50) / 50);
-
-
-                UpdateShake(lineTension);
+                // Nouveau tirage déclenchant la traction
+                isFishPulling = true;
+                // With int arguments the max is excluded, so a pull lasts 1, 2, 3 or 4
+                // seconds.
+                fishPullingTimer = Random.Range(1, 5);
             }
+            else
+            {
+                // Cooldown avant de re-tenter une traction (anti spam)
+                if (fishPullingRollCooldown >= 0f)
+                {
+                    // A roll is allowed at zero or below. Once the value goes negative it
+                    // resets to 0.5, so failed rolls then wait about half a second.
+                    fishPullingRollCooldown -= Time.deltaTime;
+                }
+                else
+                {
+                    fishPullingRollCooldown = 0.5f;
+                }
+                if (fishPullingCooldown > 0f)
+                {
+                    fishPullingCooldown -= Time.deltaTime;
+                }
+            }
+
+            if (isFishPulling)
+            {
+                // Monter la tension
+                lineTension += fishStrenght * Time.deltaTime;
+                fishPullingTimer -= Time.deltaTime;
+                if (fishPullingTimer <= 0f)
+                {
+                    isFishPulling = false;
+                    // After a pull ends, no new pull can start for 3 s.
+                    fishPullingCooldown = 3.0f; // 3 sec avant prochaine possibilité de tirer
+                }
+            }
+            else
+            {
+                // Baisse naturelle de tension si le poisson ne tire pas
+                lineTension -= tensionRelease * Time.deltaTime;
+            }
+
+            // Holding the click adds 1 tension per second. With a 1 per second release, the
+            // net is 0 when the fish is idle and +1.5 when it pulls. Progress fills in 10 s of
+            // holding.
+            if (leftClic.IsPressed())
+            {
+                lineTension += playerStrenght * Time.deltaTime;
+                // Progression du jeu (avance tant que le clic est maintenu)
+                fishingProgress += Time.deltaTime / 10.0f; // on avance la barre
+            }
+
+            // Calcul du fillAmount inversé (1 = start, 0 = arrivé)
+            tensionMeter.fillAmount = -fishingProgress + 1.0f;
+
+            // The fish rises from its base by meter height × 3.21 × progress. At progress 0 it
+            // sits at the base.
+            Vector2 fishPos = new Vector2(fishBasePos.x, fishBasePos.y + (tensionMeter.rectTransform.rect.height * 3.21f) - (tensionMeter.rectTransform.rect.height * tensionMeter.fillAmount) * 3.21f);
+
+            fish.position = fishPos;
+
+            // Couleur selon la tension
+            if (lineTension > 50)
+                tensionMeter.color = new Color(1.0f, 1.0f - (lineTension - 50) / 50, 1.0f - (lineTension - 50) / 50);
+
+
+            UpdateShake(lineTension);
 
             // Returning here keeps the end branch from running while the game is live.
             return;

@@ -25,7 +25,7 @@ public class InterractableDetection : MonoBehaviour
         {
             // Each collider counts on its own, so an object with two colliders adds 2.
             count += 1;
-            interraction = (count > 0) ? true : false;
+            interraction = count > 0;
         }
     }
     private void OnTriggerExit(Collider other)
@@ -33,7 +33,7 @@ public class InterractableDetection : MonoBehaviour
         if (other.GetComponent<ICanInterract>() != null)
         {
             count -= 1;
-            interraction = (count > 0) ? true : false;
+            interraction = count > 0;
         }
     }
 

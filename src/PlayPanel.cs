@@ -211,8 +211,7 @@ public class PlayPanel : MonoBehaviour, MenuPanel
         {
             if (c >= '0' && c <= '9')
             {
-                // 48 is the character code of '0'.
-                saveNumber = (int)c - 48;
+                saveNumber = c - '0';
             }
         }
         return saveNumber;

@@ -560,7 +560,7 @@ public class PlayerController : MonoBehaviour, ICanInterract, ISerializable
         // as interactable objects.
         if (Physics.Raycast(new Ray(Camera.main.gameObject.transform.position, Camera.main.gameObject.transform.forward), out RaycastHit hit, pickupRange, ~0, QueryTriggerInteraction.Ignore))
         {
-            GameObject objectOnView = hit.transform.gameObject != null ? hit.transform.gameObject : null;
+            GameObject objectOnView = hit.transform.gameObject;
             G_Interract objectToMemorise = interractMemory != null ? interractMemory.GetComponent<G_Interract>() : null;
             if (objectOnView != null)
             {

@@ -24,7 +24,7 @@ public class Trap : MonoBehaviour
             return;
 
         // Compares the enum order. Larger entities are ignored, and an equal size is accepted.
-        if ((int)entity.getData().size > (int)acceptableSize)
+        if (entity.getData().size > acceptableSize)
             return;
 
         StartCoroutine(Capture(entity));
