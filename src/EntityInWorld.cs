@@ -335,7 +335,7 @@ public class EntityInWorld : MonoBehaviour, ISerializable
 
             agent.speed = entityData.speed;
 
-            // ✅ on regarde là où on va, pas le joueur
+            // on regarde là où on va, pas le joueur
             SetLookTarget(hit.position, 8f);
         }
     }
@@ -385,7 +385,7 @@ public class EntityInWorld : MonoBehaviour, ISerializable
             // Wandering uses half speed.
             agent.speed = entityData.speed / 2f;
 
-            // ✅ rotation douce vers la destination
+            // rotation douce vers la destination
             SetLookTarget(hit.position, 2f);
         }
 

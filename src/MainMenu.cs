@@ -39,7 +39,7 @@ public class MainMenu : MonoBehaviour
         {
             panels.Add(panel.GetComponent<MenuPanel>());
         }
-        // Chargement des param√®tres de l'utilisateur
+        // Chargement des paramètres de l'utilisateur
         SaveManager.LoadUserSettings();
         RefreshTheme();
     }
@@ -54,7 +54,7 @@ public class MainMenu : MonoBehaviour
         // below need children Background/Image (Image and Animator), Background/Mask and Back.
         theme = Random.Range(0, max);
 
-        //hardcoded pour l'instant pcq je suis s√ªr de mes enfants et √ßa me saoule
+        //hardcoded pour l'instant pcq je suis sûr de mes enfants et ça me saoule
         transform.Find("Background").Find("Image").GetComponent<Image>().sprite = backgrounds[theme];
         // The animator gets the same index as the sprite so the animation matches the chosen
         // background.
@@ -62,7 +62,7 @@ public class MainMenu : MonoBehaviour
         transform.Find("Background").Find("Mask").GetComponent<Image>().sprite = masks[theme];
         transform.Find("Back").GetComponent<Button>().colors = colors[theme];
 
-        //Propagation du changement de th√®me √† tous les sous-panels
+        //Propagation du changement de thème à tous les sous-panels
         foreach (MenuPanel panel in panels)
         {
             // Runs after the theme is chosen, because sub-panels read it back through the getters.

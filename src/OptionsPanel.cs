@@ -63,8 +63,8 @@ public class OptionsPanel : MonoBehaviour, MenuPanel
         CBcontrolButtons.Clear();
         sliders.Clear();
 
-        // menu is only assigned here, so RefreshTheme calls before Start return early. The call at
-        // 227 applies the first theme.
+        // menu is only assigned here, so RefreshTheme calls before Start return early. The call
+        // below applies the first theme.
         menu = GetComponentInParent<MainMenu>(); // Met à jour le menu associé au panel
 
         // Met à jour les listes de composants avec les composants des enfants du panel
@@ -100,7 +100,7 @@ public class OptionsPanel : MonoBehaviour, MenuPanel
         musicVolume.value = AudioManager.MusicVolume;
         sfxVolume.value = AudioManager.PrimarySFX;
         // Maps text size 25..45 onto slider 0..1. For example, 35 gives 0.5. This is the inverse
-        // of the listener at 259 and of SetGlobalTextSize.
+        // of the fontSize listener below and of SetGlobalTextSize.
         fontSize.value = (GameManager.TextSize - 25f) / 20f;
 
         // Ajoute des listeners aux sliders pour qu'ils manipulent les variables du GameManager lorsqu'il reçoivent des inputs
