@@ -333,8 +333,9 @@ public class PlayerController : MonoBehaviour, ICanInterract, ISerializable
          * Check each sprint pressed and calcucate
          * */
 
-        if (actionSprint.IsPressed() && direction.magnitude > 0 && isGrounded && staminaPoints > 0 && !isExhausted
-            && !JournalToggleUI.IsJournalOpen && !(InventaireBag.instance != null && InventaireBag.instance.isInventoryOpen))
+        // An open journal or inventory stops the player: no sprint, and no speed below.
+        bool menuOpen = JournalToggleUI.IsJournalOpen || (InventaireBag.instance != null && InventaireBag.instance.isInventoryOpen);
+        if (actionSprint.IsPressed() && direction.magnitude > 0 && isGrounded && staminaPoints > 0 && !isExhausted && !menuOpen)
         {
 
             speed = runSpeed;
@@ -381,7 +382,7 @@ public class PlayerController : MonoBehaviour, ICanInterract, ISerializable
 
             // Speed is forced to 0 while the journal or inventory is open. This is done here, in
             // the non-sprint branch, which an open journal or inventory always takes.
-            if (direction == Vector3.zero || JournalToggleUI.IsJournalOpen || (InventaireBag.instance != null && InventaireBag.instance.isInventoryOpen))
+            if (direction == Vector3.zero || menuOpen)
             {
                 speed = 0;
                 AudioManager.Instance.StopEvent("WalkSnow", FMOD.Studio.STOP_MODE.IMMEDIATE);
